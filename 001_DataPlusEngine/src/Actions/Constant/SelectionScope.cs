@@ -1,0 +1,11 @@
+namespace DataPlus.Engine.Actions.Constant
+{
+    public enum SelectionScope
+    {
+        All,
+        None,
+        Cell,
+        Column,
+        Row
+    }
+}

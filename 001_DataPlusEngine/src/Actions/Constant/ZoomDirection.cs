@@ -1,0 +1,9 @@
+namespace DataPlus.Engine.Actions.Constant
+{
+    public enum ZoomDirection
+    {
+        In,
+        Out,
+        Reset
+    }
+}

@@ -1,0 +1,9 @@
+namespace DataPlus.Engine.DataEnhancement.Constant
+{
+    public enum Dialect
+    {
+        JSON,
+        XLM,
+        HTML
+    }
+}

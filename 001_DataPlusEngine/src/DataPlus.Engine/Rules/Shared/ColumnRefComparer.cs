@@ -1,0 +1,44 @@
+namespace DataPlus.Engine.Operation.Definition.Shared
+{
+    using System;
+    using System.Collections.Generic;
+
+    using RonsPlace.Core.Extensions;
+
+    public class ColumnRefComparer : IComparer<ColumnRef>, IEqualityComparer<ColumnRef>
+    {
+        public int Compare(ColumnRef x, ColumnRef y)
+        {
+            if (x == null && y == null)
+            {
+                return 0;
+            }
+            if (x == null)
+            {
+                return -1;
+            }
+            if (y == null)
+            {
+                return 1;
+            }
+
+
+            var diff = x.Index - y.Index;
+            if (diff == 0)
+            {
+                diff = string.Compare(x.Name, y.Name, StringComparison.CurrentCulture);
+            }
+            return diff;
+        }
+
+        public bool Equals(ColumnRef x, ColumnRef y)
+        {
+            return Compare(x, y) == 0;
+        }
+        public int GetHashCode(ColumnRef obj)
+        {
+            return HashCode.HashObject(HashCode.HashObject(17, obj.Index), obj.Name);
+        }
+
+    }
+}

@@ -1,0 +1,4 @@
+namespace DataPlus.Engine.AsyncOperations.OperationExecution.Events
+{
+    public delegate void TaskOperationEventDelegate( OperationExecuteManager sender, TaskOperationEventEventArgs args );
+}

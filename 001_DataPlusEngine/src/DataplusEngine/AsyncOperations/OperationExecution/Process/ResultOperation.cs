@@ -1,0 +1,15 @@
+namespace DataPlus.Engine.AsyncOperations.OperationExecution.Result.Process
+{
+    using WelmeLio.Core.Architecture.Documents;
+
+    using DataPlus.Engine.Operation.Definition.Shared;
+    using Shared;
+
+    public class ResultOperation : ResultBase
+    {
+        public ResultOperation()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DataPlus.WPFGUI.WindowView.Main.Constant
+{
+    public enum MessageLevel
+    {
+        None,
+        Information,
+        Success,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,16 @@
+using DataPlus.WPFGUI.ViewControl.ColumnMapExternal.Constant;
+
+namespace DataPlus.WPFGUI.WindowView.Main.Constant
+{
+    public enum SubPanelType
+    {
+        None,
+        DocumentProperties
+    }
+
+    public enum SuperPanelType
+    {
+        None,
+        Navigation
+    }
+}

@@ -1,0 +1,8 @@
+namespace DataPlus.WPFGUI.WindowView.Options.Interface
+{
+    public interface ISettingsContainer
+    {
+        IOptionCache ApplicationSettings { get; }
+        IOptionCache UserSettings { get; }
+    }
+}

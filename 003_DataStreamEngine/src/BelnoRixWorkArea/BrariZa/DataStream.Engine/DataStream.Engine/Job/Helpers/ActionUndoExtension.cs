@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using DataStream.Engine.Job.Interface;
+using DataStream.Engine.Job.UndoAction;
+using RonsPlace.Core.ActionUndoStructure.Interfaces;
+
+namespace DataStream.Engine.Job.Helper
+{
+    // ActionUndo Extensions
+    public static class ActionUndoExtensions
+    {
+        #region Helper Methods -----------------------------------------------
+        /// <summary>
+        /// The element to which the undo action relates
+        /// </summary>
+        /// <param name="undoAction"></param>
+        /// <returns></returns>
+        public static IJobRuleElement GetElement(this IActionUndo undoAction)
+        {
+            UndoElementProperty iUndoElementProperty = undoAction as UndoElementProperty;
+            if (iUndoElementProperty!=null)
+            {
+                IJobRuleElement jobRule1 = iUndoElementProperty.JobRuleElement.GetLastElement();
+                if (jobRule1!=null)
+                {
+                    return jobRule1;
+                }
+            }
+
+            // from update action
+            UndoContainerAdd iUndoContainerAdd = undoAction as UndoContainerAdd;
+            if (iUndoContainerAdd != null)
+            {
+                IJobRuleElement jobRule1 = iUndoContainerAdd.Container.GetLastElement();
+                if (jobRule1 != null)
+                {
+                    return jobRule1;
+                }
+
+                // fall back
+                int iIndex = iUndoContainerAdd.Index;
+                iIndex = Math.Max(iIndex, 0);
+                iIndex = Math.Min(iIndex, iUndoContainerAdd.Container.Count - 1);
+                if (iIndex>=0)
+                {
+                    jobRule1 = iUndoContainerAdd.Container[iIndex];
+                    if (jobRule1 != null)
+                    {
+                        return jobRule1;
+                    }
+                }
+            }
+            return null;
+        }
+        #endregion -------------------------------------------------
+    }
+}

@@ -1,0 +1,19 @@
+using DataStream.Engine.Job;
+using DataStream.Engine.Job.Processors.Interface;
+using RonsPlace.Core.Architecture.AsyncWorker;
+using RonsPlace.Core.Architecture.Interface;
+using System.Collections.Generic;
+
+namespace DataStream.Engine.Actions.Preview
+{
+    public class FindTargetContainersParams
+    {
+        // processorexecutor
+        public JobExecutor ProcessorExecutor { get; set; }
+    }
+
+    public class FindTargetContainersResult
+    {
+        public List<IOutputContainer> Result { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace DataStream.Engine.Job.Constant
+{
+	[ExcludeFromCodeCoverage]
+	public enum JobClass
+	{
+		None,
+		SourceContainer,
+		SourceProfile,
+		CleanerReference,
+		OutputContainer,
+		OutputShaper,
+		OutputFormat,
+		OutputLogger
+	}
+}

@@ -1,0 +1,15 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace DataStream.Engine.Job.Events
+{
+	[ExcludeFromCodeCoverage]
+	public enum JobChangeAction
+	{
+		Added,
+		Changed,
+		Removing,
+		Removed,
+		Moved,
+		BatchComplete
+	}
+}

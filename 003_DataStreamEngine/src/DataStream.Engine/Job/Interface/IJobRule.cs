@@ -1,0 +1,15 @@
+using DataStream.Engine.Job.Constant;
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+namespace DataStream.Engine.Job.Interface
+{
+	[ExcludeFromCodeCoverage]
+	public interface IJobRule : IJobRuleElement, ICloneable
+	{
+		JobClass JobClass { get; }
+		Guid ID { get; }
+		string ExternalID { get; }
+		string Name { get; }
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+namespace DataStream.Engine.Job.Processors.Interface
+{
+	[ExcludeFromCodeCoverage]
+	public interface IJobProcessor
+	{
+		Guid ID { get; }
+		string ExternalID { get; }
+	}
+}

@@ -1,0 +1,53 @@
+#region Using Directives
+
+using DataStream.Engine.Job.Interface;
+using WelmeLio.Core.ActionUndoStructure.Interfaces;
+using WelmeLio.Core.Collections.Events;
+
+#endregion
+
+namespace DataStream.Engine.Job.UndoAction
+{
+    public class UndoContainerMove : IActionUndo
+    {
+        #region Fields
+
+        private readonly IJobRuleContainer _ruleContainer;
+        private int _intIndexFrom;
+        private int _intOffset;
+
+        #endregion
+
+        #region Constructors
+
+        public UndoContainerMove(IJobRuleContainer vwTarget, int intIndexFrom, int intIndexTo)
+        {
+            this._ruleContainer = vwTarget;
+            this._intIndexFrom = intIndexFrom;
+            this._intOffset = intIndexTo - intIndexFrom;
+        }
+        #endregion
+
+        #region Public Methods
+
+        public void Undo()
+        {
+            int intIndexFrom = this._intIndexFrom;
+
+            this._ruleContainer.MoveItem(this._intIndexFrom, this._intOffset);
+            this._intOffset = this._intIndexFrom - intIndexFrom;
+            this._intIndexFrom = intIndexFrom;
+        }
+
+        public void Redo()
+        {
+            int intIndexTo = this._intIndexFrom;
+
+            this._ruleContainer.MoveItem(this._intIndexFrom, this._intOffset);
+            this._intOffset = this._intIndexFrom - intIndexTo;
+            this._intIndexFrom = intIndexTo;
+        }
+
+        #endregion
+    }
+}
