@@ -58,11 +58,11 @@ namespace DataStream.Engine.Job.Processors.SourceContainer.Containers
                 foreach (var tableModel in scopeConnection.ListTables())
                 {
                     SourceType fileType = tableModel.Type == TableReference.StorageType.Table
-                                        ? SourceType.Table : SourceType.Procedure;
+                                        ? SourceType.Table : SourceType.View;
                     string strLocation = string.Format("{0}/{1}", tableModel.Type, tableModel.Schema);
                     string fullName = strLocation + "/" + tableModel.Name;
 
-                    if (processorProfile.IsMatch(fullName, fileType))
+                    if (processorProfile.IsMatch(tableModel.Name, fileType))
                     {
                         var descriptor = processorProfile
                             .CreateDescriptor(processorContext, containerDescriptor, strLocation, tableModel.Name);

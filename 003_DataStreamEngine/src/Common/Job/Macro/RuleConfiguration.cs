@@ -7,9 +7,7 @@ using DataStream.Engine.Job.Rules.OutputShaper.Shapers;
 using DataStream.Engine.Job.Rules.OutputShaper.Shared;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceContainer.Shared;
-using WelmeLio.Core.IO.Directories;
-using WelmeLio.Core.Text.TextFile.TextFileEncoding;
-using WelmeLio.Core.WEB.Converter;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 using WelmeLio.Core.TextTable.Shared;
 
 namespace DataStream.Engine.Job.Macro

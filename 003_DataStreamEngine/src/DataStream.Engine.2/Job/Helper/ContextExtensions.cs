@@ -1,11 +1,8 @@
 using DataStream.Engine.Job.CleanerManagement;
 using DataStream.Engine.Scripting.Token;
-using WelmeLio.Core.Architecture.Logging.Application;
 using WelmeLio.Core.Text.Serialisation.Scripting;
-using WelmeLio.Core.Text.Serialisation.Statement.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataApp.Shared.Engine.Scripting.Token.Constant;
-using WelmeLio.Core.Architecture.Logging.Extentions.Loggable;
 
 namespace DataStream.Engine.Job.Helper
 {

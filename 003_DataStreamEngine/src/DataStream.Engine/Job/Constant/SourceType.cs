@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Constant
 {
-	[ExcludeFromCodeCoverage]
 	public enum SourceType
 	{
 		Text,

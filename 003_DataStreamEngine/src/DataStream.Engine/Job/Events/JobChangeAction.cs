@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Events
 {
-	[ExcludeFromCodeCoverage]
 	public enum JobChangeAction
 	{
 		Added,

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface IJobRule : IJobRuleElement, ICloneable
 	{
 		JobClass JobClass { get; }

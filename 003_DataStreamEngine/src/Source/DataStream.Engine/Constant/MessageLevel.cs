@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Constant
 {
-	[ExcludeFromCodeCoverage]
 	public enum MessageLevel
 	{
 		None,

@@ -81,6 +81,11 @@ namespace DataStream.Engine.Job
 
             this._actionUndoBroker = new ActionUndoBroker();
             this._currentUndoContainer = this._actionUndoBroker.UndoStack;
+
+            this._strAnchorPath = ruleSetCopy._strAnchorPath;
+            this._quickMode = ruleSetCopy._quickMode;
+            this._undoEnabled = ruleSetCopy._undoEnabled;
+            this._fileLoading = false;
         }
 
         #endregion

@@ -5,7 +5,6 @@ using System;
 
 
 
-using DataApp.Shared.Engine.Extensibility;
 
 
 

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Processors.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface IOutputContainer : IJobProcessor
 	{
 		IEnumerable<ITargetDescriptor> ResolveTargets(ProcessorContext processorContext, IOutputFormat processorFormat, ISourceDescriptor sourceDescriptor);

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Processors.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface IOutputFormat : IJobProcessor
 	{
 		Guid ContainerID { get; }

@@ -4,7 +4,6 @@ using DataApp.Shared.Engine.Exchange.Source.Interface;
 
 namespace DataStream.Engine.Job.Processors.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface ISourceContainer : IJobProcessor
 	{
 

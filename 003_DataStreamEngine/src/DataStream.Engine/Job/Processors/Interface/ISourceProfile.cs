@@ -5,7 +5,6 @@ using DataApp.Shared.Engine.Exchange.Source.Interface;
 
 namespace DataStream.Engine.Job.Processors.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface ISourceProfile : IJobProcessor
 	{
 		Guid ContainerID { get;  }

@@ -1,7 +1,7 @@
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Interface;
 using WelmeLio.Core.Common;
-using WelmeLio.Core.Text.Extensions.LineBreak;
+using static WelmeLio.Core.Text.Extensions.LineBreak;
 using WelmeLio.Core.Text.TextFile;
 using System.Xml.Serialization;
 
@@ -10,7 +10,7 @@ namespace DataStream.Engine.Job.Rules.Model
     public class TextFileOutput : NotificationObject
     {
         private bool _useSourceEncoding = true;
-        private TextFileEncoding.EncodingSupported _fileEncoding = TextFileEncoding.EncodingSupported.UNICODE;
+        private TextFileEncoding.EncodingSupported _fileEncoding = TextFileEncoding.EncodingSupported.Unicode;
         private string _encodingSpecific = string.Empty;
         private Format _lineSeperator;
         private bool _appendExtraLine;

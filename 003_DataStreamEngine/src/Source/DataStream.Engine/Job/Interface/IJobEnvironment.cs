@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface IJobEnvironment
 	{
 		System.Func<string, DataProfile> ResolveProfile { get; }

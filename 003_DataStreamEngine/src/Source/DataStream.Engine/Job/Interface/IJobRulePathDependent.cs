@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface IJobRulePathDependent
 	{
 		void RefreshPath();

@@ -32,20 +32,12 @@ namespace DataStream.Engine.Job.UndoAction
 
         public void Undo()
         {
-            int intIndexFrom = this._intIndexFrom;
-
-            this._ruleContainer.MoveItem(this._intIndexFrom, this._intOffset);
-            this._intOffset = this._intIndexFrom - intIndexFrom;
-            this._intIndexFrom = intIndexFrom;
+            this._ruleContainer.MoveItem(this._intIndexFrom + this._intOffset, -this._intOffset);
         }
 
         public void Redo()
         {
-            int intIndexTo = this._intIndexFrom;
-
             this._ruleContainer.MoveItem(this._intIndexFrom, this._intOffset);
-            this._intOffset = this._intIndexFrom - intIndexTo;
-            this._intIndexFrom = intIndexTo;
         }
 
         #endregion

@@ -1,7 +1,7 @@
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.Processors.Interface;
-using RonsPlace.Core.Architecture.AsyncWorker;
-using RonsPlace.Core.Architecture.Interface;
+using WelmeLio.Core.Architecture.AsyncWorker;
+using WelmeLio.Core.Architecture.Interface;
 using System.Collections.Generic;
 
 namespace DataStream.Engine.Actions.Preview

@@ -2,8 +2,8 @@ using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.Engine.Job;
-using RonsPlace.Core.Architecture.AsyncWorker;
-using RonsPlace.Core.Architecture.Interface;
+using WelmeLio.Core.Architecture.AsyncWorker;
+using WelmeLio.Core.Architecture.Interface;
 using System;
 using System.Collections.Generic;
 

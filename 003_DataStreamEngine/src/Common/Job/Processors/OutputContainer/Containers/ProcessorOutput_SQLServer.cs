@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using DataApp.Shared.Engine.Exchange.Source.Instance.Identifier.Runtime.Unit;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Instance.Container;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.Engine.Job.Processors.Interface;
 using DataStream.Engine.Job.Processors.OutputContainer.Shared;
-using DataStream.Engine.Job.Processors.Resolver;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
 
 namespace DataStream.Engine.Job.Processors.OutputContainer.Containers

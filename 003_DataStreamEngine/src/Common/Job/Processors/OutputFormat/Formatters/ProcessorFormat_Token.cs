@@ -1,19 +1,15 @@
 using System.Text;
-using DataApp.Shared.Engine.Exchange.Source.Instance.Identifier.Runtime.Unit;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Common;
 using DataApp.Shared.Engine.Exchange.Target.Descriptor;
-using DataApp.Shared.Engine.Exchange.Target.Instance.Profile;
 using DataApp.Shared.Engine.Exchange.Target.Instance.Target;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
-using DataApp.Shared.Engine.Shape.Description.Shaper;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Processors.OutputFormat.Shared;
-using DataStream.Engine.Job.Processors.Resolver;
 using DataStream.Engine.Job.Rules;
 using DataStream.Engine.Job.Rules.OutputFormat.Formatters;
-using WelmeLio.Core.Text.Extensions.LineBreak;
-using WelmeLio.Core.Text.TextFile.TextFileEncoding;
+using static WelmeLio.Core.Text.Extensions.LineBreak;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 using WelmeLio.Core.TextTable.Shared;
 
 namespace DataStream.Engine.Job.Processors.OutputFormat.Formatters

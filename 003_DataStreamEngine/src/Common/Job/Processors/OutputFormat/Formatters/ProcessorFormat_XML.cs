@@ -1,5 +1,4 @@
 using System.Text;
-using DataApp.Shared.Engine.Exchange.Source.Instance.Identifier.Runtime.Unit;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Common;
 using DataApp.Shared.Engine.Exchange.Target.Descriptor;
@@ -7,10 +6,9 @@ using DataApp.Shared.Engine.Exchange.Target.Instance.Target;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Processors.OutputFormat.Shared;
-using DataStream.Engine.Job.Processors.Resolver;
 using DataStream.Engine.Job.Rules.OutputFormat.Formatters;
-using WelmeLio.Core.Text.Extensions.LineBreak;
-using WelmeLio.Core.Text.TextFile.TextFileEncoding;
+using static WelmeLio.Core.Text.Extensions.LineBreak;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 
 namespace DataStream.Engine.Job.Processors.OutputFormat.Formatters
 {

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DataStream.Engine.Job.Processors.Interface
 {
-	[ExcludeFromCodeCoverage]
 	public interface IJobProcessor
 	{
 		Guid ID { get; }

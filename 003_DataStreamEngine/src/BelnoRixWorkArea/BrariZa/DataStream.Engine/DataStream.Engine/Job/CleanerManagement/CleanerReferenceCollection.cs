@@ -1,7 +1,7 @@
 using DataStream.Engine.Job.Interface;
-using RonsPlace.Core.Collections.Events;
-using RonsPlace.Core.Collections;
-using RonsPlace.Core.Common;
+using WelmeLio.Core.Collections.Events;
+using WelmeLio.Core.Collections;
+using WelmeLio.Core.Common;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -34,6 +34,8 @@ namespace DataStream.Engine.Job.CleanerManagement
         /// <param name="rulesCopy"></param>
         internal CleanerReferenceCollection(JobRules rsOwner, CleanerReferenceCollection rulesCopy )
         {
+            _ruleRoot = rsOwner;
+
             // clone the structure
             foreach (CleanerReference item in rulesCopy)
             {

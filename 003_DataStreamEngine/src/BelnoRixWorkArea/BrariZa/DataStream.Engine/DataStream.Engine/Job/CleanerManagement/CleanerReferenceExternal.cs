@@ -7,7 +7,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using RonsPlace.Core.IO;
+using WelmeLio.Core.IO;
 
 namespace DataStream.Engine.Job.CleanerManagement
 {

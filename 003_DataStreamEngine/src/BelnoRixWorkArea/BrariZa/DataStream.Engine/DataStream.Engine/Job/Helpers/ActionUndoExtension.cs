@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.UndoAction;
-using RonsPlace.Core.ActionUndoStructure.Interfaces;
+using WelmeLio.Core.ActionUndoStructure.Interfaces;
 
 namespace DataStream.Engine.Job.Helper
 {

@@ -9,8 +9,8 @@ using DataStream.Engine.Job.Rules.OutputLogger.Shared;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
-using RonsPlace.Core.Collections;
-using RonsPlace.Core.Common;
+using WelmeLio.Core.Collections;
+using WelmeLio.Core.Common;
 
 namespace DataStream.Engine.Job.Helper
 {

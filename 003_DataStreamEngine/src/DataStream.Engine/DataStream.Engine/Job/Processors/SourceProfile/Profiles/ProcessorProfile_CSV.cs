@@ -28,7 +28,6 @@ using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 
 
 
-using WelmeLio.Core.TextTable.Constant;
 
 
 
@@ -132,7 +131,7 @@ namespace DataStream.Engine.Job.Processors.SourceProfile.Profiles
         /// <returns>true is there is a match</returns>
         public override bool IsMatch(string fullPath, SourceType fileType)
         {
-            return (fileType == SourceType.CSV)
+            return (fileType == SourceType.Text)
                 && (CompressionHelper.RemoveCompressedExtension(fullPath).IsWildcardMatch(_fileNameFilter));
         }
 

@@ -7,7 +7,7 @@ using DataStream.Engine.Job.Processors;
 using DataStream.Engine.Job.Processors.OutputFormat.Formatters;
 using DataStream.Engine.Job.Rules.Model;
 using DataStream.Engine.Job.Rules.OutputFormat.Shared;
-using WelmeLio.Core.Text.Extensions.LineBreak;
+using static WelmeLio.Core.Text.Extensions.LineBreak;
 
 namespace DataStream.Engine.Job.Rules.OutputFormat.Formatters
 {
