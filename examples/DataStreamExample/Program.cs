@@ -1,14 +1,20 @@
 // Example caller of the DataStream engine: builds a quick job over a folder, saves it as a .datajob next to the folder,
-// loads it back and prints its rules.
+// loads it back, prints its rules and the source-to-target pairs it resolves to.
 using System;
 using System.IO;
+using System.Threading;
+using DataApp.Shared.Engine.Exchange.Model;
+using DataApp.Shared.Engine.Exchange.Target.Instance.Container;
 using DataApp.Shared.Engine.FormatList;
+using DataStream.Engine.Actions.Process;
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Macro;
 using DataStream.Engine.Job.Rules;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
 using DataStream.Engine.Job.Rules.OutputFormat.Formatters;
+using WelmeLio.Core.Architecture;
+using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Text.Extensions;
 using WelmeLio.Core.Text.TextFile;
 
@@ -63,6 +69,23 @@ namespace DataStreamExample
             Console.WriteLine($"Job '{loaded.Name}' ({loaded.FileName})");
             foreach (JobRule_Base rule in loaded.AllRules())
                 Console.WriteLine($"  {rule.ClassName}: {rule.TypeName} '{rule.Name}' [{rule.ExternalID}]");
+
+            // resolve the job's source-to-target pairs in the background, as a program does
+            ITracker<CreateJobDescriptorsResult> tracker = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                Messenger.Start<CreateJobDescriptorsAction, CreateJobDescriptorsParams, CreateJobDescriptorsResult>(
+                    new CreateJobDescriptorsParams { ProcessorExecutor = loaded.CreateExecutor(new ExampleEnvironment()) },
+                    finished => { tracker = finished; done.Set(); });
+                done.Wait();
+            }
+
+            Console.WriteLine($"{tracker.Result.TotalTasks} task(s)");
+            foreach (DescriptorPair pair in tracker.Result.DescriptorList)
+            {
+                string targetFolder = (pair.Target.Container as DirectoryTargetContainer)?.DirectoryPath ?? string.Empty;
+                Console.WriteLine($"  {Path.Combine(pair.Source.Location, pair.Source.Name)} -> {Path.Combine(targetFolder, pair.Target.Name)}");
+            }
 
             return 0;
         }

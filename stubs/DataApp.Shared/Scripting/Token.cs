@@ -26,7 +26,7 @@ namespace DataApp.Shared.Engine.Scripting.Token.Constant
 
         public static string MakeDirectoryTemplateLog(string extension)
         {
-            return "<%Source.Name%>_<%Target.FormatID%>." + extension;
+            return "<%Source.Name%>." + extension;
         }
 
         public static string MakeTableTemplate()
