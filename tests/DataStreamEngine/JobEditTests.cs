@@ -4,6 +4,8 @@ using DataStream.Engine.Job;
 using DataStream.Engine.Job.Events;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceContainer.Shared;
+using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
+using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 using Xunit;
 
 namespace DataPlus.Tests.DataStreamEngine
@@ -84,6 +86,29 @@ namespace DataPlus.Tests.DataStreamEngine
             JobRules loaded = JobRules.FromString(JobRules.ToString(job, false));
             Assert.Equal(0, loaded.ChangeCount);
             Assert.False(loaded.UndoBroker.CanUndo);
+        }
+
+        [Fact]
+        public void S2_EditingWithUndo_NestedCollectionsUndoToo()
+        {
+            JobRules job = JobRules.CreateNew(true);
+            RuleSource_HTTPRequest web = new RuleSource_HTTPRequest();
+            RuleProfile_SQLTable tables = new RuleProfile_SQLTable();
+            job.SourceContainers.Add(web);
+            job.SourceProfiles.Add(tables);
+
+            web.WebResources.Add(new WebResource { ResourceURL = "http://localhost/a.htm" });
+            tables.Tables.Add(new TableMarker { TableName = "Customers" });
+            tables.Tables[0].TableName = "Orders";
+
+            job.UndoBroker.Undo();
+            Assert.Equal("Customers", tables.Tables[0].TableName);
+            job.UndoBroker.Undo();
+            Assert.Empty(tables.Tables);
+            job.UndoBroker.Undo();
+            Assert.Empty(web.WebResources);
+            job.UndoBroker.Redo();
+            Assert.Equal("http://localhost/a.htm", Assert.Single(web.WebResources).ResourceURL);
         }
     }
 }

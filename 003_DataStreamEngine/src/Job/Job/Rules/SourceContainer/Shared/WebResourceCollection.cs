@@ -73,7 +73,7 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
           this[intIndex].SetOwner(this);
           break;
 
-        case CollectionChangeAction.ItemRemoved:
+        case CollectionChangeAction.Remove:
           this[intIndex].SetOwner(null);
           break;
 
