@@ -1,9 +1,12 @@
 // Stand-in for the DataApp.Shared library, which is not available: only the members this project calls.
 using System;
+using System.IO;
+using DataApp.Shared.Engine.Exchange.Delimited;
 using DataApp.Shared.Engine.Exchange.Source.Common;
 using DataApp.Shared.Engine.Exchange.Source.Instance.Container;
 using DataApp.Shared.Engine.Exchange.Source.Instance.Profile;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
+using WelmeLio.Core.Architecture.Logging.Interface;
 using WelmeLio.Core.Text.TextFile;
 using WelmeLio.Core.TextTable.Shared;
 
@@ -22,6 +25,11 @@ namespace DataApp.Shared.Engine.Exchange.Source.Interface
         ISourceContainerDescriptor Container { get; }
         string Location { get; }
         string Name { get; }
+
+        /// <summary>
+        /// opens the item for reading; only delimited files are read here
+        /// </summary>
+        ISource CreateSource(ILogTarget logTarget) => throw new NotSupportedException("Reading " + GetType().Name + " items is not supported");
     }
 }
 
@@ -180,11 +188,19 @@ namespace DataApp.Shared.Engine.Exchange.Source.Instance.Profile
 
 namespace DataApp.Shared.Engine.Exchange.Source.Descriptor
 {
-    public class CSVSourceDescriptor : BaseSourceDescriptor<BaseSourceContainerDescriptor, CSVSourceInstance>
+    public class CSVSourceDescriptor : BaseSourceDescriptor<BaseSourceContainerDescriptor, CSVSourceInstance>, ISourceDescriptor
     {
         public CSVSourceDescriptor(BaseSourceContainerDescriptor container, CSVSourceInstance instance, string location, string name)
             : base(container, instance, location, name)
         {
+        }
+
+        /// <summary>
+        /// a reader of the delimited file Location/Name
+        /// </summary>
+        public ISource CreateSource(ILogTarget logTarget)
+        {
+            return new DelimitedFileSource(Path.Combine(Location ?? string.Empty, Name), Instance, logTarget);
         }
     }
 

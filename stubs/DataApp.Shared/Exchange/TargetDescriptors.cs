@@ -1,6 +1,8 @@
 // Stand-in for the DataApp.Shared library, which is not available: only the members this project calls.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using DataApp.Shared.Engine.Exchange.Delimited;
 using DataApp.Shared.Engine.Exchange.LoggerDescriptor.Interface;
 using DataApp.Shared.Engine.Exchange.Shaper.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Common;
@@ -9,7 +11,9 @@ using DataApp.Shared.Engine.Exchange.Target.Instance.Container;
 using DataApp.Shared.Engine.Exchange.Target.Instance.Target;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataApp.Shared.Engine.Scripting.Constant;
+using WelmeLio.Core.Architecture.Logging.Interface;
 using WelmeLio.Core.Text.Extensions;
+using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
 using WelmeLio.Core.Text.TextFile;
 using WelmeLio.Core.TextTable.Shared;
 
@@ -37,6 +41,13 @@ namespace DataApp.Shared.Engine.Exchange.Target.Interface
         string Name { get; }
         ITargetNamer Shaper { get; set; }
         ILoggerDescriptor Logger { get; set; }
+
+        /// <summary>
+        /// opens the target for writing (name: another file name in the container, "" for its own);
+        /// only delimited files are written here
+        /// </summary>
+        ITarget CreateTarget(string name, NameValueBagObject valueBag, ILogTarget logTarget) =>
+            throw new NotSupportedException("Writing " + GetType().Name + " targets is not supported");
     }
 }
 
@@ -221,11 +232,22 @@ namespace DataApp.Shared.Engine.Exchange.Target.Instance.Target
 
 namespace DataApp.Shared.Engine.Exchange.Target.Descriptor
 {
-    public class CSVTargetDescriptor : BaseTargetDescriptor<BaseTargetContainerFileDescriptor, CSVTargetInstanceDescriptor>
+    public class CSVTargetDescriptor : BaseTargetDescriptor<BaseTargetContainerFileDescriptor, CSVTargetInstanceDescriptor>, ITargetDescriptor
     {
         public CSVTargetDescriptor(BaseTargetContainerFileDescriptor container, CSVTargetInstanceDescriptor instance, string path)
             : base(container, instance, path)
         {
+        }
+
+        /// <summary>
+        /// a writer of the delimited file, in the container's folder (created when the container says so);
+        /// the source's value bag gives its encoding
+        /// </summary>
+        public ITarget CreateTarget(string name, NameValueBagObject valueBag, ILogTarget logTarget)
+        {
+            DirectoryTargetContainer directory = Container as DirectoryTargetContainer;
+            string path = Path.Combine(directory?.DirectoryPath ?? string.Empty, string.IsNullOrEmpty(name) ? Name : name);
+            return new DelimitedFileTarget(path, directory?.CreateDirectory ?? false, Instance, valueBag, logTarget);
         }
     }
 

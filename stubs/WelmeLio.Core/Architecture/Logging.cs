@@ -9,6 +9,34 @@ using WelmeLio.Core.Architecture.Logging.Target;
 
 namespace WelmeLio.Core.Architecture.Logging.Components
 {
+    /// <summary>
+    /// A log message put together piece by piece.
+    /// </summary>
+    public class LogMessageBuilder : ILogMessage
+    {
+        private readonly StringBuilder _text = new StringBuilder();
+
+        public LogMessageBuilder(string source, MessageType messageType)
+        {
+            Source = source;
+            Type = messageType;
+        }
+
+        public string Source { get; }
+
+        public MessageType Type { get; }
+
+        public string Text => _text.ToString();
+
+        public void Write(string text) => _text.Append(text);
+
+        public void Write(int value) => _text.Append(value);
+
+        public void WriteSeparatorLine() => _text.AppendLine().AppendLine(new string('-', 40));
+
+        public void WriteException(Exception exception) => _text.Append(exception);
+    }
+
     [Flags]
     public enum MessageType
     {
@@ -51,34 +79,6 @@ namespace WelmeLio.Core.Architecture.Logging.Interface
 
 namespace WelmeLio.Core.Architecture.Logging
 {
-    /// <summary>
-    /// A log message put together piece by piece.
-    /// </summary>
-    public class LogMessageBuilder : ILogMessage
-    {
-        private readonly StringBuilder _text = new StringBuilder();
-
-        public LogMessageBuilder(string source, MessageType messageType)
-        {
-            Source = source;
-            Type = messageType;
-        }
-
-        public string Source { get; }
-
-        public MessageType Type { get; }
-
-        public string Text => _text.ToString();
-
-        public void Write(string text) => _text.Append(text);
-
-        public void Write(int value) => _text.Append(value);
-
-        public void WriteSeparatorLine() => _text.AppendLine().AppendLine(new string('-', 40));
-
-        public void WriteException(Exception exception) => _text.Append(exception);
-    }
-
     /// <summary>
     /// The application's own log (standard error unless the host sets another target).
     /// </summary>

@@ -3,6 +3,40 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using WelmeLio.Core.Collections.Events;
+using WelmeLio.Core.Collections.Interfaces;
+
+namespace WelmeLio.Core.Collections.Interfaces
+{
+    /// <summary>
+    /// An indexed collection that announces each change once.
+    /// </summary>
+    public interface IObservableCollectionIndexed<T> : IEnumerable<T>
+    {
+        event Action<IObservableCollectionIndexed<T>, CollectionChangeEventIndexedEventArgs<T>> CollectionChanged;
+    }
+}
+
+namespace WelmeLio.Core.Collections.Events
+{
+    /// <summary>
+    /// One change: its first name, the index and, for a move, the other index.
+    /// </summary>
+    public class CollectionChangeEventIndexedEventArgs<T> : EventArgs
+    {
+        public CollectionChangeEventIndexedEventArgs(CollectionChangeAction action, int index, int otherIndex)
+        {
+            Action = action;
+            Index = index;
+            OtherIndex = otherIndex;
+        }
+
+        public CollectionChangeAction Action { get; }
+
+        public int Index { get; }
+
+        public int OtherIndex { get; }
+    }
+}
 
 namespace WelmeLio.Core.Collections
 {
@@ -11,7 +45,7 @@ namespace WelmeLio.Core.Collections
     /// Each change raises every name that stands for it: removing names while the item is still at its index,
     /// the others once the change is done.
     /// </summary>
-    public class SyncableIndexedNotify<T> : ICollection<T>
+    public class SyncableIndexedNotify<T> : ICollection<T>, IObservableCollectionIndexed<T>
     {
         #region Fields
 
@@ -25,6 +59,12 @@ namespace WelmeLio.Core.Collections
 
         private readonly List<T> _items = new List<T>();
         private int _changeCount;
+
+        #endregion
+
+        #region Events
+
+        public event Action<IObservableCollectionIndexed<T>, CollectionChangeEventIndexedEventArgs<T>> CollectionChanged;
 
         #endregion
 
@@ -108,6 +148,7 @@ namespace WelmeLio.Core.Collections
             _changeCount++;
             foreach (CollectionChangeAction name in MoveNames)
                 OnCollectionChanged(name, index, index + offset);
+            CollectionChanged?.Invoke(this, new CollectionChangeEventIndexedEventArgs<T>(MoveNames[0], index, index + offset));
         }
 
         public int IndexOf(T item) => _items.IndexOf(item);
@@ -144,6 +185,7 @@ namespace WelmeLio.Core.Collections
         {
             _changeCount++;
             Raise(names, index);
+            CollectionChanged?.Invoke(this, new CollectionChangeEventIndexedEventArgs<T>(names[0], index, -1));
         }
 
         private void Raise(CollectionChangeAction[] names, int index)

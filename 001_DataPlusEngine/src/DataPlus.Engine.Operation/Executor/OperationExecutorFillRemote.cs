@@ -6,18 +6,15 @@ using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Stage;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataApp.Shared.Engine.FormatList;
-using DataApp.Shared.Engine.FormatList.CsvFormat;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Interface;
 using DataPlus.Engine.AsyncOperations.OperationExecution.LogManagment.Interface;
 using DataPlus.Engine.Operation.Definition;
 using DataPlus.Engine.Operation.Executor.Helper;
 using WelmeLio.Core.TextTable.Shared;
-using WelmeLio.Core.TextTable.Storage.Shared.Exception;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 using DataPlus.Engine.DataEnhancement;
 using DataPlus.Engine.DataEnhancement.Model;
 using DataPlus.Engine.Operation.Executor.Model;
-using WelmeLio.Core.TextTable.Storage.TextStore.Storage;
 
 namespace DataPlus.Engine.Operation.Executor
 {
@@ -82,7 +79,7 @@ namespace DataPlus.Engine.Operation.Executor
                     
                     var apiMonitor = new BatchMonitorOperation(monitor);
 
-                    using (var enhancer = new OrchestratorManager(monitoringEnabled: false))
+                    using (var enhancer = new OrchestratorManager(previewMode: false))
                     {
                         var descriptor = new EnhancementDescriptor
                         {
@@ -101,14 +98,14 @@ namespace DataPlus.Engine.Operation.Executor
                         enhancer.Initialise(
                             previewTable,
                             descriptor,
-                            LogHandle: logHandle);
+                            logHandle: logHandle);
 
                         // Process table while data is available and monitor permits operation
                         while (monitor.Running)
                         {
                             previewTable.Rows.Clear();
 
-                            while (dataSource.FetchRow(sourceData) && previewTable.Rows.Count < blockSizeRead && monitor.Running)
+                            while (previewTable.Rows.Count < blockSizeRead && monitor.Running && dataSource.FetchRow(sourceData))
                             {
                                 var newRow = previewTable.CreateRow();
                                 previewTable.Rows.Add(newRow);
@@ -129,8 +126,8 @@ namespace DataPlus.Engine.Operation.Executor
                                 
                                 // use bulk api for apc calls. Enhancer is stateless so can be updated mid stream
                                 enhancer.Execute(
-                                        start: currentRow,
-                                        end: lastRow,
+                                        startRow: currentRow,
+                                        endRow: lastRow,
                                         monitor: apiMonitor);
                                
                                 // Write Outbound Data

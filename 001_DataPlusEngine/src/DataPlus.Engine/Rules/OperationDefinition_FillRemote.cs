@@ -7,7 +7,7 @@ namespace DataPlus.Engine.Operation.Definition
     using DataPlus.Engine.Operation.Executor;
     using DataPlus.Engine.Operation.Executor.Shared;
 
-    using RonsPlace.Core.Common;
+    using WelmeLio.Core.Common;
 
     public class OperationDefinition_FillRemote : OperationDefinition_Base
     {

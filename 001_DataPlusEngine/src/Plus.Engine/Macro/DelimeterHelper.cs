@@ -38,11 +38,10 @@ namespace DataPlus.Engine.Macro
             DirectorySourceContainer sourceContainerDescriptor = new DirectorySourceContainer() { ContainerID = System.Guid.NewGuid(), Location = strLocation };
             CSVSourceInstance sourceInstanceDescriptor;
 
-            if (funcResolveProfile != null)
+            string extension = System.IO.Path.GetExtension(strName).TrimStart(new char[]{ '.' }).ToLower();
+            DataProfile profile = funcResolveProfile?.Invoke(extension);
+            if (profile != null)
             {
-                string extension = System.IO.Path.GetExtension(strName).TrimStart(new char[]{ '.' }).ToLower();
-                DataProfile profile = funcResolveProfile(extension);
-
                 sourceInstanceDescriptor = new CSVSourceInstance()
                 {
                     ProfileID = Guid.NewGuid(),

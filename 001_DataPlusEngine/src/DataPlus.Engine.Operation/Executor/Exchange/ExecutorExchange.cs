@@ -4,7 +4,6 @@ using System.IO;
 using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
-using DataApp.Shared.Engine.FormatList.CsvFormat;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Interface;
 using DataPlus.Engine.AsyncOperations.OperationExecution.LogManagment.Interface;
 using DataPlus.Engine.Exchange.Merge;

@@ -3,7 +3,6 @@ using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.Exchange.Stage;
 using DataPlus.Engine.Exchange.Merge;
 using WelmeLio.Core.TextTable.Shared;
-using WelmeLio.Core.TextTable.Storage.Shared.Exception;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 
 namespace DataPlus.Engine.Operation.Executor.Helper

@@ -1,5 +1,5 @@
-using RonsPlace.Core.WEB.Direct.API;
-using RonsPlace.Core.WEB.Direct.API.Interface;
+using WelmeLio.Core.WEB.Direct.API;
+using WelmeLio.Core.WEB.Direct.API.Interface;
 using DataPlus.Engine.DataEnhancement.Contract;
 using DataPlus.Engine.DataEnhancement.Player;
 

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Text;
-using RonsPlace.Core.Text.Cleaner;
-using RonsPlace.Core.Text.Serialisation.Collections.ValueBag;
-using RonsPlace.Core.WEB.Common;
-using RonsPlace.Core.WEB.Markup.HTML.Constant;
-using RonsPlace.Core.WEB.Markup.HTML.Elements;
-using RonsPlace.Core.WEB.Markup.HTML.Interface;
-using RonsPlace.Core.WEB.Markup.HTML.PipeLine;
+using WelmeLio.Core.Text.Cleaner;
+using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
+using WelmeLio.Core.WEB.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.PipeLine;
 
 #pragma warning disable 1591
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RonsPlace.Core.Text.Serialisation.Scripting.Interfaces;
+using WelmeLio.Core.Text.Serialisation.Scripting.Interfaces;
 
 namespace DataPlus.Engine.DataEnhancement.Helper
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using RonsPlace.Core.Text.Extensions;
-using RonsPlace.Core.TextTable.Storage.Shared.Interface;
-using RonsPlace.Core.TextTable.Storage.TextStore.Interface;
+using WelmeLio.Core.Text.Extensions;
+using WelmeLio.Core.TextTable.Storage.Shared.Interface;
+using WelmeLio.Core.TextTable.Storage.TextStore.Interface;
 using DataPlus.Engine.DataEnhancement.Constant;
 using DataPlus.Engine.DataEnhancement.EndPoint;
 

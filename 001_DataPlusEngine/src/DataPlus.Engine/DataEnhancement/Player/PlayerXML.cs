@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using RonsPlace.Core.Text.Extensions;
-using RonsPlace.Core.Text.Serialisation;
-using RonsPlace.Core.WEB.Common;
-using RonsPlace.Core.WEB.Markup.HTML.Common;
-using RonsPlace.Core.WEB.Markup.ML.Elements;
-using RonsPlace.Core.WEB.Markup.XML.Elements;
-using RonsPlace.Core.WEB.Markup.XML.Helper;
-using RonsPlace.Core.WEB.Markup.XML.Parsing;
+using WelmeLio.Core.Text.Extensions;
+using WelmeLio.Core.Text.Serialisation;
+using WelmeLio.Core.WEB.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
+using WelmeLio.Core.WEB.Markup.XML.Elements;
+using WelmeLio.Core.WEB.Markup.XML.Helper;
+using WelmeLio.Core.WEB.Markup.XML.Parsing;
 
 namespace DataPlus.Engine.DataEnhancement.Player
 {

@@ -4,8 +4,8 @@ namespace DataPlus.Engine.Operation.Definition.Shared
     using DataPlus.Engine.Helper;
     using DataPlus.Engine.Operation.Interface;
 
-    using RonsPlace.Core.Collections;
-    using RonsPlace.Core.Collections.Events;
+    using WelmeLio.Core.Collections;
+    using WelmeLio.Core.Collections.Events;
 
     public class ColumnRefCollection : SyncableIndexedNotify<ColumnRef>, IOperationDefinitionContainer, IOperationDefinitionElement
     {

@@ -3,7 +3,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
     using System;
     using System.Collections.Generic;
 
-    using RonsPlace.Core.Extensions;
+    using WelmeLio.Core.Extensions;
 
     public class ColumnRefComparer : IComparer<ColumnRef>, IEqualityComparer<ColumnRef>
     {
@@ -37,7 +37,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         }
         public int GetHashCode(ColumnRef obj)
         {
-            return HashCode.HashObject(HashCode.HashObject(17, obj.Index), obj.Name);
+            return WelmeLio.Core.Extensions.HashCode.HashObject(WelmeLio.Core.Extensions.HashCode.HashObject(17, obj.Index), obj.Name);
         }
 
     }

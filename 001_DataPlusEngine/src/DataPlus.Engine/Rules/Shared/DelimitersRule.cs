@@ -6,8 +6,8 @@ namespace DataPlus.Engine.Operation.Definition.Shared
 
     using DataPlus.Engine.Operation.Interface;
 
-    using RonsPlace.Core.Text.TextFile;
-    using RonsPlace.Core.TextTable.Shared;
+    using WelmeLio.Core.Text.TextFile;
+    using WelmeLio.Core.TextTable.Shared;
 
     public abstract class DelimitersRule : OperationElement_Base
     {

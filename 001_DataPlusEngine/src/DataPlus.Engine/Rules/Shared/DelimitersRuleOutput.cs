@@ -1,6 +1,6 @@
 namespace DataPlus.Engine.Operation.Definition.Shared
 {
-    using RonsPlace.Core.Text.TextFile;
+    using WelmeLio.Core.Text.TextFile;
 
     using DataPlus.Engine.Operation.Interface;
 
@@ -12,7 +12,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         private TextFileEncoding.EncodingSupported _fileEncoding = TextFileEncoding.EncodingSupported.UTF8;
         private string _encodingSpecific = string.Empty;
 
-        public DelimitersRuleOutput(IOperationDefinitionElement ruleElement) : base(ruleElement, RonsPlace.Core.TextTable.Shared.DelimeterSet.CreateCSV())
+        public DelimitersRuleOutput(IOperationDefinitionElement ruleElement) : base(ruleElement, WelmeLio.Core.TextTable.Shared.DelimeterSet.CreateCSV())
         {
         }
 

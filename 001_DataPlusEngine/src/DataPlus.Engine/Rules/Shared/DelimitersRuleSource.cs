@@ -2,7 +2,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
 {
     using System;
 
-    using RonsPlace.Core.Text.TextFile;
+    using WelmeLio.Core.Text.TextFile;
 
     using DataPlus.Engine.Operation.Interface;
 
@@ -22,7 +22,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         private string _encodingSpecific = string.Empty;
 
         internal DelimitersRuleSource(IOperationDefinitionElement ruleElement)
-            : base(ruleElement, RonsPlace.Core.TextTable.Shared.DelimeterSet.CreateCSV())
+            : base(ruleElement, WelmeLio.Core.TextTable.Shared.DelimeterSet.CreateCSV())
         {
         }
 

@@ -11,8 +11,8 @@ namespace DataPlus.Engine.Operation.Definition.Shared
     using DataPlus.Engine.Operation.Executor.Shared;
     using DataPlus.Engine.Operation.Interface;
 
-    using RonsPlace.Core.Collections.Events;
-    using RonsPlace.Core.Common;
+    using WelmeLio.Core.Collections.Events;
+    using WelmeLio.Core.Common;
 
     public abstract class OperationDefinition_Base : NotificationObject, ICloneable, IOperationDefinitionRoot, IOperationDefinitionElement
     {

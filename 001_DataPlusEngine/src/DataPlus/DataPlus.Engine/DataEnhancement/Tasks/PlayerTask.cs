@@ -58,7 +58,7 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
                         proxyConfig = iOrchestrator.ProxyManager?.FetchProxy(out proxyConfigChanged);
                         if (proxyConfigChanged)
                         {
-                            var _iLogMessage = new LogMessageBuilder("Fill API Task", MessageType.information);
+                            var _iLogMessage = new LogMessageBuilder("Fill API Task", MessageType.Inform);
                             _iLogMessage.Write("Proxy set to: '");
                             _iLogMessage.Write(proxyConfig.DisplayName);
                             _iLogMessage.Write("'");
@@ -72,7 +72,7 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
                     }
                     catch (Exception ex)
                     {
-                        var _iLogMessage = new LogMessageBuilder("Fill API Task", MessageType.error);
+                        var _iLogMessage = new LogMessageBuilder("Fill API Task", MessageType.Error);
                         _iLogMessage.Write("Row: ");
                         _iLogMessage.Write(queryData.RowIndex);
                         _iLogMessage.Write(" [");

@@ -1,6 +1,5 @@
 namespace DataPlus.Engine.AsyncOperations.OperationExecution.Result.Process
 {
-    using WelmeLio.Core.Architecture.Documents;
 
     using DataPlus.Engine.Operation.Definition.Shared;
     using Shared;

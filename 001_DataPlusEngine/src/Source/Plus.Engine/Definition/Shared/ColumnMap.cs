@@ -131,7 +131,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         {
             get
             {
-                return (_haveValidMappings ??= this.Count(item => !string.IsNullOrEmpty(item.ColumnName)) > 0).Value;
+                return (_haveValidMappings ??= this.Count(item => !string.IsNullOrEmpty(item.ColumnName)) > 0);
             }
         }
 

@@ -4,8 +4,8 @@ using DataPlus.Engine.AsyncOperations.OperationExecution.LogManagment.Manager;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Shared;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Tasks;
 using DataPlus.Engine.Operation.Executor.Shared;
-using RonsPlace.Core.Architecture.Threading;
-using RonsPlace.Core.Architecture.Threading.Executor;
+using WelmeLio.Core.Architecture.Threading;
+using WelmeLio.Core.Architecture.Threading.Executor;
 
 namespace DataPlus.Engine.AsyncOperations.OperationExecution
 {

@@ -1,8 +1,8 @@
 using DataApp.Shared.Engine.Exchange.Stage;
 using DataPlus.Engine.DataEnhancement.Constant;
 using DataPlus.Engine.Operation.Executor.Model;
-using RonsPlace.Core.Architecture.AsyncWorker;
-using RonsPlace.Core.Architecture.Interface;
+using WelmeLio.Core.Architecture.AsyncWorker;
+using WelmeLio.Core.Architecture.Interface;
 using System.Collections.Generic;
 
 namespace DataPlus.Engine.DataEnhancement.Actions
@@ -37,7 +37,7 @@ namespace DataPlus.Engine.DataEnhancement.Actions
         {
             var monStart = 0;
             var monEnd = monitor.Parameter.PreviewCells.Rows.Count - 1;
-            using (OrchestratorManager vManager = new OrchestratorManager(overwriteCells: true))
+            using (OrchestratorManager vManager = new OrchestratorManager(previewMode: true))
             {
                 var enDesp = new Model.EnhancementDescriptor
                 {

@@ -1,17 +1,17 @@
 using DataPlus.Engine.DataEnhancement.EndPoint;
 using DataPlus.Engine.DataEnhancement.Constant;
 using DataPlus.Engine.DataEnhancement.Helper;
-using RonsPlace.Core.Architecture.AsyncWorker;
-using RonsPlace.Core.Architecture.Interface;
-using RonsPlace.Core.Architecture.ZoneManager;
-using RonsPlace.Core.Text.Serialisation.Scripting;
-using RonsPlace.Core.WEB.Common;
-using RonsPlace.Core.WEB.Direct.API.Excpetions;
-using RonsPlace.Core.WEB.Interface;
+using WelmeLio.Core.Architecture.AsyncWorker;
+using WelmeLio.Core.Architecture.Interface;
+using WelmeLio.Core.Architecture.ZoneManager;
+using WelmeLio.Core.Text.Serialisation.Scripting;
+using WelmeLio.Core.WEB.Common;
+using WelmeLio.Core.WEB.Direct.API.Excpetions;
+using WelmeLio.Core.WEB.Interface;
 using System.Collections.Generic;
 using System.Net;
 using System.IO;
-using RonsPlace.Core.WEB.ProxyManager.Model;
+using WelmeLio.Core.WEB.ProxyManager.Model;
 using DataPlus.Engine.DataEnhancement.Contract;
 using System;
 

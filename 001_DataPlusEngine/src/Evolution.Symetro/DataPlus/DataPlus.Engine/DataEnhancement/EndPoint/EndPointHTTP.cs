@@ -2,11 +2,11 @@ using DataApp.Shared.Engine.Exchange.Stage;
 using DataPlus.Engine.DataEnhancement.Contract;
 using DataPlus.Engine.DataEnhancement.Helper;
 using DataPlus.Engine.DataEnhancement.Model;
-using RonsPlace.Core.Architecture.Logging.Interface;
-using RonsPlace.Core.Text.Serialisation.Scripting;
-using RonsPlace.Core.WEB.Common;
-using RonsPlace.Core.WEB.Direct.API.Excpetions;
-using RonsPlace.Core.WEB.ProxyManager.Model;
+using WelmeLio.Core.Architecture.Logging.Interface;
+using WelmeLio.Core.Text.Serialisation.Scripting;
+using WelmeLio.Core.WEB.Common;
+using WelmeLio.Core.WEB.Direct.API.Excpetions;
+using WelmeLio.Core.WEB.ProxyManager.Model;
 using System;
 using System.Threading;
 

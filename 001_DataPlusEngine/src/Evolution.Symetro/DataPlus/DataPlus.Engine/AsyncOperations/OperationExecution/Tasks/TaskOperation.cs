@@ -5,10 +5,10 @@ using DataPlus.Engine.AsyncOperations.OperationExecution.Result.Process;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Result.Shared;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Shared;
 using DataPlus.Engine.Operation.Executor.Shared;
-using RonsPlace.Core.Architecture.Logging.Extentions;
-using RonsPlace.Core.Architecture.Logging.Interface;
-using RonsPlace.Core.Architecture.Logging.LogSinks;
-using RonsPlace.Core.Architecture.Threading;
+using WelmeLio.Core.Architecture.Logging.Extentions;
+using WelmeLio.Core.Architecture.Logging.Interface;
+using WelmeLio.Core.Architecture.Logging.LogSinks;
+using WelmeLio.Core.Architecture.Threading;
 using System;
 using System.IO;
 
@@ -32,7 +32,7 @@ namespace DataPlus.Engine.AsyncOperations.OperationExecution.Tasks
             IOperationExecuteManager oemAsManager = tmManager as IOperationExecuteManager;
             IOperationMonitor operationMonitor = _tracker;
             ILogHandle logHandle = null;
-            if (_tracker.Status == RonsPlace.Core.Architecture.AsyncWorker.ActionState.Status.Abandoned)
+            if (_tracker.Status == WelmeLio.Core.Architecture.AsyncWorker.ActionState.Status.Abandoned)
             {
                 return;
             }
@@ -95,7 +95,7 @@ namespace DataPlus.Engine.AsyncOperations.OperationExecution.Tasks
                                                          _operationExecutor.Exchange.TargetName));
         }
 
-        private RonsPlace.Core.Architecture.Logging.Interface.ILogTarget CreateLogger(string outputLocation,
+        private WelmeLio.Core.Architecture.Logging.Interface.ILogTarget CreateLogger(string outputLocation,
                                                                                       string fileName)
         {
             var fileBasename = Path.GetFileNameWithoutExtension(fileName);
@@ -104,15 +104,15 @@ namespace DataPlus.Engine.AsyncOperations.OperationExecution.Tasks
                 Directory.CreateDirectory(outputLocation);
             }
 
-            return new RonsPlace.Core.Architecture.Logging.Target.TargetSinkSingle(
-                new LogFileSinkSimple(RonsPlace.Core.Architecture.Logging.Components.MessageType.Beginning |
-                                      RonsPlace.Core.Architecture.Logging.Components.MessageType.Ending |
-                                      RonsPlace.Core.Architecture.Logging.Components.MessageType.Inform |
-                                      RonsPlace.Core.Architecture.Logging.Components.MessageType.Warning |
-                                      RonsPlace.Core.Architecture.Logging.Components.MessageType.Error |
-                                      RonsPlace.Core.Architecture.Logging.Components.MessageType.RollBackRequest |
-                                      RonsPlace.Core.Architecture.Logging.Components.MessageType.Write,
-                RonsPlace.Core.Architecture.Logging.Components.AdditionalInfo.Time,
+            return new WelmeLio.Core.Architecture.Logging.Target.TargetSinkSingle(
+                new LogFileSinkSimple(WelmeLio.Core.Architecture.Logging.Components.MessageType.Beginning |
+                                      WelmeLio.Core.Architecture.Logging.Components.MessageType.Ending |
+                                      WelmeLio.Core.Architecture.Logging.Components.MessageType.Inform |
+                                      WelmeLio.Core.Architecture.Logging.Components.MessageType.Warning |
+                                      WelmeLio.Core.Architecture.Logging.Components.MessageType.Error |
+                                      WelmeLio.Core.Architecture.Logging.Components.MessageType.RollBackRequest |
+                                      WelmeLio.Core.Architecture.Logging.Components.MessageType.Write,
+                WelmeLio.Core.Architecture.Logging.Components.AdditionalInfo.Time,
                 outputLocation + @"\" + fileBasename + ".log")
             );
         }
