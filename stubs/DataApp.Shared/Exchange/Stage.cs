@@ -234,7 +234,7 @@ namespace DataApp.Shared.Engine.Exchange.Stage.Extras
                 foreach (DataColumn column in _columns)
                 {
                     Column = column;
-                    yield return new Cell(_table.Rows[rowIndex], column);
+                    yield return new Cell(_table.Rows[rowIndex]);
                 }
             }
         }

@@ -32,7 +32,5 @@ namespace WelmeLio.Core.MVVM.Helper
         public static implicit operator bool(InvertableBool value) => value._value;
 
         public static bool operator !(InvertableBool value) => !value._value;
-
-        public override string ToString() => _value.ToString();
     }
 }

@@ -104,8 +104,6 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Storage
         public override bool Equals(object obj) => obj is DataColumn column && column.ID == ID;
 
         public override int GetHashCode() => ID.GetHashCode();
-
-        public override string ToString() => Name;
     }
 
     /// <summary>
@@ -211,26 +209,21 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces
     public interface ICell
     {
         ITextRow Row { get; }
-
-        IDataColumn Column { get; }
     }
 }
 
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
 {
     /// <summary>
-    /// One cell: a row and a column of a table.
+    /// One cell of a table: its row (the iterator that yields it knows its column).
     /// </summary>
     public class Cell : ICell
     {
-        public Cell(ITextRow row, IDataColumn column)
+        public Cell(ITextRow row)
         {
             Row = row;
-            Column = column;
         }
 
         public ITextRow Row { get; }
-
-        public IDataColumn Column { get; }
     }
 }

@@ -40,8 +40,6 @@ namespace WelmeLio.Core.WEB.ProxyManager.Model
         public string UserName { get; set; }
 
         public string Password { get; set; }
-
-        public override string ToString() => DisplayName;
     }
 }
 

@@ -357,13 +357,10 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
 {
     public class ResourceLink
     {
-        public ResourceLink(string url, string fullURL)
+        public ResourceLink(string fullURL)
         {
-            URL = url;
             FullURL = fullURL;
         }
-
-        public string URL { get; }
 
         /// <summary>
         /// the address made absolute against the page's address
@@ -395,7 +392,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
 
             string fullURL = URLHelper.MakeFullResourceURL(BaseAddress, href, true);
             if (!_links.Any(link => link.FullURL == fullURL))
-                _links.Add(new ResourceLink(href, fullURL));
+                _links.Add(new ResourceLink(fullURL));
         }
 
         public void OnTextBlock(IHTMLParser htmlParser, HTMLElementText elementText)

@@ -36,7 +36,6 @@ namespace WelmeLio.Core.WEB.Markup.XML.Elements
 {
     public class XMLElement : MarkUpElement
     {
-        public string Name { get; internal set; }
     }
 }
 
@@ -70,8 +69,6 @@ namespace WelmeLio.Core.WEB.Markup.XML.Parsing
     {
         private readonly List<string> _names = new List<string>();
 
-        public int Count => _names.Count;
-
         public string Path => string.Join("/", _names);
 
         internal void Push(string name) => _names.Add(name);
@@ -101,11 +98,10 @@ namespace WelmeLio.Core.WEB.Markup.XML.Parsing
                     switch (xmlReader.NodeType)
                     {
                         case XmlNodeType.Element:
-                            string name = xmlReader.Name;
-                            TagStack.Push(name);
+                            TagStack.Push(xmlReader.Name);
                             if (xmlReader.IsEmptyElement)
                             {
-                                yield return new XMLElement { Structure = StructureType.Element, Name = name, Content = string.Empty };
+                                yield return new XMLElement { Structure = StructureType.Element, Content = string.Empty };
                                 TagStack.Pop();
                             }
                             else
@@ -121,7 +117,7 @@ namespace WelmeLio.Core.WEB.Markup.XML.Parsing
                             break;
 
                         case XmlNodeType.EndElement:
-                            yield return new XMLElement { Structure = StructureType.Element, Name = xmlReader.Name, Content = texts.Pop().ToString() };
+                            yield return new XMLElement { Structure = StructureType.Element, Content = texts.Pop().ToString() };
                             TagStack.Pop();
                             break;
                     }
