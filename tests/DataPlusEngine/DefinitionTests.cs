@@ -6,6 +6,7 @@ using DataPlus.Engine.Operation.Definition.Shared;
 using DataPlus.Engine.Operation.Events;
 using DataPlus.Tests.DataPlusEngine.Support;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataPlusEngine
 {
@@ -15,7 +16,8 @@ namespace DataPlus.Tests.DataPlusEngine
         [Fact]
         public void E6_Definitions_ChangesReachTheRootAndExecuteRulesFollow()
         {
-            string folder = EngineHost.TempFolder();
+            using TempFolder temp = new TempFolder();
+            string folder = temp.Path;
             string source = Path.Combine(folder, "in.csv");
             File.WriteAllText(source, "Id,Name\nr1,\n");
             OperationDefinition_FillRemote definition = EngineHost.Define(source, source, new[] { "Id" });

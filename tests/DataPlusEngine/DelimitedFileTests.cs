@@ -13,6 +13,7 @@ using DataPlus.Engine.Operation.Executor.Helper;
 using DataPlus.Tests.DataPlusEngine.Support;
 using WelmeLio.Core.Text.TextFile;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataPlusEngine
 {
@@ -34,7 +35,8 @@ namespace DataPlus.Tests.DataPlusEngine
         [Fact]
         public void E1_FillWebApi_DelimitedFilesKeepTheirCellsWithOtherDelimiters()
         {
-            string folder = EngineHost.TempFolder();
+            using TempFolder temp = new TempFolder();
+            string folder = temp.Path;
             string path = Path.Combine(folder, "new", "odd.txt");
             DefinitionExchange exchange = new OperationDefinition_FillRemote().Exchange;
             foreach (var rule in new DataPlus.Engine.Operation.Definition.Shared.DelimitersRule[] { exchange.DelimetersOutput, exchange.DelimitersSourceSource })
@@ -45,7 +47,7 @@ namespace DataPlus.Tests.DataPlusEngine
             string[] cells = { "plain", "has;semi", "has]close [open", "line\nbreak", " padded", "back\\slash" };
 
             StageColumnCollection columns = new StageColumnCollection();
-            StageTable table = new StageTable(columns);
+            StageTableHeadless table = new StageTableHeadless(columns);
             foreach (string name in new[] { "A", "B", "C", "D", "E", "F" })
                 columns.Add(name, null);
             SourceData data = new SourceData();

@@ -11,6 +11,7 @@ using DataPlus.Engine.Operation.Definition;
 using DataPlus.Tests.DataPlusEngine.Support;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataPlusEngine
 {
@@ -21,11 +22,12 @@ namespace DataPlus.Tests.DataPlusEngine
         public void E2_TestRequest_ReturnsRequestStatusFormattedResponseAndPaths()
         {
             using ApiServer api = new ApiServer();
-            string source = Path.Combine(EngineHost.TempFolder(), "ids.csv");
+            using TempFolder temp = new TempFolder();
+            string source = Path.Combine(temp.Path, "ids.csv");
             File.WriteAllText(source, "Id,Name\n\"say \"\"hi\"\"\",x\n");
             EngineHost.SourceColumns(new OperationDefinition_FillRemote().Exchange.DelimitersSourceSource, source, out StageTable previewData);
 
-            FetchSingleActionResult result = EngineHost.RunAction<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(new FetchSingleActionParams
+            FetchSingleActionResult result = ActionRunner.Run<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(new FetchSingleActionParams
             {
                 RequestVerb = "POST",
                 RequestUrlTemplate = api.BaseUrl + "json?tag=<%Name%>",
@@ -57,14 +59,14 @@ namespace DataPlus.Tests.DataPlusEngine
                 QueryValues = new Dictionary<string, string> { ["Id"] = "a b" }
             };
 
-            FetchSingleActionResult notFound = EngineHost.RunAction<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(parameters);
+            FetchSingleActionResult notFound = ActionRunner.Run<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(parameters);
             Assert.Equal(api.BaseUrl + "missing?id=a%20b", notFound.RequestUrl);
             Assert.Equal(HttpStatusCode.NotFound, notFound.ResponseCode);
             Assert.Equal("No API at /missing", notFound.ResponsePayload);
             Assert.Null(notFound.ResponsePaths);
 
             parameters.RequestUrlTemplate = "http://127.0.0.1:" + ApiServer.FreePort() + "/xml";
-            FetchSingleActionResult unreachable = EngineHost.RunAction<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(parameters);
+            FetchSingleActionResult unreachable = ActionRunner.Run<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(parameters);
             Assert.Null(unreachable.ResponseCode);
             Assert.Contains("HttpRequestException", unreachable.ResponsePayload);
         }
@@ -73,7 +75,8 @@ namespace DataPlus.Tests.DataPlusEngine
         public void E3_Preview_FillsTheFocusedCellBlockFromPostedRequests()
         {
             using ApiServer api = new ApiServer();
-            string source = Path.Combine(EngineHost.TempFolder(), "ids.csv");
+            using TempFolder temp = new TempFolder();
+            string source = Path.Combine(temp.Path, "ids.csv");
             File.WriteAllText(source, "Id,Name\nr1,\nr&2,\nr3,kept\nr4,\n");
             MergeColumnCollection columns = EngineHost.SourceColumns(new OperationDefinition_FillRemote().Exchange.DelimitersSourceSource, source, out StageTable previewData);
             MergeColumn result = columns.Add("Result", null);
@@ -82,7 +85,7 @@ namespace DataPlus.Tests.DataPlusEngine
             Assert.Equal(new[] { "Id", "Name" }, new[] { tokens["Id"].Name, tokens["#2"].Name });
 
             StageTable block = ObjectFactory.MakeFocusedCellBlock(previewData, columns, 1, 3, new HashSet<uint>(tokens.Values.Select(column => column.ID)) { result.ID });
-            FetchPreviewActionResult preview = EngineHost.RunAction<FetchPreviewActionAction, FetchPreviewActionParams, FetchPreviewActionResult>(new FetchPreviewActionParams
+            FetchPreviewActionResult preview = ActionRunner.Run<FetchPreviewActionAction, FetchPreviewActionParams, FetchPreviewActionResult>(new FetchPreviewActionParams
             {
                 RequestVerb = "POST",
                 RequestUrlTemplate = api.BaseUrl + "xml",

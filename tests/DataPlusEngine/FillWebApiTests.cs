@@ -9,6 +9,7 @@ using DataPlus.Engine.Operation.Definition.Shared;
 using DataPlus.Tests.DataPlusEngine.Support;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataPlusEngine
 {
@@ -18,7 +19,8 @@ namespace DataPlus.Tests.DataPlusEngine
         [Fact]
         public void E1_FillWebApi_FillsMappedColumnsOfEveryRowThroughTheExecuteManager()
         {
-            string folder = EngineHost.TempFolder();
+            using TempFolder temp = new TempFolder();
+            string folder = temp.Path;
             string source = Path.Combine(folder, "people.csv");
             string output = Path.Combine(folder, "out", "filled.csv");
             StringBuilder rows = new StringBuilder("Id,Name\n");
@@ -62,7 +64,8 @@ namespace DataPlus.Tests.DataPlusEngine
         [Fact]
         public void E1_FillWebApi_CancelledRunStopsAndKeepsItsState()
         {
-            string folder = EngineHost.TempFolder();
+            using TempFolder temp = new TempFolder();
+            string folder = temp.Path;
             string source = Path.Combine(folder, "many.csv");
             string output = Path.Combine(folder, "out", "many.csv");
             File.WriteAllText(source, "Id,Name\n" + string.Concat(Enumerable.Range(1, 2500).Select(row => "r" + row + ",\n")));

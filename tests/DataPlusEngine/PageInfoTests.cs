@@ -9,6 +9,7 @@ using DataPlus.Engine.Exchange.Merge;
 using DataPlus.Engine.Operation.Definition;
 using DataPlus.Tests.DataPlusEngine.Support;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataPlusEngine
 {
@@ -19,7 +20,7 @@ namespace DataPlus.Tests.DataPlusEngine
         public void E4_PageInfo_GivesHeadMetaLinksEmailsAndBodyOfEachPage()
         {
             using ApiServer api = new ApiServer();
-            FetchSingleActionResult single = EngineHost.RunAction<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(new FetchSingleActionParams
+            FetchSingleActionResult single = ActionRunner.Run<FetchSingleActionAction, FetchSingleActionParams, FetchSingleActionResult>(new FetchSingleActionParams
             {
                 RequestVerb = "GET",
                 RequestUrlTemplate = api.BaseUrl + "html?id=p0",
@@ -32,7 +33,8 @@ namespace DataPlus.Tests.DataPlusEngine
             Assert.Contains("\n  <head>", single.ResponsePayload);
 
             string[] paths = { "Head/Description", "Head/Tags", "Head/Url", "Body/Links", "Body/Emails", "Body/Content-Text", "Body/Content-HTML" };
-            string source = Path.Combine(EngineHost.TempFolder(), "pages.csv");
+            using TempFolder temp = new TempFolder();
+            string source = Path.Combine(temp.Path, "pages.csv");
             int pages = System.Math.Max(4, System.Environment.ProcessorCount) + 1;
             File.WriteAllText(source, "Page\n" + string.Concat(Enumerable.Range(1, pages).Select(page => "p" + page + "\n")));
             MergeColumnCollection columns = EngineHost.SourceColumns(new OperationDefinition_FillRemote().Exchange.DelimitersSourceSource, source, out StageTable previewData);
@@ -40,7 +42,7 @@ namespace DataPlus.Tests.DataPlusEngine
                 columns.Add(path, null);
             StageTable block = ObjectFactory.MakeFocusedCellBlock(previewData, columns, 0, pages - 1, new HashSet<uint>(columns.Select(column => column.ID)));
 
-            EngineHost.RunAction<FetchPreviewActionAction, FetchPreviewActionParams, FetchPreviewActionResult>(new FetchPreviewActionParams
+            ActionRunner.Run<FetchPreviewActionAction, FetchPreviewActionParams, FetchPreviewActionResult>(new FetchPreviewActionParams
             {
                 RequestVerb = "GET",
                 RequestUrlTemplate = api.BaseUrl + "html?id=<%Page%>",

@@ -12,6 +12,7 @@ using WelmeLio.Core.WEB.ProxyManager.Helper;
 using WelmeLio.Core.WEB.ProxyManager.Interface;
 using WelmeLio.Core.WEB.ProxyManager.Model;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataPlusEngine
 {
@@ -28,12 +29,13 @@ namespace DataPlus.Tests.DataPlusEngine
         [Fact]
         public void E5_Proxies_EditSaveLoadImportAndExport()
         {
-            AppEnvironmentService environment = new AppEnvironmentService(EngineHost.TempFolder());
+            using TempFolder temp = new TempFolder();
+            AppEnvironmentService environment = new AppEnvironmentService(temp.Path);
             ProxyRecordCollection proxies = environment.LoadProxies();
             Assert.Empty(proxies);
 
             ProxyRecord first = proxies.AddNextName("Office");
-            first.Location = "10.0.0.1";
+            first.Location = "proxy.office.test";
             first.Port = 3128;
             first.UserName = "user";
             first.Password = "pass";
@@ -42,7 +44,7 @@ namespace DataPlus.Tests.DataPlusEngine
             proxies.AddNextName("Office");
             ProxyRecord copy = proxies.InsertNextName(0, "office", first);
             Assert.Equal(new[] { "office 3", "Office", "Office 2" }, proxies.Select(proxy => proxy.Name));
-            Assert.Equal(("10.0.0.1", 3128, 0), (copy.Location, copy.Port, copy.Ordinal));
+            Assert.Equal(("proxy.office.test", 3128, 0), (copy.Location, copy.Port, copy.Ordinal));
             proxies.MoveItem(0, 2);
             Assert.Equal(new[] { "Office", "Office 2", "office 3" }, proxies.Select(proxy => proxy.Name));
             Assert.Equal(new[] { 0, 1, 2 }, proxies.Select(proxy => proxy.Ordinal));
@@ -58,10 +60,10 @@ namespace DataPlus.Tests.DataPlusEngine
             ProxyRecordCollection loaded = environment.LoadProxies();
             Assert.Equal(3, loaded.Count);
             ProxyRecord office = loaded["OFFICE"];
-            Assert.Equal(("10.0.0.1", 3128, true, "user", "pass", RotationType.Usage, 5), (office.Location, office.Port, office.BypassLocal, office.UserName, office.Password, office.RotationBasis, office.RotationValue));
-            Assert.Equal("Office [10.0.0.1:3128]", office.DisplayName);
+            Assert.Equal(("proxy.office.test", 3128, true, "user", "pass", RotationType.Usage, 5), (office.Location, office.Port, office.BypassLocal, office.UserName, office.Password, office.RotationBasis, office.RotationValue));
+            Assert.Equal("Office [proxy.office.test:3128]", office.DisplayName);
 
-            string export = Path.Combine(EngineHost.TempFolder(), "export.json");
+            string export = Path.Combine(temp.Path, "export.json");
             ProxyRecordCollection.ToFile(loaded, export, true);
             Assert.Contains("\n  {", File.ReadAllText(export));
             ProxyRecordCollection edited = loaded.Clone();
@@ -89,7 +91,9 @@ namespace DataPlus.Tests.DataPlusEngine
             }
             proxies.Add("Unset");
 
-            string folder = EngineHost.TempFolder();
+            using TempFolder temp = new TempFolder();
+
+            string folder = temp.Path;
             string source = Path.Combine(folder, "in.csv");
             File.WriteAllText(source, "Id,Name\n" + string.Concat(Enumerable.Range(1, 8).Select(row => "r" + row + ",\n")));
             OperationDefinition_FillRemote definition = EngineHost.Define(source, Path.Combine(folder, "out", "out.csv"), new[] { "Id", "Name" });

@@ -4,6 +4,7 @@ using DataStream.Engine.Job;
 using DataStream.Engine.Job.CleanerManagement;
 using DataStream.Engine.Job.Helper;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {

@@ -7,6 +7,7 @@ using DataStream.Engine.Job.Rules.OutputContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Scripting.Script;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {

@@ -11,6 +11,7 @@ using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {

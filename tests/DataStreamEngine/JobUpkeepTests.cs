@@ -11,6 +11,7 @@ using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Macro;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {

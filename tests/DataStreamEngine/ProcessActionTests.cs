@@ -12,6 +12,7 @@ using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {
@@ -55,7 +56,7 @@ namespace DataPlus.Tests.DataStreamEngine
             folder.File("a.csv");
             JobRules job = MakeJob(folder.Path, "missing");
             JobExecutor executor = job.CreateExecutor(new TestEnvironment());
-            List<ISourceDescriptor> sources = ActionRunner.FindSources(executor);
+            List<ISourceDescriptor> sources = JobActions.FindSources(executor);
             Assert.Single(sources.OfType<ErrorSourceDescriptor>());
 
             Assert.Equal(new[] { "a.csv>a.csv", "a.csv>a.json" }, Pairs(ActionRunner.Run<CreateJobDescriptorsAction, CreateJobDescriptorsParams, CreateJobDescriptorsResult>(

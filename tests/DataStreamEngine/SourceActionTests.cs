@@ -17,6 +17,7 @@ using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 using WelmeLio.Core.Text.TextFile;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {

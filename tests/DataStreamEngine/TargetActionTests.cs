@@ -21,6 +21,7 @@ using DataStream.Engine.Job.Rules.OutputShaper.Shared;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using Xunit;
+using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {
@@ -80,7 +81,7 @@ namespace DataPlus.Tests.DataStreamEngine
             AddFormat(job, new RuleFormat_SQLTable { TableNameTemplate = "stage_<%Source.Name%>" }, sql.ID, "TABLE");
 
             JobExecutor executor = job.CreateExecutor(new TestEnvironment());
-            ISourceDescriptor source = ActionRunner.FindSources(executor).Single();
+            ISourceDescriptor source = JobActions.FindSources(executor).Single();
             Dictionary<string, ITargetDescriptor> targets = new Dictionary<string, ITargetDescriptor>();
             foreach (IOutputContainer container in ActionRunner.Run<FindTargetContainersAction, FindTargetContainersParams, FindTargetContainersResult>(
                 new FindTargetContainersParams { ProcessorExecutor = executor }).Result)

@@ -170,10 +170,6 @@ namespace DataApp.Shared.Engine.Exchange.Stage
         {
         }
 
-        public StageTable(StageColumnCollection columns) : base(columns)
-        {
-        }
-
         /// <summary>
         /// copies a cell of the source table in, under the same row ID and column ID
         /// </summary>

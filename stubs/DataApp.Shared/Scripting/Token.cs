@@ -38,11 +38,11 @@ namespace DataApp.Shared.Engine.Scripting.Token.Constant
 
 namespace DataApp.Shared.Engine.Scripting.Token.Model
 {
+    /// <summary>
+    /// The "System" presenter of the templates (no template of this project reads it).
+    /// </summary>
     public class SystemPresenter
     {
-        public string Date => DateTime.Now.ToString("yyyy-MM-dd");
-
-        public string Time => DateTime.Now.ToString("HH-mm-ss");
     }
 
     public class SourcePresenter

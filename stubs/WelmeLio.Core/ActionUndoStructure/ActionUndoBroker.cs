@@ -17,8 +17,6 @@ namespace WelmeLio.Core.ActionUndoStructure
 
         public bool CanUndo => _undoStack.UndoCount > 0;
 
-        public bool CanRedo => _undoStack.RedoCount > 0;
-
         public bool Undo()
         {
             return Replay(_undoStack.PopUndo, action => action.Undo());
@@ -58,8 +56,6 @@ namespace WelmeLio.Core.ActionUndoStructure
         private IActionUndo _storageMarker;
 
         public int UndoCount => _undo.Count;
-
-        public int RedoCount => _redo.Count;
 
         public void Push(IActionUndo actionUndo)
         {

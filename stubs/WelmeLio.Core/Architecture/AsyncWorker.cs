@@ -22,8 +22,6 @@ namespace WelmeLio.Core.Architecture.Interface
 
     public interface ITracker
     {
-        bool Running { get; }
-        string Message { get; }
         void Cancel();
     }
 

@@ -31,14 +31,13 @@ namespace WelmeLio.Core.IO
 namespace WelmeLio.Core.IO.Bulk
 {
     /// <summary>
-    /// Lists the entries of a folder; each item's Name is its full path, starting with the path given.
+    /// Lists the files of a folder; each item's Name is its full path, starting with the path given.
     /// </summary>
     public class DirectoryIterator
     {
         public enum FileType
         {
-            File,
-            Directory
+            File
         }
 
         public class Iteration
@@ -49,11 +48,7 @@ namespace WelmeLio.Core.IO.Bulk
         public IEnumerable<Iteration> Execute(string path, FileType fileType, string pattern, bool recurse)
         {
             SearchOption option = recurse ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-            IEnumerable<string> names = fileType == FileType.File
-                ? Directory.EnumerateFiles(path, pattern, option)
-                : Directory.EnumerateDirectories(path, pattern, option);
-
-            return names.Select(name => new Iteration { Name = name });
+            return Directory.EnumerateFiles(path, pattern, option).Select(name => new Iteration { Name = name });
         }
     }
 }

@@ -12,8 +12,7 @@ using DataPlus.Engine.Operation.Definition;
 using DataPlus.Engine.Operation.Definition.Shared;
 using DataPlus.Engine.Operation.Executor.Helper;
 using DataPlus.Engine.Operation.Executor.Shared;
-using WelmeLio.Core.Architecture;
-using WelmeLio.Core.Architecture.Interface;
+using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 using Xunit;
 
 namespace DataPlus.Tests.DataPlusEngine.Support
@@ -32,13 +31,6 @@ namespace DataPlus.Tests.DataPlusEngine.Support
     /// </summary>
     public static class EngineHost
     {
-        public static string TempFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "dataplus-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         /// <summary>
         /// the file's columns, read through the source rule's CSV source (as the program loads a document)
         /// </summary>
@@ -46,7 +38,9 @@ namespace DataPlus.Tests.DataPlusEngine.Support
         {
             using (ISource source = DelimeterHelper.CreateSourceDescriptor(rule, sourcePath).CreateSource(null))
             {
-                previewData = new StageTable(source.OpenSchema());
+                previewData = new StageTable();
+                foreach (DataColumn column in source.OpenSchema())
+                    previewData.Columns.AddNewCopy(column);
                 SourceData row = new SourceData();
                 while (source.FetchRow(row))
                     previewData.AddRow(row);
@@ -77,20 +71,6 @@ namespace DataPlus.Tests.DataPlusEngine.Support
         public static QueuedRun Start(OperationDefinition_FillRemote definition)
         {
             return new QueuedRun(definition.CreateOperation(new OperationContext { WorkingDirectory = Path.GetDirectoryName(definition.Exchange.FileNameSource) }));
-        }
-
-        /// <summary>
-        /// starts the action on the framework's async worker and waits for its end
-        /// </summary>
-        public static TResult RunAction<TAction, TParam, TResult>(TParam parameter)
-            where TAction : IAsynAction<TParam, TResult>, new()
-        {
-            using (ManualResetEventSlim ended = new ManualResetEventSlim())
-            {
-                ITracker<TResult> tracker = Messenger.Start<TAction, TParam, TResult>(parameter, _ => ended.Set());
-                Assert.True(ended.Wait(TimeSpan.FromSeconds(60)), typeof(TAction).Name + " did not end");
-                return tracker.Result;
-            }
         }
     }
 

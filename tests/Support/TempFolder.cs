@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace DataPlus.Tests.DataStreamEngine
+namespace DataPlus.Tests.Support
 {
     /// <summary>
     /// A folder of the test's own, removed afterwards.
