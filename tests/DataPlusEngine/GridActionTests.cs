@@ -50,13 +50,15 @@ namespace DataPlus.Tests.DataPlusEngine
             int steps = 0;
             while (zoom.Execute(context, ZoomDirection.In))
                 steps++;
-            Assert.Equal((10, 20.0), (steps, presenter.FontSize));
+            Assert.Equal(10, steps);
+            Assert.Equal(20, presenter.FontSize);
             Assert.True(zoom.Execute(context, "not a direction"));
             Assert.Equal(10, presenter.FontSize);
             for (steps = 0; zoom.Execute(context, ZoomDirection.Out); steps++)
             {
             }
-            Assert.Equal((6, 4.0), (steps, presenter.FontSize));
+            Assert.Equal(6, steps);
+            Assert.Equal(4, presenter.FontSize);
             Assert.True(zoom.Execute(context, ZoomDirection.Reset));
             Assert.Equal(10, presenter.FontSize);
             Assert.Equal(18, presenter.Calls.Count);

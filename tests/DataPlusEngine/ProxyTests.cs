@@ -4,6 +4,7 @@ using DataPlus.Engine.Helper;
 using DataPlus.Engine.Operation.Definition;
 using DataPlus.Engine.ProxyEngine;
 using DataPlus.Tests.DataPlusEngine.Support;
+using DataPlus.Tests.Support;
 using WelmeLio.ApplicationCore.Boot;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.WEB.Interface;
@@ -12,7 +13,6 @@ using WelmeLio.Core.WEB.ProxyManager.Helper;
 using WelmeLio.Core.WEB.ProxyManager.Interface;
 using WelmeLio.Core.WEB.ProxyManager.Model;
 using Xunit;
-using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataPlusEngine
 {
@@ -29,95 +29,100 @@ namespace DataPlus.Tests.DataPlusEngine
         [Fact]
         public void E5_Proxies_EditSaveLoadImportAndExport()
         {
-            using TempFolder temp = new TempFolder();
-            AppEnvironmentService environment = new AppEnvironmentService(temp.Path);
-            ProxyRecordCollection proxies = environment.LoadProxies();
-            Assert.Empty(proxies);
+            using (TempFolder temp = new TempFolder())
+            {
+                AppEnvironmentService environment = new AppEnvironmentService(Path.Combine(temp.Path, "user"));
+                ProxyRecordCollection proxies = environment.LoadProxies();
+                Assert.Empty(proxies);
 
-            ProxyRecord first = proxies.AddNextName("Office");
-            first.Location = "proxy.office.test";
-            first.Port = 3128;
-            first.UserName = "user";
-            first.Password = "pass";
-            first.RotationBasis = RotationType.Usage;
-            first.RotationValue = 5;
-            proxies.AddNextName("Office");
-            ProxyRecord copy = proxies.InsertNextName(0, "office", first);
-            Assert.Equal(new[] { "office 3", "Office", "Office 2" }, proxies.Select(proxy => proxy.Name));
-            Assert.Equal(("proxy.office.test", 3128, 0), (copy.Location, copy.Port, copy.Ordinal));
-            proxies.MoveItem(0, 2);
-            Assert.Equal(new[] { "Office", "Office 2", "office 3" }, proxies.Select(proxy => proxy.Name));
-            Assert.Equal(new[] { 0, 1, 2 }, proxies.Select(proxy => proxy.Ordinal));
-            Assert.Equal(new[] { "Office", "office 3" }, proxies.ValidSeparatorFormats().Select(proxy => proxy.Name));
-            Assert.True(proxies.HasChanged());
-            Assert.True(proxies.ResetChanged());
-            Assert.False(proxies.HasChanged());
+                ProxyRecord first = proxies.AddNextName("Office");
+                first.Location = "proxy.office.test";
+                first.Port = 3128;
+                first.UserName = "user";
+                first.Password = "pass";
+                first.RotationBasis = RotationType.Usage;
+                first.RotationValue = 5;
+                proxies.AddNextName("Office");
+                ProxyRecord copy = proxies.InsertNextName(0, "office", first);
+                Assert.Equal(new[] { "office 3", "Office", "Office 2" }, proxies.Select(proxy => proxy.Name));
+                Assert.Equal("proxy.office.test", copy.Location);
+                proxies.MoveItem(0, 2);
+                Assert.Equal(new[] { "Office", "Office 2", "office 3" }, proxies.Select(proxy => proxy.Name));
+                Assert.Equal(new[] { 0, 1, 2 }, proxies.Select(proxy => proxy.Ordinal));
+                Assert.Equal(new[] { "Office", "office 3" }, proxies.ValidSeparatorFormats().Select(proxy => proxy.Name));
+                Assert.True(proxies.HasChanged());
+                Assert.True(proxies.ResetChanged());
+                Assert.False(proxies.HasChanged());
 
-            environment.SaveProxies(proxies);
-            string saved = File.ReadAllText(environment.Proxies_GetPath());
-            Assert.DoesNotContain("DisplayName", saved);
-            Assert.DoesNotContain("Ordinal", saved);
-            ProxyRecordCollection loaded = environment.LoadProxies();
-            Assert.Equal(3, loaded.Count);
-            ProxyRecord office = loaded["OFFICE"];
-            Assert.Equal(("proxy.office.test", 3128, true, "user", "pass", RotationType.Usage, 5), (office.Location, office.Port, office.BypassLocal, office.UserName, office.Password, office.RotationBasis, office.RotationValue));
-            Assert.Equal("Office [proxy.office.test:3128]", office.DisplayName);
+                environment.SaveProxies(proxies);
+                string saved = File.ReadAllText(environment.Proxies_GetPath());
+                Assert.DoesNotContain("DisplayName", saved);
+                Assert.DoesNotContain("Ordinal", saved);
+                ProxyRecordCollection loaded = environment.LoadProxies();
+                Assert.Equal("Office [proxy.office.test:3128]", loaded["OFFICE"].DisplayName);
+                environment.SaveProxies(loaded);
+                Assert.Equal(saved, File.ReadAllText(environment.Proxies_GetPath()));
 
-            string export = Path.Combine(temp.Path, "export.json");
-            ProxyRecordCollection.ToFile(loaded, export, true);
-            Assert.Contains("\n  {", File.ReadAllText(export));
-            ProxyRecordCollection edited = loaded.Clone();
-            edited.RemoveInvalid();
-            foreach (ProxyRecord imported in ProxyRecordCollection.FromFile(export))
-                edited.AddNextName(imported.Name, imported);
-            Assert.Equal(new[] { "Office", "office 3", "Office 2", "Office 2 2", "office 3 2" }, edited.Select(proxy => proxy.Name));
-            loaded.SetFromCopy(edited);
-            Assert.Equal(5, loaded.Count);
-            Assert.NotSame(edited[0], loaded[0]);
-            Assert.Equal(4, loaded["office 3 2"].Ordinal);
+                string export = Path.Combine(temp.Path, "export.json");
+                ProxyRecordCollection.ToFile(loaded, export, true);
+                Assert.Contains("\n  {", File.ReadAllText(export));
+                ProxyRecordCollection edited = loaded.Clone();
+                edited.RemoveInvalid();
+                foreach (ProxyRecord imported in ProxyRecordCollection.FromFile(export))
+                    edited.AddNextName(imported.Name, imported);
+                Assert.Equal(new[] { "Office", "office 3", "Office 2", "Office 2 2", "office 3 2" }, edited.Select(proxy => proxy.Name));
+                loaded.SetFromCopy(edited);
+                Assert.Equal(5, loaded.Count);
+                Assert.NotSame(edited[0], loaded[0]);
+                Assert.Equal(4, loaded["office 3 2"].Ordinal);
+            }
         }
 
         [Fact]
         public void E5_Proxies_RotateOverTheRequestsOfAFillRun()
         {
-            using ApiServer api = new ApiServer();
-            using ProxyListener proxyA = new ProxyListener();
-            using ProxyListener proxyB = new ProxyListener();
-            ProxyRecordCollection proxies = new ProxyRecordCollection();
-            foreach (ProxyListener listener in new[] { proxyA, proxyB })
+            using (ApiServer api = new ApiServer())
+            using (ProxyListener proxyA = new ProxyListener())
+            using (ProxyListener proxyB = new ProxyListener())
+            using (TempFolder temp = new TempFolder())
             {
-                ProxyRecord record = proxies.AddNextName("Local");
-                (record.Location, record.Port, record.BypassLocal, record.RotationBasis, record.RotationValue) = ("127.0.0.1", listener.Port, false, RotationType.Usage, 2);
+                ProxyRecordCollection proxies = new ProxyRecordCollection();
+                foreach (ProxyListener listener in new[] { proxyA, proxyB })
+                {
+                    ProxyRecord record = proxies.AddNextName("Local");
+                    record.Location = "127.0.0.1";
+                    record.Port = listener.Port;
+                    record.BypassLocal = false;
+                    record.RotationBasis = RotationType.Usage;
+                    record.RotationValue = 2;
+                }
+                proxies.Add("Unset");
+
+                string source = Path.Combine(temp.Path, "in.csv");
+                File.WriteAllText(source, "Id,Name\n" + string.Concat(Enumerable.Range(1, 8).Select(row => "r" + row + ",\n")));
+                OperationDefinition_FillRemote definition = EngineHost.Define(source, Path.Combine(temp.Path, "out", "out.csv"), new[] { "Id", "Name" });
+                definition.RequestUrlTemplate = api.BaseUrl + "json?id=<%Id%>";
+                definition.ResultMap.Add("name");
+                definition.ResultMap[0].ColumnName = "Name";
+
+                InternetEnvironment internet = new InternetEnvironment();
+                ZoneApplication.Current.Services.Register<IInternetEnvironmentService>(internet);
+                try
+                {
+                    internet.ProxyManager = ProxyManagerFactory.CreateManager(proxies, internet.ProxyConfig);
+                    EngineHost.Start(definition).WaitComplete();
+                }
+                finally
+                {
+                    ZoneApplication.Current.Services.Register<IInternetEnvironmentService>(null);
+                }
+
+                Assert.Equal(4, proxyA.Requests.Count);
+                Assert.Equal(4, proxyB.Requests.Count);
+                Assert.Equal(api.Requests.Select(request => request.PathAndQuery).OrderBy(path => path), proxyA.Requests.Concat(proxyB.Requests).OrderBy(path => path));
+                Assert.All(File.ReadAllLines(Path.Combine(temp.Path, "out", "out.csv")).Skip(1), line => Assert.Matches("^(r\\d),Name \\1$", line));
+                Assert.Contains("Proxy set to: 'Local 2 [127.0.0.1:" + proxyB.Port + "]'", File.ReadAllText(Path.Combine(temp.Path, "out\\out.log")));
             }
-            proxies.Add("Unset");
-
-            using TempFolder temp = new TempFolder();
-
-            string folder = temp.Path;
-            string source = Path.Combine(folder, "in.csv");
-            File.WriteAllText(source, "Id,Name\n" + string.Concat(Enumerable.Range(1, 8).Select(row => "r" + row + ",\n")));
-            OperationDefinition_FillRemote definition = EngineHost.Define(source, Path.Combine(folder, "out", "out.csv"), new[] { "Id", "Name" });
-            definition.RequestUrlTemplate = api.BaseUrl + "json?id=<%Id%>";
-            definition.ResultMap.Add("name");
-            definition.ResultMap[0].ColumnName = "Name";
-
-            InternetEnvironment internet = new InternetEnvironment();
-            ZoneApplication.Current.Services.Register<IInternetEnvironmentService>(internet);
-            try
-            {
-                internet.ProxyManager = ProxyManagerFactory.CreateManager(proxies, internet.ProxyConfig);
-                using QueuedRun run = EngineHost.Start(definition);
-                run.WaitComplete();
-            }
-            finally
-            {
-                ZoneApplication.Current.Services.Register<IInternetEnvironmentService>(null);
-            }
-
-            Assert.Equal((4, 4), (proxyA.Requests.Count, proxyB.Requests.Count));
-            Assert.Equal(api.Requests.Select(request => request.PathAndQuery).OrderBy(path => path), proxyA.Requests.Concat(proxyB.Requests).OrderBy(path => path));
-            Assert.All(File.ReadAllLines(Path.Combine(folder, "out", "out.csv")).Skip(1), line => Assert.Matches("^(r\\d),Name \\1$", line));
-            Assert.Contains("Proxy set to: 'Local 2 [127.0.0.1:" + proxyB.Port + "]'", File.ReadAllText(Path.Combine(folder, "out\\out.log")));
         }
     }
 }

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DataPlus.Tests.Support;
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.Macro;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Scripting.Script;
 using Xunit;
-using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {
@@ -52,20 +52,22 @@ namespace DataPlus.Tests.DataStreamEngine
         [Fact]
         public void S5_CommandLine_BatchFileRunsTheJobWithItsVariables()
         {
-            using TempFolder folder = new TempFolder();
-            JobRules job = MakeJob(folder.Path);
-            job.SaveAs(Path.Combine(folder.Path, "Nightly"));
+            using (TempFolder folder = new TempFolder())
+            {
+                JobRules job = MakeJob(folder.Path);
+                job.SaveAs(Path.Combine(folder.Path, "Nightly"));
 
-            string plain = File.ReadAllText(job.MakeBatchFile(@"C:\Tools", false));
-            string batchFile = job.MakeBatchFile(@"C:\Tools", true);
+                string plain = File.ReadAllText(job.MakeBatchFile(@"C:\Tools", false));
+                string batchFile = job.MakeBatchFile(@"C:\Tools", true);
 
-            Assert.Equal(Path.Combine(folder.Path, "Nightly Command (with variables).bat"), batchFile);
-            string text = File.ReadAllText(batchFile);
-            Assert.Contains("SET commandLocation=C:\\Tools", text);
-            Assert.Contains("\"%commandLocation%\\DataStream.Command.exe\" \"Nightly.datajob\" ^", text);
-            Assert.Contains("/DB.DatabaseName:\"sales\"", text);
-            Assert.DoesNotContain("/IN.SourceLocation", plain);
-            Assert.EndsWith("PAUSE", text.TrimEnd());
+                Assert.Equal(Path.Combine(folder.Path, "Nightly Command (with variables).bat"), batchFile);
+                string text = File.ReadAllText(batchFile);
+                Assert.Contains("SET commandLocation=C:\\Tools", text);
+                Assert.Contains("\"%commandLocation%\\DataStream.Command.exe\" \"Nightly.datajob\" ^", text);
+                Assert.Contains("/DB.DatabaseName:\"sales\"", text);
+                Assert.DoesNotContain("/IN.SourceLocation", plain);
+                Assert.EndsWith("PAUSE", text.TrimEnd());
+            }
         }
     }
 }

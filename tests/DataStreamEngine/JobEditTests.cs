@@ -80,12 +80,14 @@ namespace DataPlus.Tests.DataStreamEngine
         {
             JobRules job = JobRules.CreateNew(false);
             job.SourceContainers.Add(new RuleSource_Directory());
-            Assert.False(job.UndoBroker.CanUndo);
+            Assert.False(job.UndoBroker.Undo());
+            Assert.Single(job.SourceContainers);
             Assert.Equal(1, job.ChangeCount);
 
             JobRules loaded = JobRules.FromString(JobRules.ToString(job, false));
             Assert.Equal(0, loaded.ChangeCount);
-            Assert.False(loaded.UndoBroker.CanUndo);
+            Assert.False(loaded.UndoBroker.Undo());
+            Assert.Single(loaded.SourceContainers);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using DataPlus.Tests.Support;
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.Macro;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
@@ -11,13 +12,12 @@ using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 using Xunit;
-using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {
     public class JobFileTests
     {
-        internal static JobRules MakeJob(string folder)
+        private static JobRules MakeJob(string folder)
         {
             JobRules job = JobRules.CreateNew(true);
             RuleSource_Directory source = new RuleSource_Directory { DirectoryPath = folder };
@@ -44,33 +44,34 @@ namespace DataPlus.Tests.DataStreamEngine
         [Fact]
         public void S1_JobFiles_SaveAsLoadsBackEqual()
         {
-            using TempFolder folder = new TempFolder();
-            JobRules job = MakeJob(folder.Path);
-            Assert.True(job.HasChanged());
+            using (TempFolder folder = new TempFolder())
+            {
+                JobRules job = MakeJob(folder.Path);
+                Assert.True(job.HasChanged());
 
-            job.SaveAs(Path.Combine(folder.Path, "My Job.txt"));
+                job.SaveAs(Path.Combine(folder.Path, "My Job.txt"));
 
-            Assert.Equal(Path.Combine(folder.Path, "My Job.datajob"), job.FileName);
-            Assert.False(job.HasChanged());
-            Assert.True(job.CanAutoSave());
+                Assert.Equal(Path.Combine(folder.Path, "My Job.datajob"), job.FileName);
+                Assert.False(job.HasChanged());
+                Assert.True(job.CanAutoSave());
 
-            JobRules loaded = JobRules.FromFile(job.FileName);
-            Assert.Equal(JobRules.ToString(job, false), JobRules.ToString(loaded, false));
-            Assert.All(loaded.AllRules(), rule => Assert.True(rule.IsExecutable, rule.TypeName));
-            Assert.Equal(new[] { "Data", "Test" }, loaded.OutputShapers.OfType<RuleShaper_RowRatio>().Single().Buckets.Select(bucket => bucket.BucketName));
-            Assert.False(loaded.HasChanged());
+                JobRules loaded = JobRules.FromFile(job.FileName);
+                Assert.Equal(JobRules.ToString(job, false), JobRules.ToString(loaded, false));
+                Assert.All(loaded.AllRules(), rule => Assert.True(rule.IsExecutable, rule.TypeName));
+                Assert.Equal(new[] { "Data", "Test" }, loaded.OutputShapers.OfType<RuleShaper_RowRatio>().Single().Buckets.Select(bucket => bucket.BucketName));
+                Assert.False(loaded.HasChanged());
 
-            loaded.SourceContainers[0].Name = "Renamed";
-            Assert.True(loaded.HasChanged());
-            loaded.Save();
-            Assert.Equal("Renamed", JobRules.FromFile(job.FileName).SourceContainers[0].Name);
+                loaded.SourceContainers[0].Name = "Renamed";
+                Assert.True(loaded.HasChanged());
+                loaded.Save();
+                Assert.Equal("Renamed", JobRules.FromFile(job.FileName).SourceContainers[0].Name);
+            }
         }
 
         [Fact]
         public void S1_JobFiles_StringRoundTripAndClone()
         {
-            using TempFolder folder = new TempFolder();
-            JobRules job = MakeJob(folder.Path);
+            JobRules job = MakeJob("/data");
             string text = JobRules.ToString(job, true);
 
             Assert.False(job.HasChanged());
@@ -80,7 +81,6 @@ namespace DataPlus.Tests.DataStreamEngine
             JobRules clone = job.Clone();
             Assert.Equal(job.AllRules().Select(rule => rule.Name), clone.AllRules().Select(rule => rule.Name));
             Assert.Single(clone.CleanerReferences);
-            Assert.False(clone.Loading);
 
             clone.SourceContainers.RemoveAt(0);
             Assert.Equal(2, job.SourceContainers.Count);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using DataPlus.Tests.Support;
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Macro;
@@ -11,7 +12,6 @@ using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Macro;
 using Xunit;
-using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {
@@ -20,53 +20,57 @@ namespace DataPlus.Tests.DataStreamEngine
         [Fact]
         public void S4_JobUpkeep_CleanUpRemovesNonExecutableAndOrphanedRules()
         {
-            using TempFolder folder = new TempFolder();
-            JobRules job = JobRules.CreateNew();
-            RuleSource_Directory present = new RuleSource_Directory { DirectoryPath = folder.Path };
-            RuleSource_Directory missing = new RuleSource_Directory { DirectoryPath = Path.Combine(folder.Path, "missing") };
-            job.SourceContainers.Add(present);
-            job.SourceContainers.Add(missing);
-            job.SourceProfiles.Add(new RuleProfile_CSV { Name = "kept", ContainerID = present.ID });
-            job.SourceProfiles.Add(new RuleProfile_CSV { Name = "orphan", ContainerID = missing.ID });
-            job.OutputFormats.Add(new RuleFormat_CSV());
+            using (TempFolder folder = new TempFolder())
+            {
+                JobRules job = JobRules.CreateNew();
+                RuleSource_Directory present = new RuleSource_Directory { DirectoryPath = folder.Path };
+                RuleSource_Directory missing = new RuleSource_Directory { DirectoryPath = Path.Combine(folder.Path, "missing") };
+                job.SourceContainers.Add(present);
+                job.SourceContainers.Add(missing);
+                job.SourceProfiles.Add(new RuleProfile_CSV { Name = "kept", ContainerID = present.ID });
+                job.SourceProfiles.Add(new RuleProfile_CSV { Name = "orphan", ContainerID = missing.ID });
+                job.OutputFormats.Add(new RuleFormat_CSV());
 
-            job.CleanUp();
+                job.CleanUp();
 
-            Assert.Same(present, Assert.Single(job.SourceContainers));
-            Assert.Equal("kept", Assert.Single(job.SourceProfiles).Name);
-            Assert.Empty(job.OutputFormats);
+                Assert.Same(present, Assert.Single(job.SourceContainers));
+                Assert.Equal("kept", Assert.Single(job.SourceProfiles).Name);
+                Assert.Empty(job.OutputFormats);
+            }
         }
 
         [Fact]
         public void S4_JobUpkeep_AutomaticLinksAndRatioBuckets()
         {
-            using TempFolder folder = new TempFolder();
-            JobRules job = JobRules.CreateNew();
-            job.SourceContainers.Add(new RuleSource_Directory { DirectoryPath = folder.Path });
-            job.SourceProfiles.Add(new RuleProfile_CSV());
-            job.OutputContainers.Add(new RuleOutput_Directory());
-            job.OutputLoggers.Add(new RuleLogger_File());
-            job.OutputFormats.Add(new RuleFormat_XML());
+            using (TempFolder folder = new TempFolder())
+            {
+                JobRules job = JobRules.CreateNew();
+                job.SourceContainers.Add(new RuleSource_Directory { DirectoryPath = folder.Path });
+                job.SourceProfiles.Add(new RuleProfile_CSV());
+                job.OutputContainers.Add(new RuleOutput_Directory());
+                job.OutputLoggers.Add(new RuleLogger_File());
+                job.OutputFormats.Add(new RuleFormat_XML());
 
-            job.MakeAutomaticLinks();
+                job.MakeAutomaticLinks();
 
-            Assert.Equal(folder.Path, job.AnchorPath);
-            Assert.Equal(job.SourceContainers[0].ID, job.SourceProfiles[0].ContainerID);
-            Assert.Equal(job.OutputContainers[0].ID, job.OutputLoggers[0].ContainerID);
-            Assert.Equal(job.OutputContainers[0].ID, job.OutputFormats[0].ContainerID);
-            Assert.Equal(job.OutputLoggers[0].ID, job.OutputFormats[0].LoggerID);
-            Assert.Same(job.OutputFormats, job.GetJobClassContainer(job.OutputFormats[0]));
+                Assert.Equal(folder.Path, job.AnchorPath);
+                Assert.Equal(job.SourceContainers[0].ID, job.SourceProfiles[0].ContainerID);
+                Assert.Equal(job.OutputContainers[0].ID, job.OutputLoggers[0].ContainerID);
+                Assert.Equal(job.OutputContainers[0].ID, job.OutputFormats[0].ContainerID);
+                Assert.Equal(job.OutputLoggers[0].ID, job.OutputFormats[0].LoggerID);
+                Assert.Same(job.OutputFormats, job.GetJobClassContainer(job.OutputFormats[0]));
 
-            RuleShaper_RowRatio shaper = new RuleShaper_RowRatio();
-            job.OutputShapers.Add(shaper);
-            shaper.InitialiseNew();
-            Assert.Equal(new[] { "Data", "Test" }, shaper.Buckets.Select(bucket => bucket.BucketName));
-            Assert.Equal(100, shaper.Buckets.Sum(bucket => bucket.BucketSize));
+                RuleShaper_RowRatio shaper = new RuleShaper_RowRatio();
+                job.OutputShapers.Add(shaper);
+                shaper.InitialiseNew();
+                Assert.Equal(new[] { "Data", "Test" }, shaper.Buckets.Select(bucket => bucket.BucketName));
+                Assert.Equal(100, shaper.Buckets.Sum(bucket => bucket.BucketSize));
 
-            shaper.RowsPerBlock = 200;
-            Assert.Equal(200, shaper.Buckets.Sum(bucket => bucket.BucketSize));
-            shaper.Buckets[1].BucketSize = 50;
-            Assert.Equal(new[] { 150, 50 }, shaper.Buckets.Select(bucket => bucket.BucketSize));
+                shaper.RowsPerBlock = 200;
+                Assert.Equal(200, shaper.Buckets.Sum(bucket => bucket.BucketSize));
+                shaper.Buckets[1].BucketSize = 50;
+                Assert.Equal(new[] { 150, 50 }, shaper.Buckets.Select(bucket => bucket.BucketSize));
+            }
         }
 
         [Fact]
@@ -91,15 +95,17 @@ namespace DataPlus.Tests.DataStreamEngine
         [Fact]
         public void S4_JobUpkeep_MigrateFileNameSpaceMakesOldJobsLoad()
         {
-            using TempFolder folder = new TempFolder();
-            JobRules job = JobRules.CreateNew();
-            job.SourceContainers.Add(new RuleSource_Directory { Name = "Old" });
-            string file = folder.File("old.datajob", JobRules.ToString(job, false).Replace("DataStream.", "DataCleaner."));
-            Assert.ThrowsAny<System.Exception>(() => JobRules.FromFile(file));
+            using (TempFolder folder = new TempFolder())
+            {
+                JobRules job = JobRules.CreateNew();
+                job.SourceContainers.Add(new RuleSource_Directory { Name = "Old" });
+                string file = folder.File("old.datajob", JobRules.ToString(job, false).Replace("DataStream.", "DataCleaner."));
+                Assert.ThrowsAny<System.Exception>(() => JobRules.FromFile(file));
 
-            JobMaintainanceMacros.MigrateFileNameSpace(file);
+                JobMaintainanceMacros.MigrateFileNameSpace(file);
 
-            Assert.Equal("Old", JobRules.FromFile(file).SourceContainers[0].Name);
+                Assert.Equal("Old", JobRules.FromFile(file).SourceContainers[0].Name);
+            }
         }
     }
 }

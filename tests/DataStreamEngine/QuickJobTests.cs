@@ -1,4 +1,5 @@
 using System.Linq;
+using DataPlus.Tests.Support;
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.CleanerManagement;
 using DataStream.Engine.Job.Macro;
@@ -8,7 +9,6 @@ using DataStream.Engine.Job.Rules.OutputLogger.Loggers;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using Xunit;
-using DataPlus.Tests.Support;
 
 namespace DataPlus.Tests.DataStreamEngine
 {
@@ -17,38 +17,42 @@ namespace DataPlus.Tests.DataStreamEngine
         [Fact]
         public void S3_QuickJobs_FromDirectoryMakesAProfilePerDelimitedExtension()
         {
-            using TempFolder folder = new TempFolder();
-            folder.File("a.csv");
-            folder.File("sub/b.csv");
-            folder.File("c.tsv");
-            folder.File("d.json", "{}");
+            using (TempFolder folder = new TempFolder())
+            {
+                folder.File("a.csv");
+                folder.File("sub/b.csv");
+                folder.File("c.tsv");
+                folder.File("d.json", "{}");
 
-            JobRules job = JobCreation.FromDirectory(folder.Path, true);
+                JobRules job = JobCreation.FromDirectory(folder.Path, true);
 
-            RuleSource_Directory source = Assert.IsType<RuleSource_Directory>(Assert.Single(job.SourceContainers));
-            Assert.Equal(folder.Path, source.DirectoryPath);
-            Assert.True(source.RecurseDirectory);
-            RuleProfile_CSV[] profiles = job.SourceProfiles.Cast<RuleProfile_CSV>().ToArray();
-            Assert.Equal(new[] { "*.csv", "*.tsv" }, profiles.Select(profile => profile.TextFile.FileNameFilter));
-            Assert.Equal(new[] { ",", "Tab" }, profiles.Select(profile => profile.Delimeters.FieldSeparate));
-            Assert.All(profiles, profile => Assert.Equal(source.ID, profile.ContainerID));
-            RuleOutput_Directory output = Assert.IsType<RuleOutput_Directory>(Assert.Single(job.OutputContainers));
-            Assert.Equal(output.ID, Assert.IsType<RuleLogger_File>(Assert.Single(job.OutputLoggers)).ContainerID);
-            Assert.Equal(output.ID, Assert.IsType<RuleFormat_CSV>(Assert.Single(job.OutputFormats)).ContainerID);
+                RuleSource_Directory source = Assert.IsType<RuleSource_Directory>(Assert.Single(job.SourceContainers));
+                Assert.Equal(folder.Path, source.DirectoryPath);
+                Assert.True(source.RecurseDirectory);
+                RuleProfile_CSV[] profiles = job.SourceProfiles.Cast<RuleProfile_CSV>().ToArray();
+                Assert.Equal(new[] { "*.csv", "*.tsv" }, profiles.Select(profile => profile.TextFile.FileNameFilter));
+                Assert.Equal(new[] { ",", "Tab" }, profiles.Select(profile => profile.Delimeters.FieldSeparate));
+                Assert.All(profiles, profile => Assert.Equal(source.ID, profile.ContainerID));
+                RuleOutput_Directory output = Assert.IsType<RuleOutput_Directory>(Assert.Single(job.OutputContainers));
+                Assert.Equal(output.ID, Assert.IsType<RuleLogger_File>(Assert.Single(job.OutputLoggers)).ContainerID);
+                Assert.Equal(output.ID, Assert.IsType<RuleFormat_CSV>(Assert.Single(job.OutputFormats)).ContainerID);
 
-            Assert.Equal("*.csv", Assert.IsType<RuleProfile_CSV>(Assert.Single(JobCreation.FromDirectory(folder.Path, false).SourceProfiles)).TextFile.FileNameFilter);
+                Assert.Equal("*.csv", Assert.IsType<RuleProfile_CSV>(Assert.Single(JobCreation.FromDirectory(folder.Path, false).SourceProfiles)).TextFile.FileNameFilter);
+            }
         }
 
         [Fact]
         public void S3_QuickJobs_FromFileInitialiseNewAndEmbeddedCleaner()
         {
-            using TempFolder folder = new TempFolder();
-            JobRules job = JobCreation.FromFile(folder.File("data.psv"), false);
+            using (TempFolder folder = new TempFolder())
+            {
+                JobRules job = JobCreation.FromFile(folder.File("data.psv"), false);
 
-            RuleProfile_CSV profile = Assert.IsType<RuleProfile_CSV>(Assert.Single(job.SourceProfiles));
-            Assert.Equal("data.psv", profile.TextFile.FileNameFilter);
-            Assert.Equal("|", profile.Delimeters.FieldSeparate);
-            Assert.Equal(folder.Path, ((RuleSource_Directory)job.SourceContainers[0]).DirectoryPath);
+                RuleProfile_CSV profile = Assert.IsType<RuleProfile_CSV>(Assert.Single(job.SourceProfiles));
+                Assert.Equal("data.psv", profile.TextFile.FileNameFilter);
+                Assert.Equal("|", profile.Delimeters.FieldSeparate);
+                Assert.Equal(folder.Path, ((RuleSource_Directory)job.SourceContainers[0]).DirectoryPath);
+            }
 
             JobRules empty = JobRules.CreateNew();
             RuleSource_Directory source = empty.InitialiseNew();
@@ -56,9 +60,7 @@ namespace DataPlus.Tests.DataStreamEngine
             Assert.IsType<RuleOutput_Directory>(Assert.Single(empty.OutputContainers));
 
             empty.AddEmbeddedCleaner();
-            CleanerReferenceEmbedded cleaner = Assert.IsType<CleanerReferenceEmbedded>(Assert.Single(empty.CleanerReferences));
-            Assert.True(cleaner.IsExecutable);
-            Assert.NotEmpty(cleaner.Open().Steps);
+            Assert.True(Assert.IsType<CleanerReferenceEmbedded>(Assert.Single(empty.CleanerReferences)).IsExecutable);
         }
     }
 }

@@ -56,10 +56,22 @@ namespace DataApp.Shared.Engine.Exchange.Delimited
     {
         internal const string Encoding = "Encoding";
         internal const string SkippedLines = "SkippedLines";
+
+        /// <summary>
+        /// the code page named for a Custom encoding, else null
+        /// </summary>
+        internal static Encoding CodePage(TextFileEncoding.EncodingSupported? encoding, string encodingSpecific)
+        {
+            if (encoding != TextFileEncoding.EncodingSupported.Custom || string.IsNullOrWhiteSpace(encodingSpecific))
+                return null;
+
+            System.Text.Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            return System.Text.Encoding.GetEncoding(encodingSpecific.Trim());
+        }
     }
 
     /// <summary>
-    /// Reads a delimited text file: lines to skip, a header row (else "Column n" names), fields opened and closed
+    /// Reads a delimited text file (in the named code page of a Custom encoding): lines to skip, a header row (else "Column n" names), fields opened and closed
     /// by the open and close characters (which may differ), the escape character (the close character doubled
     /// when they are the same), cells cut at the maximum size.
     /// </summary>
@@ -86,12 +98,12 @@ namespace DataApp.Shared.Engine.Exchange.Delimited
 
         public StageColumnCollection OpenSchema()
         {
-            Encoding encoding;
-            if (_instance.Encoding.HasValue)
+            Encoding encoding = DelimitedBag.CodePage(_instance.Encoding, _instance.EncodingSpecific);
+            if (encoding == null && _instance.Encoding.HasValue)
             {
                 encoding = TextFileEncoding.CreateEncoding(_instance.Encoding.Value, false);
             }
-            else
+            else if (encoding == null)
             {
                 TextFileEncoding.EncodingSupported detected = TextFileEncoding.DetectFileEncoding(_path, TextFileEncoding.EncodingSupported.Custom);
                 encoding = detected == TextFileEncoding.EncodingSupported.Custom
@@ -291,12 +303,7 @@ namespace DataApp.Shared.Engine.Exchange.Delimited
             if (_instance.UseSourceEncoding && _valueBag?[DelimitedBag.Encoding] is Encoding sourceEncoding)
                 return sourceEncoding;
 
-            if (_instance.Encoding == TextFileEncoding.EncodingSupported.Custom && !string.IsNullOrWhiteSpace(_instance.EncodingSpecific))
-            {
-                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-                return Encoding.GetEncoding(_instance.EncodingSpecific.Trim());
-            }
-            return TextFileEncoding.CreateEncoding(_instance.Encoding, false);
+            return DelimitedBag.CodePage(_instance.Encoding, _instance.EncodingSpecific) ?? TextFileEncoding.CreateEncoding(_instance.Encoding, false);
         }
 
         private void WriteRecord(List<string> cells)

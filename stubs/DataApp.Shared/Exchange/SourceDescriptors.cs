@@ -114,6 +114,11 @@ namespace DataApp.Shared.Engine.Exchange.Source.Instance.Profile
 
         public TextFileEncoding.EncodingSupported? Encoding { get; set; }
 
+        /// <summary>
+        /// the code page's name when the encoding is Custom
+        /// </summary>
+        public string EncodingSpecific { get; set; }
+
         public bool AutoDetectEnabled { get; set; }
 
         public bool AutoDetectUseProfileOpenClose { get; set; }

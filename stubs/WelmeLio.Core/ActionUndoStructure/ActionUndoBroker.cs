@@ -15,8 +15,6 @@ namespace WelmeLio.Core.ActionUndoStructure
 
         public bool UndoRedo { get; private set; }
 
-        public bool CanUndo => _undoStack.UndoCount > 0;
-
         public bool Undo()
         {
             return Replay(_undoStack.PopUndo, action => action.Undo());
@@ -54,8 +52,6 @@ namespace WelmeLio.Core.ActionUndoStructure
         private readonly List<IActionUndo> _undo = new List<IActionUndo>();
         private readonly List<IActionUndo> _redo = new List<IActionUndo>();
         private IActionUndo _storageMarker;
-
-        public int UndoCount => _undo.Count;
 
         public void Push(IActionUndo actionUndo)
         {

@@ -37,12 +37,11 @@ namespace WelmeLio.Core.Architecture.Interface
 namespace WelmeLio.Core.Architecture.AsyncWorker
 {
     /// <summary>
-    /// What an action and its starter share: parameter, result, progress and the message.
+    /// What an action and its starter share: parameter, result and progress.
     /// </summary>
     public class Monitor<TParam, TResult> : IMonitor, ITracker<TResult>
     {
         private volatile bool _running = true;
-        private string _messageTemplate = string.Empty;
 
         public Monitor(TParam parameter)
         {
@@ -59,12 +58,6 @@ namespace WelmeLio.Core.Architecture.AsyncWorker
 
         public int TaskPosition { get; private set; }
 
-        public int TaskSize { get; private set; }
-
-        public string Message => _messageTemplate
-            .Replace("<%TaskPosition%>", TaskPosition.ToString())
-            .Replace("<%TaskSize%>", TaskSize.ToString());
-
         TResult ITracker<TResult>.Result
         {
             get
@@ -77,7 +70,6 @@ namespace WelmeLio.Core.Architecture.AsyncWorker
 
         public void Initialise(int taskSize)
         {
-            TaskSize = taskSize;
             TaskPosition = 0;
         }
 
@@ -86,9 +78,11 @@ namespace WelmeLio.Core.Architecture.AsyncWorker
             TaskPosition = position;
         }
 
+        /// <summary>
+        /// the progress message an action sets; nothing in the project shows it
+        /// </summary>
         public void SetMessageTemplate(string template)
         {
-            _messageTemplate = template ?? string.Empty;
         }
 
         public void Cancel()

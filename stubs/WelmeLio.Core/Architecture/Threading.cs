@@ -307,14 +307,14 @@ namespace WelmeLio.Core.Architecture.Threading.Executor
                 }
                 finally
                 {
+                    lock (_executing)
+                        _executing.Remove(task);
                     try
                     {
                         onComplete(task);
                     }
                     finally
                     {
-                        lock (_executing)
-                            _executing.Remove(task);
                         onReleased();
                     }
                 }

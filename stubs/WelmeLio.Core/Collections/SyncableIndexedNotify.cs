@@ -50,8 +50,8 @@ namespace WelmeLio.Core.Collections
         #region Fields
 
         private static readonly CollectionChangeAction[] AddNames = { CollectionChangeAction.Add, CollectionChangeAction.Insert, CollectionChangeAction.Added };
-        private static readonly CollectionChangeAction[] RemovingNames = { CollectionChangeAction.Remove, CollectionChangeAction.Removing, CollectionChangeAction.SetItem };
-        private static readonly CollectionChangeAction[] RemovedNames = { CollectionChangeAction.Removed, CollectionChangeAction.ItemRemoved, CollectionChangeAction.Update, CollectionChangeAction.Edit };
+        private static readonly CollectionChangeAction[] RemovingNames = { CollectionChangeAction.Remove, CollectionChangeAction.Removing, CollectionChangeAction.SetItem, CollectionChangeAction.ItemRemoved };
+        private static readonly CollectionChangeAction[] RemovedNames = { CollectionChangeAction.Removed, CollectionChangeAction.Update, CollectionChangeAction.Edit };
         private static readonly CollectionChangeAction[] MoveNames = { CollectionChangeAction.Move, CollectionChangeAction.Moved, CollectionChangeAction.Replace, CollectionChangeAction.Swap };
         private static readonly CollectionChangeAction[] ClearingNames = { CollectionChangeAction.Clear, CollectionChangeAction.ClearAll };
         private static readonly CollectionChangeAction[] ClearedNames = { CollectionChangeAction.Reset, CollectionChangeAction.ResetAll };

@@ -16,7 +16,16 @@ namespace DataPlus.Tests.DataPlusEngine.Support
     /// <summary>
     /// A request as the API server received it.
     /// </summary>
-    public record ApiRequest(string Method, string PathAndQuery, NameValueCollection Headers, string Body);
+    public class ApiRequest
+    {
+        public string Method { get; set; }
+
+        public string PathAndQuery { get; set; }
+
+        public NameValueCollection Headers { get; set; }
+
+        public string Body { get; set; }
+    }
 
     /// <summary>
     /// A local HTTP API on 127.0.0.1 (free port) answering JSON (/json), XML (/xml) and HTML (/html) computed from
@@ -70,19 +79,38 @@ namespace DataPlus.Tests.DataPlusEngine.Support
         {
             HttpListenerRequest request = context.Request;
             string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-            Requests.Enqueue(new ApiRequest(request.HttpMethod, request.Url.PathAndQuery, new NameValueCollection(request.Headers), body));
+            Requests.Enqueue(new ApiRequest { Method = request.HttpMethod, PathAndQuery = request.Url.PathAndQuery, Headers = new NameValueCollection(request.Headers), Body = body });
 
             string id = request.QueryString["id"]
                 ?? (body.StartsWith("{") ? (string)JObject.Parse(body)["id"] : body.StartsWith("<") ? XDocument.Parse(body).Root.Element("id")?.Value : null) ?? "";
-            (int status, string type, string text) = request.Url.AbsolutePath switch
+            int status = 200;
+            string type = "text/plain";
+            string text;
+            switch (request.Url.AbsolutePath)
             {
-                "/json" => (200, "application/json", JsonConvert.SerializeObject(new { id, name = "Name " + id, score = 1.50m, active = true, nested = new { city = "City " + id }, tags = new[] { "a", "b" } })),
-                "/xml" => (200, "text/xml", "<result><id>" + SecurityElement.Escape(id) + "</id><name>Name " + SecurityElement.Escape(id) + "</name></result>"),
-                "/html" => (200, "text/html", Page(id)),
-                _ => (404, "text/plain", "No API at " + request.Url.AbsolutePath)
-            };
+                case "/json":
+                    type = "application/json";
+                    text = JsonConvert.SerializeObject(new { id, name = "Name " + id, score = 1.50m, active = true, nested = new { city = "City " + id }, tags = new[] { "a", "b" } });
+                    break;
+                case "/xml":
+                    type = "text/xml";
+                    text = "<result><id>" + SecurityElement.Escape(id) + "</id><name>Name " + SecurityElement.Escape(id) + "</name></result>";
+                    break;
+                case "/html":
+                    type = "text/html";
+                    text = Page(id);
+                    break;
+                default:
+                    status = 404;
+                    text = "No API at " + request.Url.AbsolutePath;
+                    break;
+            }
             if (id == "fail")
-                (status, type, text) = (500, "text/plain", "The server failed for " + id);
+            {
+                status = 500;
+                type = "text/plain";
+                text = "The server failed for " + id;
+            }
             if (int.TryParse(request.QueryString["delay"], out int delay))
                 await Task.Delay(delay);
 

@@ -74,7 +74,10 @@ namespace DataPlus.Tests.DataPlusEngine.Support
         }
     }
 
-    public sealed class QueuedRun : IDisposable
+    /// <summary>
+    /// An operation queued on its own execute manager, which stops once the operation completes.
+    /// </summary>
+    public sealed class QueuedRun
     {
         private readonly OperationExecuteManager _manager = new OperationExecuteManager();
         private readonly ManualResetEventSlim _complete = new ManualResetEventSlim();
@@ -89,18 +92,20 @@ namespace DataPlus.Tests.DataPlusEngine.Support
         public OperationTracker Tracker { get; }
 
         /// <summary>
-        /// waits for the manager's TaskComplete event
+        /// waits for the manager's TaskComplete event, then stops the manager
         /// </summary>
         public OperationTracker WaitComplete()
         {
-            Assert.True(_complete.Wait(TimeSpan.FromSeconds(60)), "the operation did not complete");
-            return Tracker;
-        }
-
-        public void Dispose()
-        {
-            _manager.StopProcessing();
-            _complete.Dispose();
+            try
+            {
+                Assert.True(_complete.Wait(TimeSpan.FromSeconds(60)), "the operation did not complete");
+                return Tracker;
+            }
+            finally
+            {
+                _manager.StopProcessing();
+                _complete.Dispose();
+            }
         }
     }
 }

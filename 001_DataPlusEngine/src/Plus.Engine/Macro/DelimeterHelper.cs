@@ -46,6 +46,7 @@ namespace DataPlus.Engine.Macro
                 {
                     ProfileID = Guid.NewGuid(),
                     Encoding = delimetersSource.Encoding,
+                    EncodingSpecific = delimetersSource.EncodingSpecific,
                     AutoDetectEnabled = delimetersSource.AutoDetectEnabled,
                     AutoDetectUseProfileOpenClose = delimetersSource.AutoDetectUseProfileOpenClose,
                     AutoDetectUseProfileEscape = delimetersSource.AutoDetectUseProfileEscape,
@@ -67,6 +68,7 @@ namespace DataPlus.Engine.Macro
                 {
                     ProfileID = Guid.NewGuid(),
                     Encoding = delimetersSource.Encoding,
+                    EncodingSpecific = delimetersSource.EncodingSpecific,
                     AutoDetectEnabled = delimetersSource.AutoDetectEnabled,
                     AutoDetectUseProfileOpenClose = delimetersSource.AutoDetectUseProfileOpenClose,
                     AutoDetectUseProfileEscape = delimetersSource.AutoDetectUseProfileEscape,

@@ -462,6 +462,7 @@ namespace DataStream.Engine.Job
                 if (jobRules != null)
                 {
                     jobRules._strFileName = strFileName;
+                    jobRules._cleanerReferences.RefreshCleanerPaths();
                     jobRules.ResetChangeCount();
                     jobRules.UndoEnabled = true;
                     jobRules.Loading = false;

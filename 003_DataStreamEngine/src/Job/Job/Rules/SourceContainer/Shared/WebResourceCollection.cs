@@ -73,7 +73,7 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
           this[intIndex].SetOwner(this);
           break;
 
-        case CollectionChangeAction.Remove:
+        case CollectionChangeAction.ItemRemoved:
           this[intIndex].SetOwner(null);
           break;
 
