@@ -50,4 +50,5 @@ for _ in $(seq 50); do
     sleep 0.2
 done
 
-dotnet test DataPlus.sln
+dotnet build DataPlus.sln
+dotnet test DataPlus.sln --no-build

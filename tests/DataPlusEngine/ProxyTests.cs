@@ -24,6 +24,12 @@ namespace DataPlus.Tests.DataPlusEngine
             public ProxyConfig ProxyConfig => null;
 
             public IProxyManager ProxyManager { get; set; }
+
+            public bool CheckConnection(out string message)
+            {
+                message = string.Empty;
+                return false;
+            }
         }
 
         [Fact]

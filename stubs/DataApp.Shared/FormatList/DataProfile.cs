@@ -6,6 +6,11 @@ namespace DataApp.Shared.Engine.FormatList
     /// </summary>
     public class DataProfile
     {
+        /// <summary>
+        /// the file extension the profile is for, without the dot
+        /// </summary>
+        public string Extension { get; set; }
+
         public bool FirstRowHeader { get; set; }
 
         public string FieldOpen { get; set; }

@@ -1,4 +1,5 @@
 // Stand-in for the WelmeLio.ApplicationCore library, which is not available: only the members this project calls.
+using System;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 
 namespace WelmeLio.ApplicationCore.Boot.Interfaces
@@ -12,6 +13,11 @@ namespace WelmeLio.ApplicationCore.Boot.Interfaces
         /// the folder of the user's data
         /// </summary>
         string UserDataPath { get; }
+
+        /// <summary>
+        /// frees the memory of large temporary allocations
+        /// </summary>
+        void StartMemoryCleanup();
     }
 }
 
@@ -28,5 +34,10 @@ namespace WelmeLio.ApplicationCore.Boot
         }
 
         public string UserDataPath { get; }
+
+        public void StartMemoryCleanup()
+        {
+            GC.Collect(GC.MaxGeneration, GCCollectionMode.Optimized, false);
+        }
     }
 }

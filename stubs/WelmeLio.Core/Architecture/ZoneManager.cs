@@ -7,15 +7,15 @@ namespace WelmeLio.Core.Architecture.ZoneManager
     /// <summary>
     /// The application zone: the services the program registers at its start.
     /// </summary>
-    public class ZoneApplication
+    public class ZoneApplication : ZoneBase
     {
-        private ZoneApplication()
+        private ZoneApplication() : base(null)
         {
         }
 
         public static ZoneApplication Current { get; } = new ZoneApplication();
 
-        public ServiceRegistry Services { get; } = new ServiceRegistry();
+        public Mediator Mediator { get; } = new Mediator();
     }
 
     /// <summary>

@@ -39,5 +39,13 @@ namespace WelmeLio.Core.Text.Constant
         {
             return maxCellSize * 1024;
         }
+
+        /// <summary>
+        /// the maximum cell size in KB, kept within 1 and 65536
+        /// </summary>
+        public static int CleanMaxCellSize(int maxCellSize)
+        {
+            return System.Math.Clamp(maxCellSize, 1, 65536);
+        }
     }
 }

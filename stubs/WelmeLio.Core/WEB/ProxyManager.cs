@@ -224,6 +224,11 @@ namespace WelmeLio.Core.WEB.Interface
         ProxyConfig ProxyConfig { get; }
 
         IProxyManager ProxyManager { get; set; }
+
+        /// <summary>
+        /// tries the network with the program's settings: true when it answered; the message says how it went
+        /// </summary>
+        bool CheckConnection(out string message);
     }
 }
 

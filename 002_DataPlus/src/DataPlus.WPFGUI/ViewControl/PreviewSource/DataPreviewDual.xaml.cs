@@ -1,5 +1,6 @@
 using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.Core.Architecture;
+using ZoneManager = WelmeLio.Core.Architecture.ZoneManager;
 
 using System.Windows.Controls;
 

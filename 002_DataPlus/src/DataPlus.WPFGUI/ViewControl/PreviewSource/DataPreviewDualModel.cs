@@ -1,10 +1,8 @@
 using WelmeLio.Core.Architecture;
-using WelmeLio.Core.Base.Exchange.Enumeration;
 using WelmeLio.Core.MVVM.Attribute;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
-using WelmeLio.Core.TextTable.Storage.TextStore.Storage;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
 using WelmeLio.Core.WPFGUI.FontManagment.Model;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;

@@ -4,7 +4,7 @@ using WelmeLio.Core.Common;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.Text;
 using WelmeLio.Core.Text.Common;
-using WelmeLio.Core.Text.TextFile.TextFileEncoding;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 
 using System;
 using System.Collections.Generic;
@@ -72,7 +72,7 @@ namespace DataPlus.WPFGUI.ViewControl.TextFileInput
         public bool EnableEncodingsSpecific
         {
             get {
-                return _delimeters != null && _delimeters.Encoding == EncodingSupported.Other;
+                return _delimeters != null && _delimeters.Encoding == EncodingSupported.Custom;
             }
         }
 

@@ -4,7 +4,7 @@ using WelmeLio.Core.Common;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.Text;
 using WelmeLio.Core.Text.Common;
-using WelmeLio.Core.Text.TextFile.TextFileEncoding;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 
 using System;
 using System.Collections.Generic;
@@ -104,7 +104,7 @@ namespace DataPlus.WPFGUI.ViewControl.TextFileOutput
         public bool EnableEncodingsSpecific
         {
             get {
-                return _delimeters != null && !_delimeters.UseSourceEncoding && _delimeters.Encoding == EncodingSupported.Other;
+                return _delimeters != null && !_delimeters.UseSourceEncoding && _delimeters.Encoding == EncodingSupported.Custom;
             }
         }
 

@@ -19,7 +19,7 @@ using DataPlus.WPFGUI.WindowView.Main.Panel.Effects;
 using ICSharpCode.AvalonEdit.Document;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture;
-using WelmeLio.Core.Architecture.Background;
+using ZoneManager = WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Collections;
 using WelmeLio.Core.Collections.Interfaces;
@@ -27,11 +27,8 @@ using WelmeLio.Core.MVVM.Extensions;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ListSync;
 using WelmeLio.Core.MVVM.ViewModelList.Embellisher;
-using WelmeLio.Core.MVVM.ViewModelList.Interface;
-using WelmeLio.Core.MVVM.ViewModelList.ItemList;
 using WelmeLio.Core.Text.Common;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
-using WelmeLio.Core.TextTable.Storage.TextStore.Extensions;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using DataPlus.WPFGUI.WindowView.Main.Interface;
 using Core = WelmeLio.Core;
@@ -329,6 +326,8 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
     {
         if (Operation != null)
         {
+            Operation.RequestUrlTemplate = _textDocumentURL.Text;
+            Operation.RequestPayloadTemplate = _textDocumentBody.Text;
             _headerItemsAdaptor =
                 new ObservableToBoundAdaptor<RequestHeader, Core.MVVM.ViewModel.BoundTypes.ItemSelect<RequestHeader>>(
                     Operation.RequestHeaders, _headerItems, true);
@@ -688,11 +687,13 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
 
     private void _textDocumentURL_TextChanged(object? sender, EventArgs e)
     {
+        if (Operation == null) return;
         Operation.RequestUrlTemplate = _textDocumentURL.Text;
     }
 
     private void _textDocumentBody_TextChanged(object? sender, EventArgs e)
     {
+        if (Operation == null) return;
         Operation.RequestPayloadTemplate = _textDocumentBody.Text;
     }
 
@@ -959,7 +960,7 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
         if (mergeData != null)
         {
             hsetResult.UnionWith(from col in mergeData.OfType<MergeColumn>()
-                                 where col.OutputAction != MergeColumn.MergeType.Ignore
+                                 where col.OutputAction != MergeColumn.MergeType.Source
                                  select col.ID);
         }
 
@@ -1001,26 +1002,26 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
         {
             // Locate using column id first
             MergeColumn? colMerge = null;
-            MergeColumn.MergeType mtype = MergeColumn.MergeType.Ignore;
+            MergeColumn.MergeType mtype = MergeColumn.MergeType.Source;
 
             if (itemColDef.Model?.MapColumn != null)
             {
                 colMerge = mergeColumnPresentation.FindID(itemColDef.Model.MapColumn.ID);
-                mtype = colMerge == null ? mtype : MergeColumn.MergeType.Update;
+                mtype = colMerge == null ? mtype : MergeColumn.MergeType.PlusOverlay;
             }
 
             // Locate using column name second
             if (colMerge == null)
             {
                 colMerge = mergeColumnPresentation.FindByName(itemColDef.Model?.ColumnName);
-                mtype = colMerge == null ? mtype : MergeColumn.MergeType.Update;
+                mtype = colMerge == null ? mtype : MergeColumn.MergeType.PlusOverlay;
             }
 
             // Add a new column otherwise
             if (colMerge == null)
             {
                 colMerge = mergeColumnPresentation.Add(itemColDef.Model?.ColumnName, null);
-                mtype = colMerge == null ? mtype : MergeColumn.MergeType.Add;
+                mtype = colMerge == null ? mtype : MergeColumn.MergeType.PlusNew;
             }
 
             // Found cell to update

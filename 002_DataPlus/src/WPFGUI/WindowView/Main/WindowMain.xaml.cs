@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using DataApp.Shared.WPFGUI.Registry.Repository;
 using DataPlus.Engine.Actions.Constant;
 using DataPlus.WPFGUI.Commands;
 using DataPlus.WPFGUI.ViewModel.Main;
@@ -117,6 +116,7 @@ namespace DataPlus.WPFGUI.WindowView.Main
 
         private void RecentFileButton_OnClick(object sender, RoutedEventArgs e)
         {
+            ViewModel.Document_Open(((FrameworkElement)sender).DataContext as string);
             applicationMenu.IsDropDownOpen = false;
         }
         private void buttonMessageHistory_Click(object sender, RoutedEventArgs e)

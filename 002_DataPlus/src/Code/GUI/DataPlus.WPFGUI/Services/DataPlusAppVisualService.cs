@@ -2,7 +2,6 @@ using DataApp.Shared.WPFGUI.Services;
 using DataApp.Shared.WPFGUI.AppearanceManagement.Model;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.Core.Architecture.ZoneManager;
-using WelmeLio.Core.WPFGUI.Visuals.Interface;
 
 namespace DataPlus.WPFGUI.Services;
 

@@ -3,8 +3,8 @@ using DataPlus.WPFGUI.WindowView.Options.Interface;
 using DataPlus.WPFGUI.WindowView.Options.Pages.Shared;
 using WelmeLio.Core.Text.Common;
 using WelmeLio.Core.Text.Constant;
-using WelmeLio.Core.Text.Extensions.LineBreak;
-using WelmeLio.Core.Text.TextFile.TextFileEncoding;
+using static WelmeLio.Core.Text.Extensions.LineBreak;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 using WelmeLio.Core.WPFGUI.Common;
 
 namespace DataPlus.WPFGUI.WindowView.Options.Pages
@@ -39,7 +39,7 @@ namespace DataPlus.WPFGUI.WindowView.Options.Pages
     #region PUBLIC PROPERTY / COMMAND
     public EncodingSupported Encoding
     {
-      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/Encoding", TextFileEncoding.Default);
+      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/Encoding", EncodingSupported.Default);
       set {
         if(SettingsContainer.ApplicationSettings.SetValue("Defaults/Encoding", value))
         {
@@ -50,7 +50,7 @@ namespace DataPlus.WPFGUI.WindowView.Options.Pages
 
     public Format CellSeperator
     {
-      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/CellSeperator", Format.CR_LF);
+      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/CellSeperator", Format.CRLF);
       set {
         if(SettingsContainer.ApplicationSettings.SetValue("Defaults/CellSeperator", value))
         {
@@ -61,7 +61,7 @@ namespace DataPlus.WPFGUI.WindowView.Options.Pages
 
     public Format LineSeperator
     {
-      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/LineSeperator", Format.CR_LF);
+      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/LineSeperator", Format.CRLF);
       set {
         if(SettingsContainer.ApplicationSettings.SetValue("Defaults/LineSeperator", value))
         {

@@ -1,4 +1,3 @@
-using DataPlus.WPFGUI.WindowView.Options.Constant;
 using DataPlus.WPFGUI.WindowView.Options.Interface;
 using WelmeLio.Core.Settings;
 using WelmeLio.Core.WPFGUI.FontManagment.Model;

@@ -1,7 +1,6 @@
 using WelmeLio.Core.Settings;
 using WelmeLio.Core.WPFGUI.FontManagment.Model;
 using WelmeLio.Core.WPFGUI.SettingsSpecialised;
-using WelmeLio.Core.WPFGUI.TextEditor.Model;
 using System;
 using System.Collections.Generic;
 

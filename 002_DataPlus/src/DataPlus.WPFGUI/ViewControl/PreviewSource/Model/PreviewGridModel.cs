@@ -1,6 +1,6 @@
 using WelmeLio.Core.Architecture;
+using ZoneManager = WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
-using WelmeLio.Core.TextTable.Storage.TextStore.Storage;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter;
 using DataApp.Shared.Engine.Exchange.Stage;
@@ -92,12 +92,12 @@ public class PreviewGridModel : TextGridModelSimple
             presenter.ColumnName = column.Name;
             switch (column.OutputAction)
             {
-                case MergeColumn.MergeType.New:
+                case MergeColumn.MergeType.PlusNew:
                     presenter.BackgroundColor = _gridSchemeHighlight.HighlightColorMuted;
                     presenter.SortImage = "button-add-small";
                     break;
 
-                case MergeColumn.MergeType.Available:
+                case MergeColumn.MergeType.PlusOverlay:
                     presenter.BackgroundColor = _gridSchemeHighlight.HighlightColorMuted;
                     presenter.SortImage = "table-column-add-small";
                     break;
@@ -142,7 +142,7 @@ public class PreviewGridModel : TextGridModelSimple
             presenter.ColumnID = tableColumn.ID;
             presenter.RowID = tableRow.ID;
             presenter.CellText = tableRow[tableColumn];
-            if (tableColumn.OutputAction != MergeColumn.MergeType.Ignore)
+            if (tableColumn.OutputAction != MergeColumn.MergeType.Source)
             {
                 presenter.BackgroundColor = _gridSchemeHighlight.HighlightColor;
             }

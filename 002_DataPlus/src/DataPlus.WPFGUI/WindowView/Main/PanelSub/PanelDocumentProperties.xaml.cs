@@ -1,4 +1,3 @@
-using DataPlus.WPFGUI.Controls;
 using System.Windows;
 using System.Windows.Controls;
 

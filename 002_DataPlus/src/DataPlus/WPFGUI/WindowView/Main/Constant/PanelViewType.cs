@@ -1,4 +1,3 @@
-using DataPlus.WPFGUI.ViewControl.ColumnMapExternal.Constant;
 
 namespace DataPlus.WPFGUI.WindowView.Main.Constant
 {

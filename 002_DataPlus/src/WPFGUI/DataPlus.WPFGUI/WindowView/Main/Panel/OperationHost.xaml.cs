@@ -1,12 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DataPlus.Engine.Core.Model;
-using DataPlus.WPFGUI.Delegates;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.WPFGUI.AttachedProperties.Interfaces;
-using WelmeLio.Core.WPFGUI.Messaging.WPF;
 
 namespace DataPlus.WPFGUI.WindowView.Main.Panel
 {

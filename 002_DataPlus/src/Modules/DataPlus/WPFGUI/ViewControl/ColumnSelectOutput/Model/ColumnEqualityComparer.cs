@@ -14,7 +14,7 @@ public class ColumnEqualityComparer : IEqualityComparer<MergeColumn>
 
     public int GetHashCode(MergeColumn obj)
     {
-        return HashCode.HashObject(17, obj.ID);
+        return WelmeLio.Core.Extensions.HashCode.HashObject(17, obj.ID);
     }
 
     private int Compare(MergeColumn x, MergeColumn y)

@@ -28,13 +28,13 @@ public class ColumnActionToImageConverter : IValueConverter
 
             switch (column.OutputAction)
             {
-                case MergeColumn.MergeType.Create:
+                case MergeColumn.MergeType.Source:
                     imageRefKey = "table-column-small";
                     break;
-                case MergeColumn.MergeType.Add:
+                case MergeColumn.MergeType.PlusNew:
                     imageRefKey = "button-add-small";
                     break;
-                case MergeColumn.MergeType.None:
+                case MergeColumn.MergeType.PlusOverlay:
                     imageRefKey = "table-column-add-small";
                     break;
             }

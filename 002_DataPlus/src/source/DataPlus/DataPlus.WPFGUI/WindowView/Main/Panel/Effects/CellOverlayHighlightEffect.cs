@@ -4,7 +4,7 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter;
 using DataApp.Shared.Engine.Exchange.Stage;
 using DataApp.Shared.WPFGUI.AppearanceManagement.Model;
-using DataApp.Shared.WPFGUI.Services;
+using DataPlus.WPFGUI.Services;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.Core.Architecture.ZoneManager;
 
@@ -29,7 +29,7 @@ public class CellOverlayHighlightEffect : ICellPresentEffect
 
     public CellOverlayHighlightEffect()
     {
-        var settingsService = ZoneApplication.Current.Services.Locate<IAppVisualService>() as DataEditAppVisualService;
+        var settingsService = ZoneApplication.Current.Services.Locate<IAppVisualService>() as DataPlusAppVisualService;
         _gridSchemeHighlight = settingsService?.SchemeHighlight ?? GridSchemeHighlight.CreateSchema();
     }
 

@@ -1,8 +1,4 @@
 using DataApp.Shared.Engine.Exchange.Stage;
-using DataApp.Shared.WPFGUI.Base;
-using DataApp.Shared.WPFGUI.ViewControl;
-using DataPlus.Engine.Application.Auto.Interface;
-using DataPlus.Engine.Common.Constant;
 using DataPlus.Engine.Exchange.Merge;
 using DataPlus.Engine.Operation.Definition.Shared;
 using DataPlus.Engine.Operation.Executor.Shared;
@@ -13,7 +9,6 @@ using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.Interfaces;
-using WelmeLio.Core.MVVM.Interfaces;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 
 namespace DataPlus.WPFGUI.WindowView.Main.Panel.Shared;
@@ -112,7 +107,11 @@ public abstract class Operation_BaseModel<T>
         }
     }
 
-    IOperationDefinitionRoot? IOperationPanel.Operation => _operationDefinition;
+    IOperationDefinitionRoot? IOperationPanel.Operation
+    {
+        get => _operationDefinition;
+        set => Operation = (T?)value;
+    }
 
     public DataPreviewDualModel? PreviewView => DocumentContainer?.PreviewSource;
 
@@ -239,18 +238,18 @@ public abstract class Operation_BaseModel<T>
                 shouldRefresh = true;
                 break;
             }
-            case nameof(exchange.ProfilesEnabled):
-            case nameof(exchange.AutoDetectEnabled):
-            case nameof(exchange.AutoDetectUseProfileOpenClose):
-            case nameof(exchange.AutoDetectUseProfileEscape):
-            case nameof(exchange.LinesToSkip):
-            case nameof(exchange.MaxCellSize):
-            case nameof(exchange.FirstRowIsHeader):
-            case nameof(exchange.EncodingSpecific):
-            case nameof(exchange.Encoding):
-            case nameof(exchange.FieldOpen):
-            case nameof(exchange.FieldClose):
-            case nameof(exchange.FieldSeparate):
+            case nameof(DelimitersRuleSource.ProfilesEnabled):
+            case nameof(DelimitersRuleSource.AutoDetectEnabled):
+            case nameof(DelimitersRuleSource.AutoDetectUseProfileOpenClose):
+            case nameof(DelimitersRuleSource.AutoDetectUseProfileEscape):
+            case nameof(DelimitersRuleSource.LinesToSkip):
+            case nameof(DelimitersRuleSource.MaxCellSize):
+            case nameof(DelimitersRuleSource.FirstRowIsHeader):
+            case nameof(DelimitersRuleSource.EncodingSpecific):
+            case nameof(DelimitersRuleSource.Encoding):
+            case nameof(DelimitersRuleSource.FieldOpen):
+            case nameof(DelimitersRuleSource.FieldClose):
+            case nameof(DelimitersRuleSource.FieldSeparate):
             {
                 if (ReferenceEquals(args.Item, exchange?.DelimitersSourceSource))
                 {

@@ -1,0 +1,152 @@
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.IO;
+using System.Windows.Input;
+using DataPlus.Engine.Operation.Definition.Exchange;
+using DataPlus.Engine.Operation.Definition.Shared;
+using DataPlus.WPFGUI.ViewControl.ColumnSelectOutput;
+using DataPlus.WPFGUI.ViewControl.TextFileInput;
+using DataPlus.WPFGUI.ViewControl.TextFileOutput;
+using DataPlus.WPFGUI.ViewModel.Main;
+using WelmeLio.Core.Architecture.ZoneManager;
+using WelmeLio.Core.MVVM.Helper;
+using WelmeLio.Core.MVVM.ViewModel;
+using WelmeLio.Core.WPFGUI.Messages;
+
+namespace DataPlus.WPFGUI.WindowView.Main.PanelSub;
+
+/// <summary>
+/// The document's properties: its source and output files, how the source is read and the output written, and the
+/// output columns in their order.
+/// </summary>
+public class PanelDocumentPropertiesModel : BaseViewModel
+{
+    private readonly WindowMainModel _container;
+    private readonly DefinitionExchange _exchange;
+    private readonly TextFileSourceModel _sourceModel;
+    private readonly TextFileOutputModel _outputModel;
+    private readonly ColumnSelectOutputOutputModel _columnsModel;
+    private bool _updatingColumns;
+
+    private RelayCommand? _cmdBrowseSource;
+    private RelayCommand? _cmdBrowseOutput;
+
+    public PanelDocumentPropertiesModel(WindowMainModel container)
+    {
+        var exchange = container.Exchange;
+        _container = container;
+        _exchange = exchange;
+        _exchange.PropertyChanged += Exchange_PropertyChanged;
+
+        _sourceModel = new TextFileSourceModel { Delimeters = exchange.DelimitersSourceSource };
+        _outputModel = new TextFileOutputModel { Delimeters = exchange.DelimetersOutput };
+        _columnsModel = new ColumnSelectOutputOutputModel(false);
+        _columnsModel.ViewColumnsSelected.CollectionChanged += ViewColumnsSelected_CollectionChanged;
+
+        RefreshColumns();
+    }
+
+    protected override void DisposeObject()
+    {
+        _exchange.PropertyChanged -= Exchange_PropertyChanged;
+        _columnsModel.ViewColumnsSelected.CollectionChanged -= ViewColumnsSelected_CollectionChanged;
+        _sourceModel.Dispose();
+        _outputModel.Dispose();
+        base.DisposeObject();
+    }
+
+    public string FileNameSource => _exchange.FileNameSource;
+
+    public string FileNameOutput
+    {
+        get => _exchange.FileNameOutput;
+        set => _exchange.FileNameOutput = value;
+    }
+
+    public TextFileSourceModel SourceInput => _sourceModel;
+
+    public TextFileOutputModel OutputSettings => _outputModel;
+
+    public ColumnSelectOutputOutputModel OutputColumns => _columnsModel;
+
+    public ICommand CommandBrowseSource => _cmdBrowseSource ??= new RelayCommand(_ =>
+    {
+        var message = new MsgShowOpenFile()
+        {
+            Title = "Source File",
+            Filter = "Delimited Files (*.csv;*.tsv;*.txt)|*.csv;*.tsv;*.txt|All Files (*.*)|*.*",
+            InitialDirectory = Path.GetDirectoryName(_exchange.FileNameSource) ?? string.Empty,
+            FileName = _exchange.FileNameSource
+        };
+
+        if (ZoneApplication.Current.Mediator.SendOne(this, message) && message.Proceed)
+            _container.Document_Open(message.FileName);
+    });
+
+    public ICommand CommandBrowseOutput => _cmdBrowseOutput ??= new RelayCommand(_ =>
+    {
+        var message = new MsgShowSaveFile()
+        {
+            Title = "Output File",
+            Filter = "Delimited Files (*.csv;*.tsv;*.txt)|*.csv;*.tsv;*.txt|All Files (*.*)|*.*",
+            InitialDirectory = Path.GetDirectoryName(string.IsNullOrEmpty(_exchange.FileNameOutput) ? _exchange.FileNameSource : _exchange.FileNameOutput) ?? string.Empty,
+            FileName = Path.GetFileName(_exchange.FileNameOutput)
+        };
+
+        if (ZoneApplication.Current.Mediator.SendOne(this, message) && message.Proceed)
+            FileNameOutput = message.FileName;
+    });
+
+    /// <summary>
+    /// Shows the output columns in their order, and the other merged columns beside them.
+    /// </summary>
+    public void RefreshColumns()
+    {
+        var merged = _container.MergeColumnsMerged;
+        var selected = _columnsModel.ViewColumnsSelected;
+        var available = _columnsModel.ViewColumnsSource;
+        var selectedIDs = selected.GetSelectedItems().Select(column => column.ID).ToHashSet();
+
+        _updatingColumns = true;
+        try
+        {
+            _columnsModel.SourceColumns = merged;
+            selected.HoldEvents();
+            available.HoldEvents();
+            selected.Clear();
+            available.Clear();
+
+            foreach (var columnRef in _exchange.ColumnsOutput)
+            {
+                var column = merged.FindByName(columnRef.Name);
+                if (column != null && selected[column] == null)
+                    selected.Add(column);
+            }
+
+            foreach (var column in merged.Where(column => selected[column] == null))
+                available.Add(column);
+
+            selected.SetSelectedItems(column => selectedIDs.Contains(column.ID));
+        }
+        finally
+        {
+            selected.ReleaseEvents();
+            available.ReleaseEvents();
+            _updatingColumns = false;
+        }
+    }
+
+    private void ViewColumnsSelected_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        if (_updatingColumns)
+            return;
+
+        // The user's choice becomes the output columns
+        _container.SetOutputColumns(_columnsModel.ViewColumnsSelected.Select(item => new ColumnRef(item.Column)).ToList());
+    }
+
+    private void Exchange_PropertyChanged(object? sender, PropertyChangedEventArgs e)
+    {
+        RaisePropertyChanged(e.PropertyName);
+    }
+}

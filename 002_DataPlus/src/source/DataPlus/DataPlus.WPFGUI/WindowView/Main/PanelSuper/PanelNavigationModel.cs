@@ -1,0 +1,298 @@
+using System.Diagnostics;
+using System.IO;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Threading;
+using DataApp.Shared.Engine.DataLocation.Container.Model;
+using DataApp.Shared.Engine.DataLocation.Location;
+using DataApp.Shared.Engine.DataLocation.Location.Interface;
+using DataPlus.WPFGUI.Contract;
+using DataPlus.WPFGUI.WindowView.Main.Interface;
+using DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model;
+using DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model.Events;
+using DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model.Mapper;
+using WelmeLio.ApplicationCore.WPF.ViewModel;
+using WelmeLio.Core.Architecture.ZoneManager;
+using WelmeLio.Core.MVVM.Helper;
+using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
+using WelmeLio.Core.WPFGUI.Common;
+
+namespace DataPlus.WPFGUI.WindowView.Main.PanelSuper;
+
+/// <summary>
+/// The locations panel: folders opened as locations, their file trees listed in the background and refreshed when
+/// their monitor sees changes, and the commands on the selected file.
+/// </summary>
+public class PanelNavigationModel : BaseComponentViewModel
+{
+    private readonly LocationItemCollection _locations;
+    private readonly DispatcherTimer _timerRefresh;
+    private volatile bool _refreshFlagged;
+
+    private LocationItem? _selectedLocation;
+    private StoreTreeFile? _selectedFile;
+
+    private RelayCommand? _cmdDocumentOpen;
+    private RelayCommand? _cmdLocationOpenRecent;
+    private RelayCommand? _cmdLocationClose;
+    private RelayCommand? _cmdLocationRefresh;
+    private RelayCommand? _cmdLocationReveal;
+    private RelayCommand? _cmdLocationCopyPath;
+    private RelayCommand? _cmdLocationCopyPathRelative;
+    private RelayCommand? _cmdLocationRename;
+    private RelayCommand? _cmdLocationDelete;
+
+    public PanelNavigationModel(ZoneBase zone) : base(zone)
+    {
+        _locations = new LocationItemCollection(this, location => new LocationItem(location));
+
+        _timerRefresh = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
+        _timerRefresh.Tick += TimerRefresh_Tick;
+        _timerRefresh.Start();
+    }
+
+    protected override void DisposeObject()
+    {
+        _timerRefresh.Stop();
+        _timerRefresh.Tick -= TimerRefresh_Tick;
+
+        foreach (var item in _locations.ToList())
+            CloseLocation(item);
+
+        base.DisposeObject();
+    }
+
+    private IDataPlusResourceService ResourceService => ZoneApplication.Current.Services.Locate<IDataPlusResourceService>();
+
+    public LocationItemCollection Locations => _locations;
+
+    public MRUFileCollection RecentLocations => ResourceService.MRUFilesLocation;
+
+    #region Locations
+
+    public void OpenLocation(string folder)
+    {
+        if (!Directory.Exists(folder))
+            return;
+
+        ResourceService.MRUFilesLocation.Add(folder);
+
+        var item = _locations.FirstOrDefault(location => string.Equals(location.Location.Location, Path.GetFullPath(folder), StringComparison.OrdinalIgnoreCase));
+        if (item == null)
+        {
+            _locations.Add(new LocalLocation(folder));
+            item = _locations.Last();
+            item.FileTree.SelectedFileChanged += FileTree_SelectedFileChanged;
+        }
+
+        item.Expanded = true;
+    }
+
+    private void CloseLocation(LocationItem item)
+    {
+        item.FileTree.SelectedFileChanged -= FileTree_SelectedFileChanged;
+        if (item == _selectedLocation)
+        {
+            _selectedLocation = null;
+            _selectedFile = null;
+        }
+
+        _locations.Remove(item.Location);
+    }
+
+    /// <summary>
+    /// Lists the folder at the path (relative to the location) on the shared processor and puts its entries in the tree.
+    /// </summary>
+    public void StartFetchItems(LocationItem item, string path)
+    {
+        var location = item.Location;
+        var dispatcher = Application.Current.Dispatcher;
+
+        ResourceService.SharedProcessor.Queue(() =>
+        {
+            List<FileRecord> records;
+            try
+            {
+                records = location.GetItems(path).ToList();
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                records = new List<FileRecord>();
+            }
+
+            dispatcher.BeginInvoke(() => FillFolder(item, path, records));
+        });
+    }
+
+    /// <summary>
+    /// A location's monitor saw a change (on its own thread): the changed folders are listed again shortly.
+    /// </summary>
+    public void FlagLocationRefresh()
+    {
+        _refreshFlagged = true;
+    }
+
+    private void FillFolder(LocationItem item, string path, List<FileRecord> records)
+    {
+        if (item.FileTree == null || item.FileTree.FromPath(path) is not StoreTreeDirectory folder)
+            return;
+
+        // Keep the entries still there (with their expanded folders), drop the rest, add the new ones
+        var names = new HashSet<string>(records.Select(record => record.Name), StringComparer.OrdinalIgnoreCase);
+        foreach (var file in folder.Files.Where(file => file != StoreTreeFile.Empty && !names.Contains(file.Name)).ToList())
+            folder.Files.Remove(file);
+
+        foreach (var record in records)
+        {
+            if (folder.Files.Find(record.Name) == null)
+                folder.Files.Add(record.ToTreeFile());
+        }
+    }
+
+    private void TimerRefresh_Tick(object? sender, EventArgs e)
+    {
+        if (!_refreshFlagged)
+            return;
+
+        _refreshFlagged = false;
+        foreach (var item in _locations.Where(location => location.HasChanges).ToList())
+        {
+            foreach (var path in item.GetChangedFolders())
+            {
+                // Only folders already listed are listed again
+                if (item.FileTree.FromPath(path) is StoreTreeDirectory folder && (folder.IsRoot || folder.IsExpanded))
+                    StartFetchItems(item, path);
+            }
+        }
+    }
+
+    private void FileTree_SelectedFileChanged(StoreTreeRoot sender, FileChangeEventArgs args)
+    {
+        if (args.Item == null && _selectedLocation?.FileTree != sender)
+            return;
+
+        _selectedLocation = _locations.FirstOrDefault(location => location.FileTree == sender);
+        _selectedFile = args.Item;
+        CommandManager.InvalidateRequerySuggested();
+    }
+
+    private static IEnumerable<StoreTreeDirectory> ListedFolders(StoreTreeDirectory folder)
+    {
+        yield return folder;
+        foreach (var child in folder.GetDirectories().Where(directory => directory.IsExpanded))
+        {
+            foreach (var listed in ListedFolders(child))
+                yield return listed;
+        }
+    }
+
+    private string? SelectedPath => _selectedFile == null || _selectedLocation == null
+        ? null
+        : Path.Combine(_selectedLocation.Location.Location, _selectedFile.FullName);
+
+    #endregion
+
+    #region Commands
+
+    public ICommand CommandDocumentOpen => _cmdDocumentOpen ??= new RelayCommand(
+        _ => Zone.Locate<IDocumentContainer>().Document_Open(SelectedPath!),
+        _ => _selectedFile != null && !_selectedFile.IsDirectory);
+
+    public ICommand CommandLocationOpenRecent => _cmdLocationOpenRecent ??= new RelayCommand(folder => OpenLocation(folder as string ?? string.Empty));
+
+    public ICommand CommandLocationClose => _cmdLocationClose ??= new RelayCommand(
+        objParam => CloseLocation((objParam as LocationItem ?? _selectedLocation)!),
+        objParam => (objParam as LocationItem ?? _selectedLocation) != null);
+
+    public ICommand CommandLocationRefresh => _cmdLocationRefresh ??= new RelayCommand(
+        objParam =>
+        {
+            var item = (objParam as LocationItem ?? _selectedLocation)!;
+            foreach (var folder in ListedFolders(item.FileTree).ToList())
+                StartFetchItems(item, folder.FullName);
+        },
+        objParam => (objParam as LocationItem ?? _selectedLocation) != null);
+
+    public ICommand CommandLocationReveal => _cmdLocationReveal ??= new RelayCommand(
+        _ => Process.Start("explorer.exe", "/select,\"" + SelectedPath + "\""),
+        _ => _selectedFile != null);
+
+    public ICommand CommandLocationCopyPath => _cmdLocationCopyPath ??= new RelayCommand(
+        _ => Clipboard.SetText(SelectedPath!),
+        _ => _selectedFile != null);
+
+    public ICommand CommandLocationCopyPathRelative => _cmdLocationCopyPathRelative ??= new RelayCommand(
+        _ => Clipboard.SetText(_selectedFile!.FullName),
+        _ => _selectedFile != null);
+
+    public ICommand CommandLocationRename => _cmdLocationRename ??= new RelayCommand(ActionRename, _ => _selectedFile != null);
+
+    public ICommand CommandLocationDelete => _cmdLocationDelete ??= new RelayCommand(ActionDelete, _ => _selectedFile != null);
+
+    private void ActionRename(object objParam)
+    {
+        var item = _selectedLocation!;
+        var file = item.ItemEditing;
+
+        // First the name is edited in place; then it is taken, or the edit cancelled
+        if (file == null)
+        {
+            _selectedFile!.IsEditing = true;
+            return;
+        }
+
+        var newName = item.NameEditing?.Trim();
+        item.CancelEdit();
+        if (objParam as string == "cancel" || string.IsNullOrEmpty(newName) || newName == file.Name
+            || newName.IndexOfAny(Path.GetInvalidFileNameChars()) != -1)
+            return;
+
+        var source = Path.Combine(item.Location.Location, file.FullName);
+        var target = Path.Combine(item.Location.Location, file.MakeRenamePath(newName));
+        try
+        {
+            if (file.IsDirectory)
+                Directory.Move(source, target);
+            else
+                File.Move(source, target);
+        }
+        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+        {
+            MessageBox.Show(ex.Message, "Rename");
+        }
+
+        StartFetchItems(item, file.Parent?.FullName ?? string.Empty);
+    }
+
+    private void ActionDelete(object objParam)
+    {
+        var item = _selectedLocation!;
+        var file = _selectedFile!;
+        var messageConfirm = new MsgActionConfirmSingle()
+        {
+            Name = "Confirm Delete",
+            Message = "Are you sure you want to delete '" + file.FullName + "'?"
+        };
+
+        ZoneApplication.Current.Mediator.SendOne(this, messageConfirm);
+        if (!messageConfirm.Proceed)
+            return;
+
+        var path = SelectedPath!;
+        try
+        {
+            if (file.IsDirectory)
+                Directory.Delete(path, true);
+            else
+                File.Delete(path);
+        }
+        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+        {
+            MessageBox.Show(ex.Message, "Delete");
+        }
+
+        StartFetchItems(item, file.Parent?.FullName ?? string.Empty);
+    }
+
+    #endregion
+}

@@ -1,0 +1,16 @@
+// Stand-in for the WelmeLio.Core library, which is not available: only the members this project calls.
+namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
+{
+    /// <summary>
+    /// A column of an editable text store, known by its ID.
+    /// </summary>
+    public class Column
+    {
+        public Column(uint columnID)
+        {
+            ID = columnID;
+        }
+
+        public uint ID { get; }
+    }
+}

@@ -1,0 +1,61 @@
+// Stand-in for the WelmeLio.Core library, which is not available: only the members this project calls.
+using System;
+using System.Collections.ObjectModel;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
+
+namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared
+{
+    /// <summary>
+    /// The effects applied, in order, to what a grid model presented; adding or removing one raises Changed
+    /// (the model then refreshes its grids).
+    /// </summary>
+    public class PresentEffectCollection : Collection<ICellPresentEffect>
+    {
+        public event EventHandler Changed;
+
+        /// <summary>
+        /// applies every effect in order
+        /// </summary>
+        public void Apply(ICellPresenter cellPresenter)
+        {
+            foreach (ICellPresentEffect effect in this)
+            {
+                effect.Apply(cellPresenter);
+            }
+        }
+
+        protected override void InsertItem(int index, ICellPresentEffect item)
+        {
+            if (item == null)
+            {
+                throw new ArgumentNullException(nameof(item));
+            }
+
+            base.InsertItem(index, item);
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void SetItem(int index, ICellPresentEffect item)
+        {
+            if (item == null)
+            {
+                throw new ArgumentNullException(nameof(item));
+            }
+
+            base.SetItem(index, item);
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            base.RemoveItem(index);
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}
