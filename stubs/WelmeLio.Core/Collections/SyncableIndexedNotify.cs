@@ -41,7 +41,8 @@ namespace WelmeLio.Core.Collections.Events
 namespace WelmeLio.Core.Collections
 {
     /// <summary>
-    /// Indexed collection that counts its changes and announces each one, by index, to its subclass.
+    /// Indexed collection that counts its changes, its items' property changes among them, and announces each
+    /// change of the collection, by index, to its subclass.
     /// Each change raises every name that stands for it: removing names while the item is still at its index,
     /// the others once the change is done.
     /// </summary>
@@ -90,6 +91,7 @@ namespace WelmeLio.Core.Collections
         public void Insert(int index, T item)
         {
             _items.Insert(index, item);
+            Watch(item, true);
             Changed(AddNames, index);
         }
 
@@ -120,6 +122,7 @@ namespace WelmeLio.Core.Collections
         public void RemoveAt(int index)
         {
             Raise(RemovingNames, index);
+            Watch(_items[index], false);
             _items.RemoveAt(index);
             Changed(RemovedNames, index);
         }
@@ -127,6 +130,7 @@ namespace WelmeLio.Core.Collections
         public void Clear()
         {
             Raise(ClearingNames, 0);
+            _items.ForEach(item => Watch(item, false));
             _items.Clear();
             Changed(ClearedNames, 0);
         }
@@ -134,8 +138,10 @@ namespace WelmeLio.Core.Collections
         public void Load(IEnumerable<T> items)
         {
             Raise(ClearingNames, 0);
+            _items.ForEach(item => Watch(item, false));
             _items.Clear();
             _items.AddRange(items);
+            _items.ForEach(item => Watch(item, true));
             Changed(LoadNames, 0);
         }
 
@@ -186,6 +192,24 @@ namespace WelmeLio.Core.Collections
             _changeCount++;
             Raise(names, index);
             CollectionChanged?.Invoke(this, new CollectionChangeEventIndexedEventArgs<T>(names[0], index, -1));
+        }
+
+        /// <summary>
+        /// an item's property change counts as a change of the collection
+        /// </summary>
+        private void Watch(T item, bool watch)
+        {
+            if (item is System.ComponentModel.INotifyPropertyChanged notifying)
+            {
+                notifying.PropertyChanged -= Item_PropertyChanged;
+                if (watch)
+                    notifying.PropertyChanged += Item_PropertyChanged;
+            }
+        }
+
+        private void Item_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            _changeCount++;
         }
 
         private void Raise(CollectionChangeAction[] names, int index)

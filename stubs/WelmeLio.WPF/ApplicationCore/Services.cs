@@ -230,9 +230,15 @@ namespace WelmeLio.ApplicationCore.WPF.SettingsSpecialised
                 window.WindowState = WindowState.Maximized;
         }
 
+        /// <summary>
+        /// the window's normal place and size; a closed window has no restore bounds (they are empty), and then Left,
+        /// Top, Width and Height, which WPF leaves at the normal place while the window is maximized, are taken
+        /// </summary>
         public void WindowToSettings(Window window)
         {
-            Rect bounds = window.WindowState == WindowState.Normal ? new Rect(window.Left, window.Top, window.Width, window.Height) : window.RestoreBounds;
+            Rect bounds = window.RestoreBounds;
+            if (window.WindowState == WindowState.Normal || bounds.IsEmpty)
+                bounds = new Rect(window.Left, window.Top, window.Width, window.Height);
 
             _setting["Left"] = bounds.Left;
             _setting["Top"] = bounds.Top;

@@ -1,4 +1,5 @@
 // Stand-in for the Fluent.Ribbon library, which is not served here: plain WPF containers with the members this project calls.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -33,6 +34,16 @@ namespace Fluent
                 if (_menu != null)
                     Items.Insert(0, new TabItem { Header = "File", Content = _menu });
             }
+        }
+
+        /// <summary>
+        /// the application menu starts closed: the first ribbon tab shows
+        /// </summary>
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            if (_menu != null && Items.Count > 1)
+                SelectedIndex = 1;
         }
     }
 

@@ -26,35 +26,13 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared
 
         protected override void InsertItem(int index, ICellPresentEffect item)
         {
-            if (item == null)
-            {
-                throw new ArgumentNullException(nameof(item));
-            }
-
             base.InsertItem(index, item);
-            Changed?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected override void SetItem(int index, ICellPresentEffect item)
-        {
-            if (item == null)
-            {
-                throw new ArgumentNullException(nameof(item));
-            }
-
-            base.SetItem(index, item);
             Changed?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void RemoveItem(int index)
         {
             base.RemoveItem(index);
-            Changed?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected override void ClearItems()
-        {
-            base.ClearItems();
             Changed?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -96,16 +96,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter
     /// </summary>
     public class CellPresenterGridHeader : CellPresenterBase
     {
-        private string _headerText = string.Empty;
-
         public CellPresenterGridHeader(CellState cellStatus) : base(-1, -1, cellStatus)
         {
-        }
-
-        public string HeaderText
-        {
-            get { return _headerText; }
-            set { _headerText = value ?? string.Empty; }
         }
     }
 }

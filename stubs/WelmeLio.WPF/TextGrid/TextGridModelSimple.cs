@@ -11,9 +11,9 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
     /// <summary>
     /// The model behind a grid: derived models say how many rows and columns there are and present each cell and
     /// header; the effects then change what was presented. The model keeps the layout (font size, row height mode,
-    /// column widths, measured row heights), tells its grids to refresh through RefreshNeeded, and hears back from
-    /// them which rows are visible. Sizes are in device independent units (1/96 inch); texts are measured with a
-    /// plain per-character estimate.
+    /// column widths), tells its grids to refresh through RefreshNeeded, and hears back from them which rows are
+    /// visible. Sizes are in device independent units (1/96 inch); texts are measured with a plain per-character
+    /// estimate.
     /// </summary>
     public class TextGridModelSimple
     {
@@ -46,7 +46,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         private readonly PresentEffectCollection _rowHeaderEffects = new PresentEffectCollection();
         private readonly PresentEffectCollection _cellEffects = new PresentEffectCollection();
         private readonly Dictionary<int, double> _columnWidths = new Dictionary<int, double>();
-        private readonly Dictionary<int, double> _rowHeights = new Dictionary<int, double>();
         private double _fontSizePoints = FontSizePointsDefault;
         private LineSizeMode _rowHeightMode = LineSizeMode.Single;
         private int? _topRowVisible;
@@ -82,55 +81,31 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         public PresentEffectCollection CellEffects => _cellEffects;
 
         /// <summary>
-        /// the corner shows no text unless a derived model gives one
+        /// the corner above the row headers: the grid shows nothing there
         /// </summary>
         public virtual void PresentGridHeader(CellPresenterGridHeader presenter)
         {
-            presenter.HeaderText = string.Empty;
         }
 
         /// <summary>
-        /// names the column by letters: A to Z, then AA, AB...
+        /// a column header keeps the empty name it starts with unless a derived model gives one
         /// </summary>
         public virtual void PresentColumnHeader(CellPresenterColumnHeader presenter)
         {
-            string name = string.Empty;
-            int number = presenter.Column + 1;
-            while (number > 0)
-            {
-                int letter = (number - 1) % 26;
-                name = (char)('A' + letter) + name;
-                number = (number - 1) / 26;
-            }
-
-            presenter.ColumnName = name;
         }
 
         /// <summary>
-        /// numbers the row, counted from 1
+        /// a row header keeps the row's number it starts with unless a derived model gives a text
         /// </summary>
         public virtual void PresentRowHeader(CellPresenterRowHeader presenter)
         {
-            presenter.RowText = (presenter.Row + 1).ToString();
         }
 
         /// <summary>
-        /// a model with no data shows empty cells
+        /// a cell keeps the empty text it starts with unless a derived model gives one
         /// </summary>
         public virtual void PresentCell(CellPresenterCellSimple presenter)
         {
-            presenter.CellText = string.Empty;
-        }
-
-        /// <summary>
-        /// the corner as presented, after the grid header effects
-        /// </summary>
-        public CellPresenterGridHeader FetchGridHeader(CellState cellStatus)
-        {
-            CellPresenterGridHeader presenter = new CellPresenterGridHeader(cellStatus);
-            PresentGridHeader(presenter);
-            _gridHeaderEffects.Apply(presenter);
-            return presenter;
         }
 
         /// <summary>
@@ -171,11 +146,10 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         #region Refresh
 
         /// <summary>
-        /// the data changed: row heights measured before are dropped and the grids present everything again
+        /// the data changed: the grids present everything again
         /// </summary>
         public void NotifyRefresh()
         {
-            _rowHeights.Clear();
             RaiseRefreshNeeded();
         }
 
@@ -230,8 +204,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         }
 
         /// <summary>
-        /// sets the font size in points (kept between 4 and 72); column widths scale with it, row heights are measured
-        /// again; true when the size changed
+        /// sets the font size in points (kept between 4 and 72); column widths scale with it; true when the size changed
         /// </summary>
         public bool SetFontSizePoints(double newFontSize)
         {
@@ -248,7 +221,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
             }
 
             _fontSizePoints = points;
-            _rowHeights.Clear();
             RaiseRefreshNeeded();
             return true;
         }
@@ -273,7 +245,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
 
         /// <summary>
         /// Single: one line per row; Multi: every line of a cell (up to 10); Wrap: lines wrapped to the column width
-        /// (up to 20); true when the mode changed
+        /// (up to 20); rows of the last two are as tall as their cells; true when the mode changed
         /// </summary>
         public bool SetRowHeightMode(LineSizeMode lineSizeMode)
         {
@@ -283,7 +255,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
             }
 
             _rowHeightMode = lineSizeMode;
-            _rowHeights.Clear();
             RaiseRefreshNeeded();
             return true;
         }
@@ -317,18 +288,11 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         }
 
         /// <summary>
-        /// one line in Single mode; otherwise the height AutoSizeRows measured, or NaN (the grid sizes the row to its
-        /// content)
+        /// one line in Single mode; otherwise NaN (the grid sizes the row to its content, up to GetRowHeightMax)
         /// </summary>
         public double GetRowHeight(int row)
         {
-            if (_rowHeightMode == LineSizeMode.Single)
-            {
-                return GetLineHeight() + CellPaddingHeight;
-            }
-
-            double height;
-            return _rowHeights.TryGetValue(row, out height) ? height : double.NaN;
+            return _rowHeightMode == LineSizeMode.Single ? GetLineHeight() + CellPaddingHeight : double.NaN;
         }
 
         /// <summary>
@@ -347,16 +311,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
             }
 
             return lines * GetLineHeight() + CellPaddingHeight;
-        }
-
-        /// <summary>
-        /// wide enough for the header of the last row (measured as presented)
-        /// </summary>
-        public double GetRowHeaderWidth()
-        {
-            int rowCount = RowCount;
-            string text = rowCount > 0 ? FetchRowHeader(rowCount - 1, CellState.Measurement).RowText : string.Empty;
-            return Math.Max(3, MeasureLineChars(text, false)) * GetCharWidth() + CellPaddingWidth;
         }
 
         /// <summary>
@@ -404,33 +358,10 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         }
 
         /// <summary>
-        /// measures the heights of the visible rows (or the first rows) from their presented cell texts: in Multi
-        /// mode by their lines, in Wrap mode by their lines wrapped to the column widths; Single mode rows are one line
+        /// rows are sized by the grid to their cells (see GetRowHeight): the grids present them again
         /// </summary>
         public void AutoSizeRows()
         {
-            _rowHeights.Clear();
-            if (_rowHeightMode != LineSizeMode.Single)
-            {
-                int columnCount = ColumnCount;
-                int firstRow;
-                int lastRow;
-                GetMeasureRows(out firstRow, out lastRow);
-                double lineHeight = GetLineHeight();
-
-                for (int row = firstRow; row <= lastRow; row++)
-                {
-                    int lines = 1;
-                    for (int column = 0; column < columnCount; column++)
-                    {
-                        CellPresenterCellSimple cell = FetchCell(column, row, CellState.Measurement);
-                        lines = Math.Max(lines, CountLines(cell.CellText, column));
-                    }
-
-                    _rowHeights[row] = lines * lineHeight + CellPaddingHeight;
-                }
-            }
-
             RaiseRefreshNeeded();
         }
 
@@ -440,8 +371,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         }
 
         /// <summary>
-        /// the rows auto sizing measures: from the top visible row, as many as are visible but at least 50 and at most
-        /// 200, moved up when they would pass the last row
+        /// the rows AutoSizeColumns measures: from the top visible row, as many as are visible but at least 50 and at
+        /// most 200, moved up when they would pass the last row
         /// </summary>
         private void GetMeasureRows(out int firstRow, out int lastRow)
         {
@@ -468,24 +399,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
             }
 
             return longest;
-        }
-
-        private int CountLines(string text, int column)
-        {
-            string[] lines = SplitLines(text);
-            if (_rowHeightMode != LineSizeMode.Wrap)
-            {
-                return Math.Min(LinesMaxMulti, lines.Length);
-            }
-
-            double charsPerLine = Math.Max(1, Math.Floor((GetColumnWidth(column) - CellPaddingWidth) / GetCharWidth()));
-            int count = 0;
-            foreach (string line in lines)
-            {
-                count += Math.Max(1, (int)Math.Ceiling(line.Length / charsPerLine));
-            }
-
-            return Math.Min(LinesMaxWrap, count);
         }
 
         private static string[] SplitLines(string text)

@@ -8,9 +8,9 @@ using WelmeLio.Core.WPFGUI.Messages;
 namespace WelmeLio.Core.WPFGUI.Messages
 {
     /// <summary>
-    /// Asks for a file to open; Proceed and FileName tell the answer.
+    /// Asks for a file; Proceed and FileName tell the answer.
     /// </summary>
-    public class MsgShowOpenFile
+    public abstract class MsgShowFile
     {
         public string Title { get; set; }
 
@@ -24,19 +24,17 @@ namespace WelmeLio.Core.WPFGUI.Messages
     }
 
     /// <summary>
-    /// Asks for a file to save to; Proceed and FileName tell the answer.
+    /// Asks for a file to open.
     /// </summary>
-    public class MsgShowSaveFile
+    public class MsgShowOpenFile : MsgShowFile
     {
-        public string Title { get; set; }
+    }
 
-        public string Filter { get; set; }
-
-        public string InitialDirectory { get; set; }
-
-        public string FileName { get; set; }
-
-        public bool Proceed { get; set; }
+    /// <summary>
+    /// Asks for a file to save to.
+    /// </summary>
+    public class MsgShowSaveFile : MsgShowFile
+    {
     }
 
     /// <summary>
@@ -46,33 +44,8 @@ namespace WelmeLio.Core.WPFGUI.Messages
     {
         public static void RegisterTo(Mediator mediator)
         {
-            mediator.Register<MsgShowOpenFile>((sender, message) =>
-            {
-                OpenFileDialog dialog = new OpenFileDialog
-                {
-                    Title = message.Title,
-                    Filter = message.Filter,
-                    InitialDirectory = message.InitialDirectory,
-                    FileName = message.FileName ?? string.Empty
-                };
-                message.Proceed = dialog.ShowDialog() == true;
-                message.FileName = dialog.FileName;
-                return true;
-            });
-
-            mediator.Register<MsgShowSaveFile>((sender, message) =>
-            {
-                SaveFileDialog dialog = new SaveFileDialog
-                {
-                    Title = message.Title,
-                    Filter = message.Filter,
-                    InitialDirectory = message.InitialDirectory,
-                    FileName = message.FileName ?? string.Empty
-                };
-                message.Proceed = dialog.ShowDialog() == true;
-                message.FileName = dialog.FileName;
-                return true;
-            });
+            mediator.Register<MsgShowOpenFile>((sender, message) => ShowFileDialog(new OpenFileDialog(), message));
+            mediator.Register<MsgShowSaveFile>((sender, message) => ShowFileDialog(new SaveFileDialog(), message));
 
             mediator.Register<MsgActionConfirmSingle>((sender, message) =>
             {
@@ -82,6 +55,17 @@ namespace WelmeLio.Core.WPFGUI.Messages
                 message.Cancelled = result == MessageBoxResult.Cancel;
                 return true;
             });
+        }
+
+        private static bool ShowFileDialog(FileDialog dialog, MsgShowFile message)
+        {
+            dialog.Title = message.Title;
+            dialog.Filter = message.Filter;
+            dialog.InitialDirectory = message.InitialDirectory;
+            dialog.FileName = message.FileName ?? string.Empty;
+            message.Proceed = dialog.ShowDialog() == true;
+            message.FileName = dialog.FileName;
+            return true;
         }
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.Windows.Media;
 
@@ -10,19 +11,17 @@ namespace WelmeLio.Core.WPFGUI.Extensions
     public static class VisualTreeExtensions
     {
         /// <summary>
-        /// the first descendant of type T, breadth first
+        /// the first descendant of type T, depth first; a popup is searched through its child, which lives in a tree of its own
         /// </summary>
         public static T FindVisualChild<T>(this DependencyObject parent) where T : DependencyObject
         {
-            for (int index = 0; index < VisualTreeHelper.GetChildrenCount(parent); index++)
-            {
-                if (VisualTreeHelper.GetChild(parent, index) is T found)
-                    return found;
-            }
+            if (parent is Popup popup)
+                return popup.Child as T ?? popup.Child?.FindVisualChild<T>();
 
             for (int index = 0; index < VisualTreeHelper.GetChildrenCount(parent); index++)
             {
-                T found = VisualTreeHelper.GetChild(parent, index).FindVisualChild<T>();
+                DependencyObject child = VisualTreeHelper.GetChild(parent, index);
+                T found = child as T ?? child.FindVisualChild<T>();
                 if (found != null)
                     return found;
             }

@@ -142,6 +142,11 @@ public class DataPlusResourceService : IDataPlusResourceService
 
         // Cache the settings values
         _ = serFacilities.UserSettings.GetValue("File/MaxRecentFiles", 10);
+
+        // The system proxy ("Proxy/*") may have changed: the next run makes its proxy manager again
+        var serInternetProxy = ZoneApplication.Current.Services.Locate<IInternetEnvironmentService>();
+        if (serInternetProxy != null)
+            serInternetProxy.ProxyManager = null;
     }
 
     void IScopeApplication.InitialiseApplication()

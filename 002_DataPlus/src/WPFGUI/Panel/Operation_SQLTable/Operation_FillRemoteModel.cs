@@ -99,7 +99,7 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
         get { return _showChanges; }
         set
         {
-            if (SetAndNotifyChanging(ref _showChanges, value, nameof(ShowChanges), ValueChanged_Refresh))
+            if (SetAndNotifyChanged(ref _showChanges, value, nameof(ShowChanges), ValueChanged_Refresh))
             {
                 // Show changes changed
                 (Parent as OperationHostModel)?.UpdatePreview();
@@ -123,7 +123,7 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
     public bool AutomaticPreview
     {
         get { return _automaticPreview; }
-        set { SetAndNotifyChanging(ref _automaticPreview, value, nameof(AutomaticPreview), ValueChanged_Refresh); }
+        set { SetAndNotifyChanged(ref _automaticPreview, value, nameof(AutomaticPreview), ValueChanged_Refresh); }
     }
 
     public IEnumerable<ListEntry<string>> HTTPVerbs => _httpVerbs;
@@ -577,7 +577,7 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
     private bool ActionCanTestRequest(object? objParam)
     {
         // Require at least 1 row
-        if (PreviewData == null)
+        if (PreviewData == null || PreviewData.Rows.Count == 0)
         {
             return false;
         }
@@ -973,6 +973,9 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
 
     public override void SourceDataChanged()
     {
+        // A preview of other data is stale
+        ActionPreviewClear(null);
+
         // Link data
         var columns = PreviewData?.Columns;
         _sourceColumnView.SourceColumns = columns;
@@ -1018,7 +1021,7 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
             }
 
             // Add a new column otherwise
-            if (colMerge == null)
+            if (colMerge == null && !string.IsNullOrEmpty(itemColDef.Model?.ColumnName))
             {
                 colMerge = mergeColumnPresentation.Add(itemColDef.Model?.ColumnName, null);
                 mtype = colMerge == null ? mtype : MergeColumn.MergeType.PlusNew;

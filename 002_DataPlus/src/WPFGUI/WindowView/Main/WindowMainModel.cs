@@ -43,6 +43,7 @@ using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
 using WelmeLio.Core.WEB.Interface;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
 using WelmeLio.Core.WPFGUI.Common;
@@ -77,6 +78,9 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
     private MergeColumnCollection _mergeColumnsMerged = new();
     private MergeColumnCollection _mergeColumnsPresent = new();
     private int _loadCount;
+    private string? _loadedSource;
+    private bool _outputChosen;
+    private readonly HashSet<string> _outputAdded = new(StringComparer.OrdinalIgnoreCase);
     private bool _refreshingPresentation;
     private bool _processorStarted;
 
@@ -222,8 +226,6 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         Exchange.FileNameSource = documentPath;
         if (loadCount == _loadCount)
             LoadSource();
-
-        RaisePropertyChanged(nameof(DocumentTitle));
     }
 
     /// <summary>
@@ -264,13 +266,23 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
 
         _previewData = previewData;
         _mergeColumnsSource = new MergeColumnCollection(previewData.Columns);
+        if (!string.Equals(_loadedSource, exchange.FileNameSource, StringComparison.OrdinalIgnoreCase))
+        {
+            // A new document: its output columns are not chosen yet
+            _loadedSource = exchange.FileNameSource;
+            _outputChosen = false;
+            _outputAdded.Clear();
+        }
 
         _previewSource.PreviewData = previewData;
         _previewSource.StatusMessageSource = status;
+        if (_previewSource.CellCurrent.Bounds.TopRow >= previewData.Rows.Count)
+            _previewSource.CellCurrent = new CellSelection();
         _operationHost.SourceDataChanged();
 
         RefreshPresentation();
         RaisePropertyChanged(nameof(PreviewData));
+        RaisePropertyChanged(nameof(DocumentTitle));
     }
 
     /// <summary>
@@ -289,11 +301,25 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
             _mergeColumnsMerged = merged;
             _operationHost.MergeDataChanged();
 
-            // Every column of a new document goes to the output until the user chooses; columns the operation adds are written too
+            // Every column of a new document goes to the output until the user chooses; a column the operation adds is
+            // written too, unless the user took it out. A column the operation no longer adds leaves the output; a source
+            // column the file no longer has (other delimiters or header row) starts the output again from every column.
             var output = Exchange.ColumnsOutput;
-            if (output.Count == 0)
+            if (_previewData.Columns.Count > 0)
+            {
+                output.Remove(columnRef => columnRef.DataColumn.OutputAction != MergeColumn.MergeType.Source && merged.FindByName(columnRef.Name) == null);
+                if (output.IndexOf(columnRef => merged.FindByName(columnRef.Name) == null) != -1)
+                {
+                    output.Clear();
+                    _outputChosen = false;
+                }
+            }
+            if (output.Count == 0 && !_outputChosen)
                 output.LoadFrom(_mergeColumnsSource.Select(column => new ColumnRef(column)));
-            foreach (var column in merged.Where(column => column.OutputAction == MergeColumn.MergeType.PlusNew).ToList())
+
+            var added = merged.Where(column => column.OutputAction == MergeColumn.MergeType.PlusNew).ToList();
+            _outputAdded.IntersectWith(added.Select(column => column.Name));
+            foreach (var column in added.Where(column => _outputAdded.Add(column.Name)))
             {
                 if (output.IndexOf(columnRef => string.Equals(columnRef.Name, column.Name, StringComparison.OrdinalIgnoreCase)) == -1)
                     output.Add(new ColumnRef(column));
@@ -325,6 +351,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
     /// </summary>
     public void SetOutputColumns(IEnumerable<ColumnRef> columns)
     {
+        _outputChosen = true;
         _refreshingPresentation = true;
         try
         {
@@ -345,6 +372,9 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
 
     public DataProfile? ResolveProfile(string extension)
     {
+        if (!Exchange.DelimitersSourceSource.ProfilesEnabled)
+            return null;
+
         return ResourceService.DataProfiles.FirstOrDefault(profile => string.Equals(profile.Extension, extension, StringComparison.OrdinalIgnoreCase));
     }
 
@@ -571,7 +601,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         {
             AppFacilities.UserSettings[LAST_LOCATION_SETTING] = dialog.FolderName;
             SuperPanelType = SuperPanelType.Navigation;
-            _panelNavigation!.OpenLocation(dialog.FolderName);
+            ((PanelNavigationModel)SuperPanel!).OpenLocation(dialog.FolderName);
         }
     }
 
@@ -592,11 +622,17 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
 
     private void StopProcess(CurrentProcessItem process)
     {
-        // A task still in the queue is taken out; a running one stops at its next row
-        if (!process.Tracker.Running)
+        // A task still in the queue is taken out (it never completes, so it is reported here); a running one stops at its next row
+        var queued = !process.Tracker.Running;
+        if (queued)
             ResourceService.OperationProcessor.KillCleanTask(process.Tracker);
 
         process.Tracker.Cancel();
+        if (queued)
+        {
+            process.Completed();
+            ShowMessage(process.Outcome(out var level), level);
+        }
     }
 
     private void ActionProxyConfigEdit(object objParam)

@@ -106,6 +106,7 @@ public class PanelDocumentPropertiesModel : BaseViewModel
         var selected = _columnsModel.ViewColumnsSelected;
         var available = _columnsModel.ViewColumnsSource;
         var selectedIDs = selected.GetSelectedItems().Select(column => column.ID).ToHashSet();
+        var availableIDs = available.GetSelectedItems().Select(column => column.ID).ToHashSet();
 
         _updatingColumns = true;
         try
@@ -125,8 +126,6 @@ public class PanelDocumentPropertiesModel : BaseViewModel
 
             foreach (var column in merged.Where(column => selected[column] == null))
                 available.Add(column);
-
-            selected.SetSelectedItems(column => selectedIDs.Contains(column.ID));
         }
         finally
         {
@@ -134,6 +133,11 @@ public class PanelDocumentPropertiesModel : BaseViewModel
             available.ReleaseEvents();
             _updatingColumns = false;
         }
+
+        // The lists' reset unselects the old items in their views, whose handlers unselect every item: the highlight
+        // is put back once they are done
+        selected.SetSelectedItems(column => selectedIDs.Contains(column.ID));
+        available.SetSelectedItems(column => availableIDs.Contains(column.ID));
     }
 
     private void ViewColumnsSelected_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)

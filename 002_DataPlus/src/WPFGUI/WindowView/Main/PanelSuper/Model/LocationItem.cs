@@ -134,7 +134,7 @@ namespace DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model
 
 		private void _deviceMonitor_ChangeDetected(object sender, System.EventArgs e)
 		{
-			_parent.Owner.FlagLocationRefresh();
+			_parent?.Owner.FlagLocationRefresh();
 		}
 	}
 }

@@ -147,6 +147,10 @@ public class PanelNavigationModel : BaseComponentViewModel
             if (folder.Files.Find(record.Name) == null)
                 folder.Files.Add(record.ToTreeFile());
         }
+
+        // A selected entry that is gone (renamed, deleted) leaves nothing selected
+        if (item == _selectedLocation && _selectedFile != null && _selectedFile.Root == null)
+            item.FileTree.SetSelectedItem(null);
     }
 
     private void TimerRefresh_Tick(object? sender, EventArgs e)
@@ -160,7 +164,7 @@ public class PanelNavigationModel : BaseComponentViewModel
             foreach (var path in item.GetChangedFolders())
             {
                 // Only folders already listed are listed again
-                if (item.FileTree.FromPath(path) is StoreTreeDirectory folder && (folder.IsRoot || folder.IsExpanded))
+                if (item.FileTree.FromPath(path) is StoreTreeDirectory folder && IsListed(folder))
                     StartFetchItems(item, path);
             }
         }
@@ -179,11 +183,20 @@ public class PanelNavigationModel : BaseComponentViewModel
     private static IEnumerable<StoreTreeDirectory> ListedFolders(StoreTreeDirectory folder)
     {
         yield return folder;
-        foreach (var child in folder.GetDirectories().Where(directory => directory.IsExpanded))
+        foreach (var child in folder.GetDirectories().Where(IsListed))
         {
             foreach (var listed in ListedFolders(child))
                 yield return listed;
         }
+    }
+
+    /// <summary>
+    /// A folder's entries were listed once it was expanded: until then it holds only the place holder. A folder
+    /// collapsed again keeps its entries, so they are kept current too.
+    /// </summary>
+    private static bool IsListed(StoreTreeDirectory folder)
+    {
+        return folder.IsRoot || folder.Files.Find(file => ReferenceEquals(file, StoreTreeFile.Empty)) == null;
     }
 
     private string? SelectedPath => _selectedFile == null || _selectedLocation == null
