@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using DataApp.Shared.Engine.Exchange.Stage;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 using WelmeLio.Core.TextTable.Storage.TextStore.Interface;

@@ -1,6 +1,5 @@
 // Stand-in for the DataApp.Shared library, which is not available: only the members this project calls.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using DataApp.Shared.Engine.Exchange.Delimited;
 using DataApp.Shared.Engine.Exchange.LoggerDescriptor.Interface;

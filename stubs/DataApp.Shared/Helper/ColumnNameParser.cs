@@ -1,5 +1,4 @@
 // Stand-in for the DataApp.Shared library, which is not available: only the members this project calls.
-using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 

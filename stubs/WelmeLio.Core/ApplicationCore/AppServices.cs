@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
-using WelmeLio.ApplicationCore.Boot.Services;
 using WelmeLio.Core.Settings;
 
 namespace WelmeLio.ApplicationCore.Boot.Interfaces
@@ -39,10 +38,6 @@ namespace WelmeLio.ApplicationCore.Boot.Interfaces
     /// </summary>
     public interface IAppProductService
     {
-        bool AllowPortable { get; }
-
-        StartupType StartupMode { get; }
-
         string ProductCode { get; }
 
         string ProductName { get; }

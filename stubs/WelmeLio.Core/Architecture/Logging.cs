@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Text;
 using WelmeLio.Core.Architecture.Logging.Components;
-using WelmeLio.Core.Architecture.Logging.Extentions;
 using WelmeLio.Core.Architecture.Logging.Interface;
 using WelmeLio.Core.Architecture.Logging.Target;
 

@@ -22,8 +22,6 @@ namespace ICSharpCode.AvalonEdit.Document
             set { Replace(0, _text.Length, value); }
         }
 
-        public int TextLength => _text.Length;
-
         /// <summary>
         /// how many changes the editors showing the document keep to undo
         /// </summary>

@@ -3,7 +3,6 @@ using System.Windows;
 using Microsoft.Win32;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
-using WelmeLio.Core.WPFGUI.Messages;
 
 namespace WelmeLio.Core.WPFGUI.Messages
 {

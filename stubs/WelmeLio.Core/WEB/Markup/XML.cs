@@ -1,5 +1,4 @@
 // Stand-in for the WelmeLio.Core library, which is not available: only the members this project calls.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;

@@ -12,7 +12,6 @@ using DataPlus.Engine.Actions.Shared.Model;
 using DataPlus.Engine.AsyncOperations.OperationExecution;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Events;
 using DataPlus.Engine.AsyncOperations.OperationExecution.Interface;
-using DataPlus.Engine.AsyncOperations.OperationExecution.Shared;
 using DataPlus.Engine.Exchange.Merge;
 using DataPlus.Engine.Helper;
 using DataPlus.Engine.Macro;

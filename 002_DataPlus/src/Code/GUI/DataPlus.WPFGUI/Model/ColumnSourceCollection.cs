@@ -1,4 +1,3 @@
-using System.Linq;
 using WelmeLio.Core.MVVM.ViewModelList;
 using WelmeLio.Core.TextTable.Storage.Shared.Extensions;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;

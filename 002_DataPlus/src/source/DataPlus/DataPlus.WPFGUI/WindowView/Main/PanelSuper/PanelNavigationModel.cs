@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using DataApp.Shared.Engine.DataLocation.Container.Model;
 using DataApp.Shared.Engine.DataLocation.Location;
-using DataApp.Shared.Engine.DataLocation.Location.Interface;
 using DataPlus.WPFGUI.Contract;
 using DataPlus.WPFGUI.WindowView.Main.Interface;
 using DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model;
