@@ -18,7 +18,7 @@ using WelmeLio.Core.WPFGUI.Messages;
 namespace DataPlus.WPFGUI
 {
     /// <summary>
-    /// The DataPlus program: registers and starts the services, asks for the product's licence, then shows the main window.
+    /// Interaction logic for App.xaml
     /// </summary>
     public partial class App : Application
     {

@@ -2,8 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Reflection;
 using System.Text;
 
 namespace WelmeLio.Core.Text.Common
@@ -14,7 +12,7 @@ namespace WelmeLio.Core.Text.Common
     public class ListEntry<T>
     {
         /// <summary>
-        /// the text is the value's display text (an enum value's Description, else its name spaced out)
+        /// the text is the value's display text (an enum value's name spaced out)
         /// </summary>
         public ListEntry(T value)
             : this(DisplayText(value), value)
@@ -31,30 +29,14 @@ namespace WelmeLio.Core.Text.Common
 
         public T Value { get; }
 
-        public override string ToString()
-        {
-            return Text;
-        }
-
+        /// <summary>
+        /// an enum value's name with a space before each inner word
+        /// </summary>
         private static string DisplayText(T value)
         {
-            object boxed = value;
-            if (boxed is Enum enumValue)
-                return EnumText(enumValue);
-
-            return boxed?.ToString() ?? string.Empty;
-        }
-
-        /// <summary>
-        /// the [Description] of the enum value, else its name with a space before each inner word
-        /// </summary>
-        internal static string EnumText(Enum enumValue)
-        {
-            string name = enumValue.ToString();
-            FieldInfo field = enumValue.GetType().GetField(name);
-            DescriptionAttribute description = field?.GetCustomAttribute<DescriptionAttribute>();
-            if (description != null)
-                return description.Description;
+            string name = value?.ToString() ?? string.Empty;
+            if (!(value is Enum))
+                return name;
 
             StringBuilder builder = new StringBuilder(name.Length + 4);
             for (int index = 0; index < name.Length; index++)

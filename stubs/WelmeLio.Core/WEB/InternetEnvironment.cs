@@ -53,12 +53,12 @@ namespace WelmeLio.Core.WEB
             }
 
             ProxyConfig proxy = ProxyConfig;
-            HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null };
-            if (proxy != null)
-                handler.Proxy = new WebProxy(proxy.Host, proxy.Port) { BypassProxyOnLocal = proxy.BypassLocal };
-
             try
             {
+                HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null };
+                if (proxy != null)
+                    handler.Proxy = new WebProxy(proxy.Host, proxy.Port) { BypassProxyOnLocal = proxy.BypassLocal };
+
                 using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(15) })
                 using (HttpResponseMessage response = client.GetAsync(uri).GetAwaiter().GetResult())
                 {
@@ -67,7 +67,7 @@ namespace WelmeLio.Core.WEB
                     return true;
                 }
             }
-            catch (Exception ex) when (ex is HttpRequestException || ex is OperationCanceledException)
+            catch (Exception ex)
             {
                 message = uri.Host + " could not be reached: " + ex.Message;
                 return false;

@@ -37,16 +37,6 @@ namespace ICSharpCode.AvalonEdit.Document
         /// </summary>
         public void Replace(int offset, int length, string text)
         {
-            if (offset < 0 || offset > _text.Length)
-            {
-                throw new ArgumentOutOfRangeException(nameof(offset), offset, "The offset is outside the document.");
-            }
-
-            if (length < 0 || offset + length > _text.Length)
-            {
-                throw new ArgumentOutOfRangeException(nameof(length), length, "The length reaches outside the document.");
-            }
-
             text = text ?? string.Empty;
             if (length == 0 && text.Length == 0)
             {
@@ -83,20 +73,6 @@ namespace ICSharpCode.AvalonEdit.Document
     /// </summary>
     public class UndoStack
     {
-        private int _sizeLimit = int.MaxValue;
-
-        public int SizeLimit
-        {
-            get { return _sizeLimit; }
-            set
-            {
-                if (value < 0)
-                {
-                    throw new ArgumentOutOfRangeException(nameof(value), value, "The limit cannot be negative.");
-                }
-
-                _sizeLimit = value;
-            }
-        }
+        public int SizeLimit { get; set; } = int.MaxValue;
     }
 }

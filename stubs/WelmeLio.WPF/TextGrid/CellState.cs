@@ -4,7 +4,7 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant
 {
     /// <summary>
-    /// Why a cell is presented: to be shown, or only to be measured (auto sizing).
+    /// Why a cell is presented: to be shown, or only to be measured (the stand-in only shows).
     /// </summary>
     public enum CellState
     {
@@ -15,14 +15,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant
 
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Helper
 {
-    /// <summary>
-    /// Tests on the state a cell is presented in.
-    /// </summary>
     public static class CellStateHelper
     {
-        /// <summary>
-        /// true when the cell is presented only to measure its text
-        /// </summary>
         public static bool IsMeasurement(CellState status)
         {
             return status == CellState.Measurement;

@@ -2,8 +2,8 @@
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
 {
     /// <summary>
-    /// What the grid is about to show in one place (a cell or a header), filled in by the grid's model and its effects.
-    /// Headers have -1 for the index they lack (a column header's row, a row header's column).
+    /// What the grid shows in a cell or header, filled in by the model and its effects; headers have -1 for the
+    /// index they lack.
     /// </summary>
     public interface ICellPresenter
     {
@@ -13,7 +13,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
     }
 
     /// <summary>
-    /// A change made to what the grid shows after the model presented it, e.g. a highlight or an overlaid text.
+    /// A change made to what the model presented, e.g. a highlight or an overlaid text.
     /// </summary>
     public interface ICellPresentEffect
     {

@@ -6,16 +6,12 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared
 {
     /// <summary>
-    /// The effects applied, in order, to what a grid model presented; adding or removing one raises Changed
-    /// (the model then refreshes its grids).
+    /// The effects applied, in order, to what a grid model presented; adding or removing one raises Changed.
     /// </summary>
     public class PresentEffectCollection : Collection<ICellPresentEffect>
     {
         public event EventHandler Changed;
 
-        /// <summary>
-        /// applies every effect in order
-        /// </summary>
         public void Apply(ICellPresenter cellPresenter)
         {
             foreach (ICellPresentEffect effect in this)

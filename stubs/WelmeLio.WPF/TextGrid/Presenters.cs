@@ -6,34 +6,30 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter
 {
     /// <summary>
-    /// The place presented, why it is presented, and its background (none: the grid's own).
+    /// The place presented and its background (none: the grid's own); the stand-in presents only to show.
     /// </summary>
     public abstract class CellPresenterBase : ICellPresenter
     {
-        protected CellPresenterBase(int column, int row, CellState cellStatus)
+        protected CellPresenterBase(int column, int row)
         {
             Column = column;
             Row = row;
-            CellStatus = cellStatus;
         }
 
         public int Column { get; }
 
         public int Row { get; }
 
-        public CellState CellStatus { get; }
+        public CellState CellStatus => CellState.Normal;
 
         public Color? BackgroundColor { get; set; }
     }
 
-    /// <summary>
-    /// A data cell: its text and the IDs of the column and row it shows.
-    /// </summary>
     public class CellPresenterCellSimple : CellPresenterBase
     {
         private string _cellText = string.Empty;
 
-        public CellPresenterCellSimple(int column, int row, CellState cellStatus) : base(column, row, cellStatus)
+        public CellPresenterCellSimple(int column, int row) : base(column, row)
         {
         }
 
@@ -49,21 +45,15 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter
     }
 
     /// <summary>
-    /// A column header: the column's name and ID, and the key of an image resource shown beside the name.
+    /// A column header; the grid does not show SortImage.
     /// </summary>
     public class CellPresenterColumnHeader : CellPresenterBase
     {
-        private string _columnName = string.Empty;
-
-        public CellPresenterColumnHeader(int column, CellState cellStatus) : base(column, -1, cellStatus)
+        public CellPresenterColumnHeader(int column) : base(column, -1)
         {
         }
 
-        public string ColumnName
-        {
-            get { return _columnName; }
-            set { _columnName = value ?? string.Empty; }
-        }
+        public string ColumnName { get; set; } = string.Empty;
 
         public uint ColumnID { get; set; }
 
@@ -71,32 +61,23 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter
     }
 
     /// <summary>
-    /// A row header: the row's text (its number, counted from 1, unless the model says otherwise) and ID.
+    /// A row header: its text is the row's number (from 1) unless the model says otherwise.
     /// </summary>
     public class CellPresenterRowHeader : CellPresenterBase
     {
-        private string _rowText;
-
-        public CellPresenterRowHeader(int row, CellState cellStatus) : base(-1, row, cellStatus)
+        public CellPresenterRowHeader(int row) : base(-1, row)
         {
-            _rowText = (row + 1).ToString();
+            RowText = (row + 1).ToString();
         }
 
-        public string RowText
-        {
-            get { return _rowText; }
-            set { _rowText = value ?? string.Empty; }
-        }
+        public string RowText { get; set; }
 
         public ulong RowID { get; set; }
     }
 
-    /// <summary>
-    /// The corner above the row headers and left of the column headers.
-    /// </summary>
     public class CellPresenterGridHeader : CellPresenterBase
     {
-        public CellPresenterGridHeader(CellState cellStatus) : base(-1, -1, cellStatus)
+        public CellPresenterGridHeader() : base(-1, -1)
         {
         }
     }

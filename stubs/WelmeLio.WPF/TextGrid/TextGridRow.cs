@@ -1,28 +1,23 @@
 // Stand-in for the WelmeLio.Core library, which is not available: only the members this project calls.
 using System.ComponentModel;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Data;
 using System.Windows.Media;
-using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter;
 
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid
 {
     /// <summary>
-    /// One row of a TextGrid as its DataGrid shows it: the cells and the header are presented by the grid's model the
-    /// first time they are shown, and again after Invalidate.
+    /// A row of a TextGrid: the model presents its cells and header when first shown, and again after Invalidate.
     /// </summary>
     public class TextGridRow : INotifyPropertyChanged
     {
-        private readonly TextGrid _owner;
+        private readonly TextGridModelSimple _model;
         private TextGridCell[] _cells;
-        private TextGridCell _header;
-        private bool _shown;
+        private string _header;
 
-        internal TextGridRow(TextGrid owner, int index)
+        internal TextGridRow(TextGridModelSimple model, int index)
         {
-            _owner = owner;
+            _model = model;
             Index = index;
         }
 
@@ -34,104 +29,43 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid
         {
             get
             {
-                _shown = true;
                 if (_cells == null)
                 {
-                    _cells = _owner.PresentCells(Index);
+                    _cells = new TextGridCell[_model.ColumnCount];
+                    for (int column = 0; column < _cells.Length; column++)
+                    {
+                        CellPresenterCellSimple presenter = _model.FetchCell(column, Index);
+                        _cells[column] = new TextGridCell(presenter.CellText, presenter.BackgroundColor);
+                    }
                 }
 
                 return _cells;
             }
         }
 
-        public TextGridCell Header
-        {
-            get
-            {
-                _shown = true;
-                if (_header == null)
-                {
-                    _header = _owner.PresentRowHeader(Index);
-                }
+        public string Header => _header ?? (_header = _model.FetchRowHeader(Index).RowText);
 
-                return _header;
-            }
-        }
-
-        public double Height
-        {
-            get
-            {
-                _shown = true;
-                return _owner.GetRowHeight(Index);
-            }
-        }
-
-        /// <summary>
-        /// drops what was presented; a row being shown is presented again
-        /// </summary>
         internal void Invalidate()
         {
             _cells = null;
             _header = null;
-            if (_shown)
-            {
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
-            }
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
         }
     }
 
     /// <summary>
-    /// A presented cell or header: its text and background (null: the grid's own).
+    /// A presented cell: its text and background (null: the grid's own).
     /// </summary>
     public class TextGridCell
     {
-        public TextGridCell(string text, Brush background)
+        public TextGridCell(string text, Color? background)
         {
             Text = text;
-            Background = background;
+            Background = background.HasValue ? new SolidColorBrush(background.Value) : null;
         }
 
         public string Text { get; }
 
         public Brush Background { get; }
-    }
-
-    /// <summary>
-    /// A column of a TextGrid: a text block bound to the row's cell at the column's index, laid out for the row
-    /// height mode the column was made for.
-    /// </summary>
-    internal class TextGridColumn : DataGridColumn
-    {
-        private readonly LineSizeMode _mode;
-
-        public TextGridColumn(int index, LineSizeMode mode)
-        {
-            Index = index;
-            _mode = mode;
-            IsReadOnly = true;
-            CanUserSort = false;
-        }
-
-        public int Index { get; }
-
-        protected override FrameworkElement GenerateElement(DataGridCell cell, object dataItem)
-        {
-            TextBlock block = new TextBlock
-            {
-                Padding = new Thickness(TextGridModelSimple.CellPaddingWidth / 2, 1, TextGridModelSimple.CellPaddingWidth / 2, 1),
-                TextWrapping = _mode == LineSizeMode.Wrap ? TextWrapping.Wrap : TextWrapping.NoWrap,
-                TextTrimming = _mode == LineSizeMode.Single ? TextTrimming.CharacterEllipsis : TextTrimming.None
-            };
-            string path = "Cells[" + Index + "].";
-            block.SetBinding(TextBlock.TextProperty, new Binding(path + nameof(TextGridCell.Text)));
-            block.SetBinding(TextBlock.BackgroundProperty, new Binding(path + nameof(TextGridCell.Background)));
-            return block;
-        }
-
-        protected override FrameworkElement GenerateEditingElement(DataGridCell cell, object dataItem)
-        {
-            return GenerateElement(cell, dataItem);
-        }
     }
 }

@@ -7,7 +7,7 @@ using WelmeLio.ApplicationCore.WPF.ViewModel;
 namespace DataPlus.WPFGUI.WindowView.Options
 {
     /// <summary>
-    /// The options: pages that edit cached copies of the application's and the user's settings, stored on OK.
+    /// View model for the options window.
     /// </summary>
     public class WindowOptionsModel : BaseWindowViewModel, ISettingsContainer
     {

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Windows.Input;
 using DataApp.Shared.Engine.FormatList;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.MVVM.Helper;
@@ -15,9 +14,9 @@ namespace DataPlus.WPFGUI.WindowView.DataProfiles
         private readonly ObservableCollection<DataProfile> _profilesEdited;
         private DataProfile? _profileSelected;
 
-        private RelayCommand? _cmdAdd;
-        private RelayCommand? _cmdDelete;
-        private RelayCommand? _cmdSave;
+        private RelayCommand? _relayCmdAdd;
+        private RelayCommand? _relayCmdDelete;
+        private RelayCommand? _relayCmdSave;
 
         public WindowDataProfilesModel(DataProfileCollection profiles)
         {
@@ -33,16 +32,31 @@ namespace DataPlus.WPFGUI.WindowView.DataProfiles
             set => SetAndNotify(ref _profileSelected, value);
         }
 
-        public ICommand CommandAdd => _cmdAdd ??= new RelayCommand(_ =>
+        public RelayCommand CommandAdd => _relayCmdAdd ?? (_relayCmdAdd = new RelayCommand(ActionAdd));
+        public RelayCommand CommandDelete => _relayCmdDelete ?? (_relayCmdDelete = new RelayCommand(ActionDelete, ActionCanDelete));
+        public RelayCommand CommandSave => _relayCmdSave ?? (_relayCmdSave = new RelayCommand(ActionSave));
+
+        private void ActionAdd(object objParam)
         {
             var profile = new DataProfile { Extension = "csv", FirstRowHeader = true, FieldOpen = "\"", FieldClose = "\"", FieldSeparate = ",", EscapeCharacter = "\"" };
             _profilesEdited.Add(profile);
             ProfileSelected = profile;
-        });
+        }
 
-        public ICommand CommandDelete => _cmdDelete ??= new RelayCommand(_ => _profilesEdited.Remove(_profileSelected!), _ => _profileSelected != null);
+        private void ActionDelete(object objParam)
+        {
+            _profilesEdited.Remove(_profileSelected!);
+        }
 
-        public ICommand CommandSave => _cmdSave ??= new RelayCommand(_ => Save());
+        private bool ActionCanDelete(object objParam)
+        {
+            return _profileSelected != null;
+        }
+
+        private void ActionSave(object objParam)
+        {
+            Save();
+        }
 
         public void Save()
         {

@@ -144,7 +144,7 @@ public class DataPlusResourceService : IDataPlusResourceService
         _ = serFacilities.UserSettings.GetValue("File/MaxRecentFiles", 10);
 
         // The system proxy ("Proxy/*") may have changed: the next run makes its proxy manager again
-        var serInternetProxy = ZoneApplication.Current.Services.Locate<IInternetEnvironmentService>();
+        IInternetEnvironmentService serInternetProxy = ZoneApplication.Current.Services.Locate<IInternetEnvironmentService>();
         if (serInternetProxy != null)
             serInternetProxy.ProxyManager = null;
     }

@@ -3,9 +3,6 @@ using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 
 namespace DataPlus.WPFGUI.Model;
 
-/// <summary>
-/// The defaults of new output files, read from the options.
-/// </summary>
 public class ToolDefaultValues
 {
     public EncodingSupported Encoding { get; set; } = EncodingSupported.Unicode;

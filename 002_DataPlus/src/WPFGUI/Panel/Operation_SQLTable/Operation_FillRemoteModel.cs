@@ -687,13 +687,21 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
 
     private void _textDocumentURL_TextChanged(object? sender, EventArgs e)
     {
-        if (Operation == null) return;
+        if (Operation == null)
+        {
+            return;
+        }
+
         Operation.RequestUrlTemplate = _textDocumentURL.Text;
     }
 
     private void _textDocumentBody_TextChanged(object? sender, EventArgs e)
     {
-        if (Operation == null) return;
+        if (Operation == null)
+        {
+            return;
+        }
+
         Operation.RequestPayloadTemplate = _textDocumentBody.Text;
     }
 
@@ -975,6 +983,7 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
     {
         // A preview of other data is stale
         ActionPreviewClear(null);
+        _previewRefreshNeeded = _automaticPreview && _showChanges;
 
         // Link data
         var columns = PreviewData?.Columns;

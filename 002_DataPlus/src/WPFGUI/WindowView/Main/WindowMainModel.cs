@@ -52,8 +52,7 @@ using WelmeLio.Core.WPFGUI.Messages;
 namespace DataPlus.WPFGUI.ViewModel.Main;
 
 /// <summary>
-/// The main window: the document (a delimited file) with its preview, the operation run over it, the panels beside it,
-/// the running operations and the messages they leave.
+/// View model for the main window.
 /// </summary>
 public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessageBarHost
 {
@@ -86,26 +85,26 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
     private MessageItem? _messageBar;
     private bool _messageHistoryOpen;
 
-    private RelayCommand? _cmdMessageBarClose;
-    private RelayCommand? _cmdShowNavigationPanel;
-    private RelayCommand? _cmdShowDocumentProperties;
-    private RelayCommand? _cmdDetailCloseCurrent;
-    private RelayCommand? _cmdLocationOpen;
-    private RelayCommand? _cmdDocumentOpen;
-    private RelayCommand? _cmdDocumentReload;
-    private RelayCommand? _cmdGridAutoSizeColumnWidth;
-    private RelayCommand? _cmdGridZoom;
-    private RelayCommand? _cmdGridAutoSizeRowHeight;
-    private RelayCommand? _cmdShowInstruction;
-    private RelayCommand? _cmdOperationStart;
-    private RelayCommand? _cmdOperationStop;
-    private RelayCommand? _cmdProxyConfigEdit;
-    private RelayCommand? _cmdDataProfilesEdit;
-    private RelayCommand? _cmdOptions;
-    private RelayCommand? _cmdAbout;
-    private RelayCommand? _cmdCheckNetwork;
-    private RelayCommand? _cmdCheckVersion;
-    private RelayCommand? _cmdManageLicenses;
+    private RelayCommand? _relayCmdMessageBarClose;
+    private RelayCommand? _relayCmdShowNavigationPanel;
+    private RelayCommand? _relayCmdShowDocumentProperties;
+    private RelayCommand? _relayCmdDetailCloseCurrent;
+    private RelayCommand? _relayCmdLocationOpen;
+    private RelayCommand? _relayCmdDocumentOpen;
+    private RelayCommand? _relayCmdDocumentReload;
+    private RelayCommand? _relayCmdGridAutoSizeColumnWidth;
+    private RelayCommand? _relayCmdGridZoom;
+    private RelayCommand? _relayCmdGridAutoSizeRowHeight;
+    private RelayCommand? _relayCmdShowInstruction;
+    private RelayCommand? _relayCmdOperationStart;
+    private RelayCommand? _relayCmdOperationStop;
+    private RelayCommand? _relayCmdProxyConfigEdit;
+    private RelayCommand? _relayCmdDataProfilesEdit;
+    private RelayCommand? _relayCmdOptions;
+    private RelayCommand? _relayCmdAbout;
+    private RelayCommand? _relayCmdCheckNetwork;
+    private RelayCommand? _relayCmdCheckVersion;
+    private RelayCommand? _relayCmdManageLicenses;
 
     public WindowMainModel()
     {
@@ -227,9 +226,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
             LoadSource();
     }
 
-    /// <summary>
-    /// Reads the first rows of the source file into the preview with the source delimiters.
-    /// </summary>
+    // Reads the first rows of the source file into the preview
     public void LoadSource()
     {
         _loadCount++;
@@ -252,7 +249,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
                         previewData.AddRow(row);
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is ArgumentException || ex is UnauthorizedAccessException)
+            catch (Exception ex)
             {
                 previewData = new StageTable();
                 status = "The file could not be read: " + ex.Message;
@@ -284,9 +281,6 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         RaisePropertyChanged(nameof(DocumentTitle));
     }
 
-    /// <summary>
-    /// Merges the operation's columns into the source columns and presents the output columns.
-    /// </summary>
     public void RefreshPresentation()
     {
         if (_refreshingPresentation)
@@ -300,9 +294,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
             _mergeColumnsMerged = merged;
             _operationHost.MergeDataChanged();
 
-            // Every column of a new document goes to the output until the user chooses; a column the operation adds is
-            // written too, unless the user took it out. A column the operation no longer adds leaves the output; a source
-            // column the file no longer has (other delimiters or header row) starts the output again from every column.
+            // Output: every source column until the user chooses, plus the columns the operation adds
             var output = Exchange.ColumnsOutput;
             if (_previewData.Columns.Count > 0)
             {
@@ -314,7 +306,10 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
                 }
             }
             if (output.Count == 0 && !_outputChosen)
+            {
                 output.LoadFrom(_mergeColumnsSource.Select(column => new ColumnRef(column)));
+                _outputAdded.Clear();
+            }
 
             var added = merged.Where(column => column.OutputAction == MergeColumn.MergeType.PlusNew).ToList();
             _outputAdded.IntersectWith(added.Select(column => column.Name));
@@ -345,9 +340,6 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         }
     }
 
-    /// <summary>
-    /// The output columns chosen in the document properties, taken in one change.
-    /// </summary>
     public void SetOutputColumns(IEnumerable<ColumnRef> columns)
     {
         _outputChosen = true;
@@ -513,66 +505,141 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
 
     #region Commands
 
-    public ICommand CommandMessageBarClose => _cmdMessageBarClose ??= new RelayCommand(_ => CloseMessageBar(), _ => MessageBar != null);
-
-    public ICommand CommandShowNavigationPanel => _cmdShowNavigationPanel ??= new RelayCommand(_ =>
-        SuperPanelType = SuperPanelType == SuperPanelType.Navigation ? SuperPanelType.None : SuperPanelType.Navigation);
-
-    public ICommand CommandShowDocumentProperties => _cmdShowDocumentProperties ??= new RelayCommand(_ =>
-    {
-        if (SubPanel is not PanelDocumentPropertiesModel)
-            SubPanel = new PanelDocumentPropertiesModel(this);
-    });
-
-    public ICommand CommandDetailCloseCurrent => _cmdDetailCloseCurrent ??= new RelayCommand(_ => SubPanel = null, _ => SubPanel != null);
-
-    public ICommand CommandLocationOpen => _cmdLocationOpen ??= new RelayCommand(ActionLocationOpen);
-
-    public ICommand CommandDocumentOpen => _cmdDocumentOpen ??= new RelayCommand(ActionDocumentOpen);
-
-    public ICommand CommandDocumentReload => _cmdDocumentReload ??= new RelayCommand(_ => LoadSource(), _ => File.Exists(Exchange.FileNameSource));
-
-    public ICommand CommandGridAutoSizeColumnWidth => _cmdGridAutoSizeColumnWidth ??= new RelayCommand(
-        objParam => new CmdActionAutoSizeColumnWidth().Execute(new ActionContext(_previewSource), objParam),
-        objParam => CmdActionAutoSizeColumnWidth.CanExecute(new ActionContext(_previewSource), objParam));
-
-    public ICommand CommandGridZoom => _cmdGridZoom ??= new RelayCommand(
-        objParam => new CmdActionZoom().Execute(new ActionContext(_previewSource), objParam),
-        objParam => CmdActionZoom.CanExecute(new ActionContext(_previewSource), objParam));
-
-    public ICommand CommandGridAutoSizeRowHeight => _cmdGridAutoSizeRowHeight ??= new RelayCommand(
-        objParam => new CmdActionSetLineHeightMode().Execute(new ActionContext(_previewSource), objParam),
-        objParam => CmdActionSetLineHeightMode.CanExecute(new ActionContext(_previewSource), objParam));
-
-    public ICommand CommandShowInstruction => _cmdShowInstruction ??= new RelayCommand(_ => ViewManager.ShowView(new WindowGuide(), null, true));
-
-    public ICommand CommandOperationStart => _cmdOperationStart ??= new RelayCommand(ActionOperationStart, _ => _operationHost.CanExecute());
-
-    public ICommand CommandOperationStop => _cmdOperationStop ??= new RelayCommand(
-        _ => _processes.Where(process => !process.IsCompleted).ToList().ForEach(StopProcess),
-        _ => _processes.Any(process => !process.IsCompleted));
-
-    public ICommand CommandProxyConfigEdit => _cmdProxyConfigEdit ??= new RelayCommand(ActionProxyConfigEdit);
-
-    public ICommand CommandActionDataProfilesEdit => _cmdDataProfilesEdit ??= new RelayCommand(_ =>
-        ViewManager.ShowView(new WindowDataProfiles(), new WindowDataProfilesModel(ResourceService.DataProfiles), true));
-
-    public ICommand CommandActionOptions => _cmdOptions ??= new RelayCommand(ActionOptions);
-
-    public ICommand CommandActionAbout => _cmdAbout ??= new RelayCommand(_ =>
-        ViewManager.ShowView(new AboutWindow(), AppProduct, true));
-
-    public ICommand CommandCheckNetwork => _cmdCheckNetwork ??= new RelayCommand(ActionCheckNetwork);
-
-    public ICommand CommandCheckVersion => _cmdCheckVersion ??= new RelayCommand(_ =>
-        ZoneApplication.Current.Services.Locate<IAppUpdateService>().ShowDialog());
-
-    public ICommand CommandActionManageLicenses => _cmdManageLicenses ??= new RelayCommand(_ =>
-        LicenseManager.Show(AppLicenses, AppProduct));
+    public RelayCommand CommandMessageBarClose => _relayCmdMessageBarClose ?? (_relayCmdMessageBarClose = new RelayCommand(ActionMessageBarClose, ActionCanMessageBarClose));
+    public RelayCommand CommandShowNavigationPanel => _relayCmdShowNavigationPanel ?? (_relayCmdShowNavigationPanel = new RelayCommand(ActionShowNavigationPanel));
+    public RelayCommand CommandShowDocumentProperties => _relayCmdShowDocumentProperties ?? (_relayCmdShowDocumentProperties = new RelayCommand(ActionShowDocumentProperties));
+    public RelayCommand CommandDetailCloseCurrent => _relayCmdDetailCloseCurrent ?? (_relayCmdDetailCloseCurrent = new RelayCommand(ActionDetailCloseCurrent, ActionCanDetailCloseCurrent));
+    public RelayCommand CommandLocationOpen => _relayCmdLocationOpen ?? (_relayCmdLocationOpen = new RelayCommand(ActionLocationOpen));
+    public RelayCommand CommandDocumentOpen => _relayCmdDocumentOpen ?? (_relayCmdDocumentOpen = new RelayCommand(ActionDocumentOpen));
+    public RelayCommand CommandDocumentReload => _relayCmdDocumentReload ?? (_relayCmdDocumentReload = new RelayCommand(ActionDocumentReload, ActionCanDocumentReload));
+    public RelayCommand CommandGridAutoSizeColumnWidth => _relayCmdGridAutoSizeColumnWidth ?? (_relayCmdGridAutoSizeColumnWidth = new RelayCommand(ActionGridAutoSizeColumnWidth, ActionCanGridAutoSizeColumnWidth));
+    public RelayCommand CommandGridZoom => _relayCmdGridZoom ?? (_relayCmdGridZoom = new RelayCommand(ActionGridZoom, ActionCanGridZoom));
+    public RelayCommand CommandGridAutoSizeRowHeight => _relayCmdGridAutoSizeRowHeight ?? (_relayCmdGridAutoSizeRowHeight = new RelayCommand(ActionGridAutoSizeRowHeight, ActionCanGridAutoSizeRowHeight));
+    public RelayCommand CommandShowInstruction => _relayCmdShowInstruction ?? (_relayCmdShowInstruction = new RelayCommand(ActionShowInstruction));
+    public RelayCommand CommandOperationStart => _relayCmdOperationStart ?? (_relayCmdOperationStart = new RelayCommand(ActionOperationStart, ActionCanOperationStart));
+    public RelayCommand CommandOperationStop => _relayCmdOperationStop ?? (_relayCmdOperationStop = new RelayCommand(ActionOperationStop, ActionCanOperationStop));
+    public RelayCommand CommandProxyConfigEdit => _relayCmdProxyConfigEdit ?? (_relayCmdProxyConfigEdit = new RelayCommand(ActionProxyConfigEdit));
+    public RelayCommand CommandActionDataProfilesEdit => _relayCmdDataProfilesEdit ?? (_relayCmdDataProfilesEdit = new RelayCommand(ActionDataProfilesEdit));
+    public RelayCommand CommandActionOptions => _relayCmdOptions ?? (_relayCmdOptions = new RelayCommand(ActionOptions));
+    public RelayCommand CommandActionAbout => _relayCmdAbout ?? (_relayCmdAbout = new RelayCommand(ActionAbout));
+    public RelayCommand CommandCheckNetwork => _relayCmdCheckNetwork ?? (_relayCmdCheckNetwork = new RelayCommand(ActionCheckNetwork));
+    public RelayCommand CommandCheckVersion => _relayCmdCheckVersion ?? (_relayCmdCheckVersion = new RelayCommand(ActionCheckVersion));
+    public RelayCommand CommandActionManageLicenses => _relayCmdManageLicenses ?? (_relayCmdManageLicenses = new RelayCommand(ActionManageLicenses));
 
     #endregion
 
     #region Actions
+
+    private void ActionMessageBarClose(object objParam)
+    {
+        CloseMessageBar();
+    }
+
+    private bool ActionCanMessageBarClose(object objParam)
+    {
+        return MessageBar != null;
+    }
+
+    private void ActionShowNavigationPanel(object objParam)
+    {
+        SuperPanelType = SuperPanelType == SuperPanelType.Navigation ? SuperPanelType.None : SuperPanelType.Navigation;
+    }
+
+    private void ActionShowDocumentProperties(object objParam)
+    {
+        if (SubPanel is not PanelDocumentPropertiesModel)
+            SubPanel = new PanelDocumentPropertiesModel(this);
+    }
+
+    private void ActionDetailCloseCurrent(object objParam)
+    {
+        SubPanel = null;
+    }
+
+    private bool ActionCanDetailCloseCurrent(object objParam)
+    {
+        return SubPanel != null;
+    }
+
+    private void ActionDocumentReload(object objParam)
+    {
+        LoadSource();
+    }
+
+    private bool ActionCanDocumentReload(object objParam)
+    {
+        return File.Exists(Exchange.FileNameSource);
+    }
+
+    private void ActionGridAutoSizeColumnWidth(object objParam)
+    {
+        new CmdActionAutoSizeColumnWidth().Execute(new ActionContext(_previewSource), objParam);
+    }
+
+    private bool ActionCanGridAutoSizeColumnWidth(object objParam)
+    {
+        return CmdActionAutoSizeColumnWidth.CanExecute(new ActionContext(_previewSource), objParam);
+    }
+
+    private void ActionGridZoom(object objParam)
+    {
+        new CmdActionZoom().Execute(new ActionContext(_previewSource), objParam);
+    }
+
+    private bool ActionCanGridZoom(object objParam)
+    {
+        return CmdActionZoom.CanExecute(new ActionContext(_previewSource), objParam);
+    }
+
+    private void ActionGridAutoSizeRowHeight(object objParam)
+    {
+        new CmdActionSetLineHeightMode().Execute(new ActionContext(_previewSource), objParam);
+    }
+
+    private bool ActionCanGridAutoSizeRowHeight(object objParam)
+    {
+        return CmdActionSetLineHeightMode.CanExecute(new ActionContext(_previewSource), objParam);
+    }
+
+    private void ActionShowInstruction(object objParam)
+    {
+        ViewManager.ShowView(new WindowGuide(), null, true);
+    }
+
+    private bool ActionCanOperationStart(object objParam)
+    {
+        return _operationHost.CanExecute();
+    }
+
+    private void ActionOperationStop(object objParam)
+    {
+        _processes.Where(process => !process.IsCompleted).ToList().ForEach(StopProcess);
+    }
+
+    private bool ActionCanOperationStop(object objParam)
+    {
+        return _processes.Any(process => !process.IsCompleted);
+    }
+
+    private void ActionDataProfilesEdit(object objParam)
+    {
+        ViewManager.ShowView(new WindowDataProfiles(), new WindowDataProfilesModel(ResourceService.DataProfiles), true);
+    }
+
+    private void ActionAbout(object objParam)
+    {
+        ViewManager.ShowView(new AboutWindow(), AppProduct, true);
+    }
+
+    private void ActionCheckVersion(object objParam)
+    {
+        ZoneApplication.Current.Services.Locate<IAppUpdateService>().ShowDialog();
+    }
+
+    private void ActionManageLicenses(object objParam)
+    {
+        LicenseManager.Show(AppLicenses, AppProduct);
+    }
 
     private void ActionDocumentOpen(object objParam)
     {
@@ -621,7 +688,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
 
     private void StopProcess(CurrentProcessItem process)
     {
-        // A task still in the queue is taken out (it never completes, so it is reported here); a running one stops at its next row
+        // A queued task is taken out and reported here; a running one stops at its next row
         var queued = !process.Tracker.Running;
         if (queued)
             ResourceService.OperationProcessor.KillCleanTask(process.Tracker);

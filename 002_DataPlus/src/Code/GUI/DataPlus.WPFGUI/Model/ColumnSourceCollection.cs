@@ -4,9 +4,6 @@ using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 
 namespace DataPlus.WPFGUI.Model;
 
-/// <summary>
-/// The columns of a table as list items, rebuilt whenever the columns are replaced by others.
-/// </summary>
 public class ColumnSourceCollection : BoundItemCollection<IDataColumn, ColumnSource>
 {
     private readonly bool _sort;
@@ -31,7 +28,7 @@ public class ColumnSourceCollection : BoundItemCollection<IDataColumn, ColumnSou
                 columns = columns.OrderBy(column => column.Name, System.StringComparer.CurrentCultureIgnoreCase);
             var columnList = columns.ToList();
 
-            // The same names keep their items: a list that selected one (a column name combo) keeps its selection
+            // The same names keep their items, and a list its selection
             if (columnList.Select(column => column.DisplayName()).SequenceEqual(this.Select(item => item.DisplayName)))
                 return;
 

@@ -39,7 +39,7 @@ namespace DataPlus.WPFGUI.WindowView.Options.Pages
     #region PUBLIC PROPERTY / COMMAND
     public EncodingSupported Encoding
     {
-      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/Encoding", EncodingSupported.Default);
+      get => SettingsContainer.ApplicationSettings.GetValue("Defaults/Encoding", EncodingSupported.Unicode);
       set {
         if(SettingsContainer.ApplicationSettings.SetValue("Defaults/Encoding", value))
         {

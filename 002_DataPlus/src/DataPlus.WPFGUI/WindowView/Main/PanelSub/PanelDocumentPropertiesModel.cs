@@ -1,7 +1,6 @@
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
-using System.Windows.Input;
 using DataPlus.Engine.Operation.Definition.Exchange;
 using DataPlus.Engine.Operation.Definition.Shared;
 using DataPlus.WPFGUI.ViewControl.ColumnSelectOutput;
@@ -16,8 +15,7 @@ using WelmeLio.Core.WPFGUI.Messages;
 namespace DataPlus.WPFGUI.WindowView.Main.PanelSub;
 
 /// <summary>
-/// The document's properties: its source and output files, how the source is read and the output written, and the
-/// output columns in their order.
+/// View model for the document properties panel.
 /// </summary>
 public class PanelDocumentPropertiesModel : BaseViewModel
 {
@@ -28,8 +26,8 @@ public class PanelDocumentPropertiesModel : BaseViewModel
     private readonly ColumnSelectOutputOutputModel _columnsModel;
     private bool _updatingColumns;
 
-    private RelayCommand? _cmdBrowseSource;
-    private RelayCommand? _cmdBrowseOutput;
+    private RelayCommand? _relayCmdBrowseSource;
+    private RelayCommand? _relayCmdBrowseOutput;
 
     public PanelDocumentPropertiesModel(WindowMainModel container)
     {
@@ -69,7 +67,10 @@ public class PanelDocumentPropertiesModel : BaseViewModel
 
     public ColumnSelectOutputOutputModel OutputColumns => _columnsModel;
 
-    public ICommand CommandBrowseSource => _cmdBrowseSource ??= new RelayCommand(_ =>
+    public RelayCommand CommandBrowseSource => _relayCmdBrowseSource ?? (_relayCmdBrowseSource = new RelayCommand(ActionBrowseSource));
+    public RelayCommand CommandBrowseOutput => _relayCmdBrowseOutput ?? (_relayCmdBrowseOutput = new RelayCommand(ActionBrowseOutput));
+
+    private void ActionBrowseSource(object objParam)
     {
         var message = new MsgShowOpenFile()
         {
@@ -81,9 +82,9 @@ public class PanelDocumentPropertiesModel : BaseViewModel
 
         if (ZoneApplication.Current.Mediator.SendOne(this, message) && message.Proceed)
             _container.Document_Open(message.FileName);
-    });
+    }
 
-    public ICommand CommandBrowseOutput => _cmdBrowseOutput ??= new RelayCommand(_ =>
+    private void ActionBrowseOutput(object objParam)
     {
         var message = new MsgShowSaveFile()
         {
@@ -95,11 +96,8 @@ public class PanelDocumentPropertiesModel : BaseViewModel
 
         if (ZoneApplication.Current.Mediator.SendOne(this, message) && message.Proceed)
             FileNameOutput = message.FileName;
-    });
+    }
 
-    /// <summary>
-    /// Shows the output columns in their order, and the other merged columns beside them.
-    /// </summary>
     public void RefreshColumns()
     {
         var merged = _container.MergeColumnsMerged;
@@ -134,8 +132,7 @@ public class PanelDocumentPropertiesModel : BaseViewModel
             _updatingColumns = false;
         }
 
-        // The lists' reset unselects the old items in their views, whose handlers unselect every item: the highlight
-        // is put back once they are done
+        // Put the selection back after the lists' reset
         selected.SetSelectedItems(column => selectedIDs.Contains(column.ID));
         available.SetSelectedItems(column => availableIDs.Contains(column.ID));
     }

@@ -12,8 +12,7 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 namespace DataPlus.WPFGUI.WindowView.Main.Panel;
 
 /// <summary>
-/// Hosts the operation panel over the document: hands it the document's changes, puts its preview effect on the grid
-/// and calls it back periodically.
+/// Hosts the operation panel over the document.
 /// </summary>
 public class OperationHostModel : BaseComponentViewModel, IPanelHost
 {

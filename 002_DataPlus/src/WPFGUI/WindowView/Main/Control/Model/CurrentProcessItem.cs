@@ -7,7 +7,7 @@ using WelmeLio.Core.Common;
 namespace DataPlus.WPFGUI.WindowView.Main.Control.Model;
 
 /// <summary>
-/// A queued or running operation as the current-process popup shows it: its tracker read again on every refresh.
+/// A queued or running operation in the current-process popup.
 /// </summary>
 public class CurrentProcessItem : NotificationObject
 {

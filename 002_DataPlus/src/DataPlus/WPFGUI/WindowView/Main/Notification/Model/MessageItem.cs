@@ -2,9 +2,6 @@ using DataPlus.WPFGUI.WindowView.Main.Constant;
 
 namespace DataPlus.WPFGUI.WindowView.Main.Notification.Model
 {
-    /// <summary>
-    /// A message of the message bar and its history.
-    /// </summary>
     public class MessageItem
     {
         public MessageItem(string text, MessageLevel level)

@@ -3,9 +3,6 @@ using System.Windows.Controls;
 
 namespace DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model
 {
-    /// <summary>
-    /// Folders of the file tree show their entries; files show their name.
-    /// </summary>
     public class TreeFileTemplateSelector : DataTemplateSelector
     {
         public DataTemplate? FolderTemplate { get; set; }

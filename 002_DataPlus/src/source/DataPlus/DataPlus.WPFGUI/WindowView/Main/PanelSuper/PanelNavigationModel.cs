@@ -19,8 +19,7 @@ using WelmeLio.Core.WPFGUI.Common;
 namespace DataPlus.WPFGUI.WindowView.Main.PanelSuper;
 
 /// <summary>
-/// The locations panel: folders opened as locations, their file trees listed in the background and refreshed when
-/// their monitor sees changes, and the commands on the selected file.
+/// View model for the locations panel.
 /// </summary>
 public class PanelNavigationModel : BaseComponentViewModel
 {
@@ -31,15 +30,15 @@ public class PanelNavigationModel : BaseComponentViewModel
     private LocationItem? _selectedLocation;
     private StoreTreeFile? _selectedFile;
 
-    private RelayCommand? _cmdDocumentOpen;
-    private RelayCommand? _cmdLocationOpenRecent;
-    private RelayCommand? _cmdLocationClose;
-    private RelayCommand? _cmdLocationRefresh;
-    private RelayCommand? _cmdLocationReveal;
-    private RelayCommand? _cmdLocationCopyPath;
-    private RelayCommand? _cmdLocationCopyPathRelative;
-    private RelayCommand? _cmdLocationRename;
-    private RelayCommand? _cmdLocationDelete;
+    private RelayCommand? _relayCmdDocumentOpen;
+    private RelayCommand? _relayCmdLocationOpenRecent;
+    private RelayCommand? _relayCmdLocationClose;
+    private RelayCommand? _relayCmdLocationRefresh;
+    private RelayCommand? _relayCmdLocationReveal;
+    private RelayCommand? _relayCmdLocationCopyPath;
+    private RelayCommand? _relayCmdLocationCopyPathRelative;
+    private RelayCommand? _relayCmdLocationRename;
+    private RelayCommand? _relayCmdLocationDelete;
 
     public PanelNavigationModel(ZoneBase zone) : base(zone)
     {
@@ -99,9 +98,6 @@ public class PanelNavigationModel : BaseComponentViewModel
         _locations.Remove(item.Location);
     }
 
-    /// <summary>
-    /// Lists the folder at the path (relative to the location) on the shared processor and puts its entries in the tree.
-    /// </summary>
     public void StartFetchItems(LocationItem item, string path)
     {
         var location = item.Location;
@@ -114,7 +110,7 @@ public class PanelNavigationModel : BaseComponentViewModel
             {
                 records = location.GetItems(path).ToList();
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            catch (Exception)
             {
                 records = new List<FileRecord>();
             }
@@ -123,9 +119,6 @@ public class PanelNavigationModel : BaseComponentViewModel
         });
     }
 
-    /// <summary>
-    /// A location's monitor saw a change (on its own thread): the changed folders are listed again shortly.
-    /// </summary>
     public void FlagLocationRefresh()
     {
         _refreshFlagged = true;
@@ -176,6 +169,13 @@ public class PanelNavigationModel : BaseComponentViewModel
 
         _selectedLocation = _locations.FirstOrDefault(location => location.FileTree == sender);
         _selectedFile = args.Item;
+        if (args.Item != null)
+        {
+            // One location holds the selection: the other trees drop theirs
+            foreach (var item in _locations.Where(location => location.FileTree != sender))
+                item.FileTree.SetSelectedItem(null);
+        }
+
         CommandManager.InvalidateRequerySuggested();
     }
 
@@ -189,10 +189,7 @@ public class PanelNavigationModel : BaseComponentViewModel
         }
     }
 
-    /// <summary>
-    /// A folder's entries were listed once it was expanded: until then it holds only the place holder. A folder
-    /// collapsed again keeps its entries, so they are kept current too.
-    /// </summary>
+    // A folder is listed once expanded: until then it holds only the place holder
     private static bool IsListed(StoreTreeDirectory folder)
     {
         return folder.IsRoot || folder.Files.Find(file => ReferenceEquals(file, StoreTreeFile.Empty)) == null;
@@ -206,40 +203,67 @@ public class PanelNavigationModel : BaseComponentViewModel
 
     #region Commands
 
-    public ICommand CommandDocumentOpen => _cmdDocumentOpen ??= new RelayCommand(
-        _ => Zone.Locate<IDocumentContainer>().Document_Open(SelectedPath!),
-        _ => _selectedFile != null && !_selectedFile.IsDirectory);
+    public RelayCommand CommandDocumentOpen => _relayCmdDocumentOpen ?? (_relayCmdDocumentOpen = new RelayCommand(ActionDocumentOpen, ActionCanDocumentOpen));
+    public RelayCommand CommandLocationOpenRecent => _relayCmdLocationOpenRecent ?? (_relayCmdLocationOpenRecent = new RelayCommand(ActionLocationOpenRecent));
+    public RelayCommand CommandLocationClose => _relayCmdLocationClose ?? (_relayCmdLocationClose = new RelayCommand(ActionLocationClose, ActionCanLocation));
+    public RelayCommand CommandLocationRefresh => _relayCmdLocationRefresh ?? (_relayCmdLocationRefresh = new RelayCommand(ActionLocationRefresh, ActionCanLocation));
+    public RelayCommand CommandLocationReveal => _relayCmdLocationReveal ?? (_relayCmdLocationReveal = new RelayCommand(ActionLocationReveal, ActionCanFileSelected));
+    public RelayCommand CommandLocationCopyPath => _relayCmdLocationCopyPath ?? (_relayCmdLocationCopyPath = new RelayCommand(ActionLocationCopyPath, ActionCanFileSelected));
+    public RelayCommand CommandLocationCopyPathRelative => _relayCmdLocationCopyPathRelative ?? (_relayCmdLocationCopyPathRelative = new RelayCommand(ActionLocationCopyPathRelative, ActionCanFileSelected));
+    public RelayCommand CommandLocationRename => _relayCmdLocationRename ?? (_relayCmdLocationRename = new RelayCommand(ActionRename, ActionCanFileSelected));
+    public RelayCommand CommandLocationDelete => _relayCmdLocationDelete ?? (_relayCmdLocationDelete = new RelayCommand(ActionDelete, ActionCanFileSelected));
 
-    public ICommand CommandLocationOpenRecent => _cmdLocationOpenRecent ??= new RelayCommand(folder => OpenLocation(folder as string ?? string.Empty));
+    private void ActionDocumentOpen(object objParam)
+    {
+        Zone.Locate<IDocumentContainer>().Document_Open(SelectedPath!);
+    }
 
-    public ICommand CommandLocationClose => _cmdLocationClose ??= new RelayCommand(
-        objParam => CloseLocation((objParam as LocationItem ?? _selectedLocation)!),
-        objParam => (objParam as LocationItem ?? _selectedLocation) != null);
+    private bool ActionCanDocumentOpen(object objParam)
+    {
+        return _selectedFile != null && !_selectedFile.IsDirectory;
+    }
 
-    public ICommand CommandLocationRefresh => _cmdLocationRefresh ??= new RelayCommand(
-        objParam =>
-        {
-            var item = (objParam as LocationItem ?? _selectedLocation)!;
-            foreach (var folder in ListedFolders(item.FileTree).ToList())
-                StartFetchItems(item, folder.FullName);
-        },
-        objParam => (objParam as LocationItem ?? _selectedLocation) != null);
+    private void ActionLocationOpenRecent(object objParam)
+    {
+        OpenLocation(objParam as string ?? string.Empty);
+    }
 
-    public ICommand CommandLocationReveal => _cmdLocationReveal ??= new RelayCommand(
-        _ => Process.Start("explorer.exe", "/select,\"" + SelectedPath + "\""),
-        _ => _selectedFile != null);
+    private void ActionLocationClose(object objParam)
+    {
+        CloseLocation((objParam as LocationItem ?? _selectedLocation)!);
+    }
 
-    public ICommand CommandLocationCopyPath => _cmdLocationCopyPath ??= new RelayCommand(
-        _ => Clipboard.SetText(SelectedPath!),
-        _ => _selectedFile != null);
+    private void ActionLocationRefresh(object objParam)
+    {
+        var item = (objParam as LocationItem ?? _selectedLocation)!;
+        foreach (var folder in ListedFolders(item.FileTree).ToList())
+            StartFetchItems(item, folder.FullName);
+    }
 
-    public ICommand CommandLocationCopyPathRelative => _cmdLocationCopyPathRelative ??= new RelayCommand(
-        _ => Clipboard.SetText(_selectedFile!.FullName),
-        _ => _selectedFile != null);
+    private bool ActionCanLocation(object objParam)
+    {
+        return (objParam as LocationItem ?? _selectedLocation) != null;
+    }
 
-    public ICommand CommandLocationRename => _cmdLocationRename ??= new RelayCommand(ActionRename, _ => _selectedFile != null);
+    private void ActionLocationReveal(object objParam)
+    {
+        Process.Start("explorer.exe", "/select,\"" + SelectedPath + "\"");
+    }
 
-    public ICommand CommandLocationDelete => _cmdLocationDelete ??= new RelayCommand(ActionDelete, _ => _selectedFile != null);
+    private void ActionLocationCopyPath(object objParam)
+    {
+        Clipboard.SetText(SelectedPath!);
+    }
+
+    private void ActionLocationCopyPathRelative(object objParam)
+    {
+        Clipboard.SetText(_selectedFile!.FullName);
+    }
+
+    private bool ActionCanFileSelected(object objParam)
+    {
+        return _selectedFile != null;
+    }
 
     private void ActionRename(object objParam)
     {
@@ -268,7 +292,7 @@ public class PanelNavigationModel : BaseComponentViewModel
             else
                 File.Move(source, target);
         }
-        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+        catch (Exception ex)
         {
             MessageBox.Show(ex.Message, "Rename");
         }
@@ -298,7 +322,7 @@ public class PanelNavigationModel : BaseComponentViewModel
             else
                 File.Delete(path);
         }
-        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+        catch (Exception ex)
         {
             MessageBox.Show(ex.Message, "Delete");
         }
