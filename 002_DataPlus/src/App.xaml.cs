@@ -1,5 +1,7 @@
 using System.IO;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 using DataPlus.WPFGUI.Contract;
 using DataPlus.WPFGUI.Services;
 using DataPlus.WPFGUI.ViewModel.Main;
@@ -74,6 +76,13 @@ namespace DataPlus.WPFGUI
                 service.CloseApplication(null);
 
             base.OnExit(e);
+        }
+
+        private void SelectableItem_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
+        {
+            var item = (ListBoxItem)sender;
+            if (e.OriginalSource != item && !item.IsSelected)
+                ((ListBox)ItemsControl.ItemsControlFromItemContainer(item)).SelectedItem = item.DataContext;
         }
     }
 }

@@ -87,11 +87,13 @@ namespace DataApp.Shared.Engine.DataLocation.Location.Interface
 namespace DataApp.Shared.Engine.DataLocation.Location
 {
     /// <summary>
-    /// A folder of the local file system as a location.
+    /// A folder of the local file system as a location, its own monitor: it watches the folder and its sub-folders,
+    /// and keeps the folders that changed.
     /// </summary>
-    public class LocalLocation : ILocation
+    public class LocalLocation : ILocation, IDeviceMonitor
     {
-        private readonly FolderMonitor _monitor;
+        private readonly FileSystemWatcher _watcher;
+        private readonly HashSet<string> _changedFolders = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         public LocalLocation(string folder)
         {
@@ -99,71 +101,55 @@ namespace DataApp.Shared.Engine.DataLocation.Location
             Name = Path.GetFileName(Location.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
             if (string.IsNullOrEmpty(Name))
                 Name = Location;
-            _monitor = new FolderMonitor(Location);
+
+            _watcher = new FileSystemWatcher(Location) { IncludeSubdirectories = true };
+            _watcher.Created += Watcher_Changed;
+            _watcher.Deleted += Watcher_Changed;
+            _watcher.Renamed += Watcher_Changed;
+            _watcher.EnableRaisingEvents = true;
         }
+
+        public event EventHandler ChangeDetected;
 
         public string Name { get; }
 
         public string Location { get; }
 
-        public IDeviceMonitor Monitor => _monitor;
+        public IDeviceMonitor Monitor => this;
+
+        public bool HasChanges
+        {
+            get
+            {
+                lock (_changedFolders)
+                    return _changedFolders.Count > 0;
+            }
+        }
 
         public IEnumerable<FileRecord> GetItems(string relativePath)
         {
             DirectoryInfo folder = new DirectoryInfo(Path.Combine(Location, relativePath ?? string.Empty));
             return folder.EnumerateFileSystemInfos()
                          .Where(info => (info.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0)
-                         .Select(info => new FileRecord(info))
-                         .ToList();
+                         .Select(info => new FileRecord(info));
         }
 
-        /// <summary>
-        /// Watches the folder and its sub-folders, and keeps the folders that changed.
-        /// </summary>
-        private class FolderMonitor : IDeviceMonitor
+        public List<string> GetChangedFolders()
         {
-            private readonly string _root;
-            private readonly FileSystemWatcher _watcher;
-            private readonly HashSet<string> _changedFolders = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-
-            public FolderMonitor(string root)
+            lock (_changedFolders)
             {
-                _root = root;
-                _watcher = new FileSystemWatcher(root) { IncludeSubdirectories = true };
-                _watcher.Created += Watcher_Changed;
-                _watcher.Deleted += Watcher_Changed;
-                _watcher.Renamed += Watcher_Changed;
-                _watcher.EnableRaisingEvents = true;
+                List<string> folders = _changedFolders.ToList();
+                _changedFolders.Clear();
+                return folders;
             }
+        }
 
-            public event EventHandler ChangeDetected;
-
-            public bool HasChanges
-            {
-                get
-                {
-                    lock (_changedFolders)
-                        return _changedFolders.Count > 0;
-                }
-            }
-
-            public List<string> GetChangedFolders()
-            {
-                lock (_changedFolders)
-                {
-                    List<string> folders = _changedFolders.ToList();
-                    _changedFolders.Clear();
-                    return folders;
-                }
-            }
-
-            private void Watcher_Changed(object sender, FileSystemEventArgs e)
-            {
-                string folder = Path.GetRelativePath(_root, Path.GetDirectoryName(e.FullPath) ?? _root);
-                lock (_changedFolders)
-                    _changedFolders.Add(folder == "." ? string.Empty : folder);
-                ChangeDetected?.Invoke(this, EventArgs.Empty);
-            }
+        private void Watcher_Changed(object sender, FileSystemEventArgs e)
+        {
+            string folder = Path.GetRelativePath(Location, Path.GetDirectoryName(e.FullPath) ?? Location);
+            lock (_changedFolders)
+                _changedFolders.Add(folder == "." ? string.Empty : folder);
+            ChangeDetected?.Invoke(this, EventArgs.Empty);
         }
     }
 }

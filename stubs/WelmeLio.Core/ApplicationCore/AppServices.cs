@@ -72,8 +72,6 @@ namespace WelmeLio.ApplicationCore.Boot.Services
     public enum StartupType
     {
         Free,
-        Trial,
-        Subscription,
         AutoRenewSubscription
     }
 

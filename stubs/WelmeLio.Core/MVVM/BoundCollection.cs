@@ -40,19 +40,9 @@ namespace WelmeLio.Core.MVVM.ViewModel
 
         public void Add(T item)
         {
-            int index = _items.Count;
-            if (SortComparer != null)
-            {
-                int low = 0;
-                while (low < index)
-                {
-                    int middle = (low + index) / 2;
-                    if (SortComparer.Compare(_items[middle], item) <= 0)
-                        low = middle + 1;
-                    else
-                        index = middle;
-                }
-            }
+            int index = SortComparer == null ? -1 : _items.FindIndex(entry => SortComparer.Compare(entry, item) > 0);
+            if (index < 0)
+                index = _items.Count;
 
             _items.Insert(index, item);
             OnItemAdded(item);

@@ -1,8 +1,7 @@
 // Stand-in for the WelmeLio.Core library, which is not available: only the members this project calls.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.Specialized;
+using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;
 
 namespace WelmeLio.Core.MVVM.ViewModelList
@@ -10,19 +9,12 @@ namespace WelmeLio.Core.MVVM.ViewModelList
     /// <summary>
     /// Models shown in a view through the items made for them, in the order they were added; announces each change.
     /// </summary>
-    public class BoundItemCollection<TModel, TItem> : IEnumerable<TItem>, INotifyCollectionChanged
+    public class BoundItemCollection<TModel, TItem> : BoundCollection<TItem>
         where TItem : ItemList<TModel>
     {
         #region Fields
 
         private readonly Func<TModel, TItem> _funcCreateItem;
-        private readonly List<TItem> _items = new List<TItem>();
-
-        #endregion
-
-        #region Events
-
-        public event NotifyCollectionChangedEventHandler CollectionChanged;
 
         #endregion
 
@@ -42,10 +34,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList
         /// </summary>
         public void Add(TModel model)
         {
-            TItem item = _funcCreateItem(model);
-            _items.Add(item);
-            OnItemAdded(item);
-            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, _items.Count - 1));
+            Add(_funcCreateItem(model));
         }
 
         /// <summary>
@@ -53,47 +42,8 @@ namespace WelmeLio.Core.MVVM.ViewModelList
         /// </summary>
         public bool Remove(TModel model)
         {
-            int index = _items.FindIndex(item => EqualityComparer<TModel>.Default.Equals(item.Model, model));
-            if (index < 0)
-                return false;
-
-            TItem removed = _items[index];
-            OnItemRemoving(removed);
-            _items.RemoveAt(index);
-            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removed, index));
-            return true;
-        }
-
-        public void Clear()
-        {
-            OnListClearing();
-            _items.Clear();
-            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-        }
-
-        public IEnumerator<TItem> GetEnumerator() => _items.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
-
-        /// <summary>
-        /// called once the item is in the list
-        /// </summary>
-        protected virtual void OnItemAdded(TItem item)
-        {
-        }
-
-        /// <summary>
-        /// called while the item is still in the list
-        /// </summary>
-        protected virtual void OnItemRemoving(TItem item)
-        {
-        }
-
-        /// <summary>
-        /// called while the items are still in the list
-        /// </summary>
-        protected virtual void OnListClearing()
-        {
+            TItem item = Find(entry => EqualityComparer<TModel>.Default.Equals(entry.Model, model));
+            return item != null && Remove(item);
         }
 
         #endregion

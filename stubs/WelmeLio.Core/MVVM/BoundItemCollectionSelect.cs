@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;
 
 namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
@@ -34,15 +35,10 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
 
         #region Constructors
 
-        public BoundItemCollectionSelect(Func<TModel, TItem> funcCreateItem)
-            : this(funcCreateItem, null)
-        {
-        }
-
         /// <summary>
         /// the comparer finds the item of a model (indexer, Remove, SetSelectedItem)
         /// </summary>
-        public BoundItemCollectionSelect(Func<TModel, TItem> funcCreateItem, IEqualityComparer<TModel> modelComparer)
+        public BoundItemCollectionSelect(Func<TModel, TItem> funcCreateItem, IEqualityComparer<TModel> modelComparer = null)
         {
             _funcCreateItem = funcCreateItem;
             _modelComparer = modelComparer ?? EqualityComparer<TModel>.Default;
@@ -53,7 +49,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         #region Properties
 
         /// <summary>
-        /// when set, Add, Insert and Load put each item after the items that sort before or equal to it,
+        /// when set, Add and Insert put each item after the items that sort before or equal to it,
         /// and the selection cannot be moved
         /// </summary>
         public IComparer<TModel> SortComparer { get; set; }
@@ -62,33 +58,14 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
 
         public int Count => _items.Count;
 
-        public int SelectedCount
-        {
-            get
-            {
-                int count = 0;
-                foreach (TItem item in _items)
-                {
-                    if (item.IsSelected)
-                        count++;
-                }
-                return count;
-            }
-        }
+        public int SelectedCount => _items.Count(item => item.IsSelected);
 
         public TItem this[int index] => _items[index];
 
         /// <summary>
         /// the item of the model, else null
         /// </summary>
-        public TItem this[TModel model]
-        {
-            get
-            {
-                int index = _items.FindIndex(item => _modelComparer.Equals(item.Model, model));
-                return index < 0 ? default(TItem) : _items[index];
-            }
-        }
+        public TItem this[TModel model] => FindEntry(entry => _modelComparer.Equals(entry, model));
 
         #endregion
 
@@ -96,42 +73,46 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
 
         public void Add(TModel model)
         {
-            InsertItem(_items.Count, model);
+            Insert(_items.Count, model);
         }
 
         public void Insert(int index, TModel model)
         {
-            InsertItem(index, model);
+            // after the items whose models sort before or equal to the model
+            if (SortComparer != null)
+            {
+                index = _items.FindIndex(entry => SortComparer.Compare(entry.Model, model) > 0);
+                if (index < 0)
+                    index = _items.Count;
+            }
+
+            TItem item = _funcCreateItem(model);
+            _items.Insert(index, item);
+            OnItemAdded(item);
+            ChangeCount++;
+            OnCollectionChanged(NotifyCollectionChangedAction.Add, item, index);
         }
 
         /// <summary>
-        /// removes the item of the model; false when the model has none
+        /// removes the item of the model, when it has one
         /// </summary>
-        public bool Remove(TModel model)
+        public void Remove(TModel model)
         {
-            int index = _items.FindIndex(item => _modelComparer.Equals(item.Model, model));
-            if (index < 0)
-                return false;
-
-            RemoveAt(index);
-            return true;
+            int index = IndexOf(entry => _modelComparer.Equals(entry, model));
+            if (index >= 0)
+                RemoveAt(index);
         }
 
         /// <summary>
-        /// removes the items of the models that match, returning how many it removed
+        /// removes the items of the models that match
         /// </summary>
-        public int RemoveAll(Func<TModel, bool> match)
+        public void RemoveAll(Func<TModel, bool> match)
         {
-            int removed = 0;
             for (int index = _items.Count - 1; index >= 0; index--)
             {
                 if (match(_items[index].Model))
-                {
                     RemoveAt(index);
-                    removed++;
-                }
             }
-            return removed;
         }
 
         /// <summary>
@@ -174,7 +155,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
             foreach (TModel model in modelList)
             {
                 TItem item = _funcCreateItem(model);
-                _items.Insert(SortComparer != null ? SortedIndex(model) : _items.Count, item);
+                _items.Add(item);
                 OnItemAdded(item);
             }
 
@@ -200,21 +181,18 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         /// </summary>
         public IEnumerable<TModel> GetSelectedItems()
         {
-            List<TModel> selected = new List<TModel>();
-            foreach (TItem item in _items)
-            {
-                if (item.IsSelected)
-                    selected.Add(item.Model);
-            }
-            return selected;
+            return _items.Where(item => item.IsSelected).Select(item => item.Model).ToList();
         }
 
         /// <summary>
         /// the indexes of the selected items, ascending or, when reverse, descending
         /// </summary>
-        public IEnumerable<int> GetSelectedIndexes(bool reverse)
+        public List<int> GetSelectedIndexes(bool reverse)
         {
-            return SelectedIndexes(reverse);
+            List<int> indexes = Enumerable.Range(0, _items.Count).Where(index => _items[index].IsSelected).ToList();
+            if (reverse)
+                indexes.Reverse();
+            return indexes;
         }
 
         /// <summary>
@@ -237,13 +215,13 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
 
         public bool SelectionCanMoveUp()
         {
-            List<int> indexes = SelectedIndexes(false);
+            List<int> indexes = GetSelectedIndexes(false);
             return SortComparer == null && indexes.Count > 0 && indexes[0] > 0;
         }
 
         public bool SelectionCanMoveDown()
         {
-            List<int> indexes = SelectedIndexes(true);
+            List<int> indexes = GetSelectedIndexes(true);
             return SortComparer == null && indexes.Count > 0 && indexes[0] < _items.Count - 1;
         }
 
@@ -384,49 +362,6 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         protected virtual void OnCollectionChanged(NotifyCollectionChangedAction changeAction, TItem value, int intIndex, int oldIndex)
         {
             Raise(new NotifyCollectionChangedEventArgs(changeAction, value, intIndex, oldIndex));
-        }
-
-        private void InsertItem(int index, TModel model)
-        {
-            if (SortComparer != null)
-                index = SortedIndex(model);
-
-            TItem item = _funcCreateItem(model);
-            _items.Insert(index, item);
-            OnItemAdded(item);
-            ChangeCount++;
-            OnCollectionChanged(NotifyCollectionChangedAction.Add, item, index);
-        }
-
-        /// <summary>
-        /// the index after the items whose models sort before or equal to the model
-        /// </summary>
-        private int SortedIndex(TModel model)
-        {
-            int low = 0, high = _items.Count;
-            while (low < high)
-            {
-                int middle = (low + high) / 2;
-                if (SortComparer.Compare(_items[middle].Model, model) <= 0)
-                    low = middle + 1;
-                else
-                    high = middle;
-            }
-            return low;
-        }
-
-        private List<int> SelectedIndexes(bool reverse)
-        {
-            List<int> indexes = new List<int>();
-            for (int index = 0; index < _items.Count; index++)
-            {
-                if (_items[index].IsSelected)
-                    indexes.Add(index);
-            }
-
-            if (reverse)
-                indexes.Reverse();
-            return indexes;
         }
 
         private void Raise(NotifyCollectionChangedEventArgs args)

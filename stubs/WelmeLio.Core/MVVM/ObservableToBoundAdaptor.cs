@@ -1,6 +1,7 @@
 // Stand-in for the WelmeLio.Core library, which is not available: only the members this project calls.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using WelmeLio.Core.Collections;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.Interfaces;
@@ -54,23 +55,18 @@ namespace WelmeLio.Core.MVVM.ListSync
 
         private void Source_CollectionChanged(IObservableCollectionIndexed<TModel> sender, CollectionChangeEventIndexedEventArgs<TModel> args)
         {
+            // the source names each change by the first of its names
             switch (args.Action)
             {
                 case CollectionChangeAction.Add:
-                case CollectionChangeAction.Insert:
-                case CollectionChangeAction.Added:
                     _bound.Insert(args.Index, _source[args.Index]);
                     break;
 
-                case CollectionChangeAction.Remove:
-                case CollectionChangeAction.Removing:
                 case CollectionChangeAction.Removed:
-                case CollectionChangeAction.ItemRemoved:
                     _bound.RemoveAt(args.Index);
                     break;
 
                 case CollectionChangeAction.Move:
-                case CollectionChangeAction.Moved:
                     _bound.MoveItem(args.Index, args.OtherIndex);
                     break;
 
@@ -83,7 +79,7 @@ namespace WelmeLio.Core.MVVM.ListSync
 
         private void Reload()
         {
-            List<TModel> selected = new List<TModel>(_bound.GetSelectedItems());
+            IEnumerable<TModel> selected = _bound.GetSelectedItems();
 
             _bound.Load(_source);
             if (_keepSelection)

@@ -14,10 +14,8 @@ namespace WelmeLio.Core.Settings
         private readonly JObject _root;
         private readonly string _prefix;
 
-        public Setting()
+        public Setting() : this(new JObject(), string.Empty)
         {
-            _root = new JObject();
-            _prefix = string.Empty;
         }
 
         private Setting(JObject root, string prefix)

@@ -2,7 +2,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
+using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace WelmeLio.Core.Text.Common
 {
@@ -35,20 +36,7 @@ namespace WelmeLio.Core.Text.Common
         private static string DisplayText(T value)
         {
             string name = value?.ToString() ?? string.Empty;
-            if (!(value is Enum))
-                return name;
-
-            StringBuilder builder = new StringBuilder(name.Length + 4);
-            for (int index = 0; index < name.Length; index++)
-            {
-                char character = name[index];
-                if (index > 0 && char.IsUpper(character)
-                    && (char.IsLower(name[index - 1])
-                        || (index + 1 < name.Length && char.IsUpper(name[index - 1]) && char.IsLower(name[index + 1]))))
-                    builder.Append(' ');
-                builder.Append(character);
-            }
-            return builder.ToString();
+            return value is Enum ? Regex.Replace(name, @"(?<=\p{Ll})(?=\p{Lu})|(?<=\p{Lu})(?=\p{Lu}\p{Ll})", " ") : name;
         }
     }
 
@@ -68,22 +56,17 @@ namespace WelmeLio.Core.Text.Common
         #region Constructors
 
         /// <summary>
-        /// the values of T, an enum or a nullable enum
+        /// the values of T, an enum
         /// </summary>
         public ListEntryCollection()
-            : this(EnumEntries)
-        {
-        }
-
-        public ListEntryCollection(Func<IEnumerable<ListEntry<T>>> funcEntries)
-            : this(funcEntries, null)
+            : this(() => Enum.GetValues(typeof(T)).Cast<T>().Select(value => new ListEntry<T>(value)))
         {
         }
 
         /// <summary>
         /// nullText: the text of a first entry holding the default value
         /// </summary>
-        public ListEntryCollection(Func<IEnumerable<ListEntry<T>>> funcEntries, string nullText)
+        public ListEntryCollection(Func<IEnumerable<ListEntry<T>>> funcEntries, string nullText = null)
         {
             _funcEntries = funcEntries;
             _nullText = nullText;
@@ -108,18 +91,6 @@ namespace WelmeLio.Core.Text.Common
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
-        private static IEnumerable<ListEntry<T>> EnumEntries()
-        {
-            Type enumType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-            if (!enumType.IsEnum)
-                throw new InvalidOperationException(typeof(T).Name + " is not an enum: give the entries");
-
-            List<ListEntry<T>> entries = new List<ListEntry<T>>();
-            foreach (object value in Enum.GetValues(enumType))
-                entries.Add(new ListEntry<T>((T)value));
-            return entries;
-        }
-
         #endregion
     }
 
@@ -135,10 +106,7 @@ namespace WelmeLio.Core.Text.Common
 
         public static IEnumerable<ListEntry<T>> GetDisplayList()
         {
-            List<ListEntry<T>> entries = new List<ListEntry<T>>();
-            foreach (T value in Enum.GetValues<T>())
-                entries.Add(new ListEntry<T>(value));
-            return entries;
+            return Enum.GetValues<T>().Select(value => new ListEntry<T>(value));
         }
     }
 }

@@ -6,11 +6,6 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
     /// </summary>
     public class Column
     {
-        public Column(uint columnID)
-        {
-            ID = columnID;
-        }
-
-        public uint ID { get; }
+        public uint ID { get; set; }
     }
 }

@@ -16,7 +16,7 @@ namespace Fluent
     }
 
     /// <summary>
-    /// The ribbon: a tab control whose first tab holds the application menu.
+    /// The ribbon: a tab control whose first tab is the application menu.
     /// </summary>
     public class Ribbon : TabControl
     {
@@ -27,12 +27,8 @@ namespace Fluent
             get { return _menu; }
             set
             {
-                if (_menu != null)
-                    Items.RemoveAt(0);
-
                 _menu = value;
-                if (_menu != null)
-                    Items.Insert(0, new TabItem { Header = "File", Content = _menu });
+                Items.Insert(0, value);
             }
         }
 
@@ -48,10 +44,15 @@ namespace Fluent
     }
 
     /// <summary>
-    /// The application menu, shown as the ribbon's "File" tab; closing it shows the next tab.
+    /// The application menu, the ribbon's "File" tab; closing it shows the next tab.
     /// </summary>
-    public class ApplicationMenu : ContentControl
+    public class ApplicationMenu : TabItem
     {
+        public ApplicationMenu()
+        {
+            Header = "File";
+        }
+
         public object RightPaneContent
         {
             get { return Content; }
@@ -60,11 +61,11 @@ namespace Fluent
 
         public bool IsDropDownOpen
         {
-            get { return Parent is TabItem { IsSelected: true }; }
+            get { return IsSelected; }
             set
             {
-                if (Parent is TabItem { Parent: Ribbon ribbon } tab)
-                    ribbon.SelectedIndex = value ? ribbon.Items.IndexOf(tab) : ribbon.Items.IndexOf(tab) + 1;
+                if (Parent is Ribbon ribbon)
+                    ribbon.SelectedIndex = value ? 0 : 1;
             }
         }
     }
@@ -75,14 +76,12 @@ namespace Fluent
     [ContentProperty(nameof(Items))]
     public class RibbonTabItem : TabItem
     {
-        private readonly ItemsControl _groups = new ItemsControl { ItemsPanel = RibbonPanels.Horizontal };
-
         public RibbonTabItem()
         {
-            Content = _groups;
+            Content = new StackPanel { Orientation = Orientation.Horizontal };
         }
 
-        public ItemCollection Items => _groups.Items;
+        public UIElementCollection Items => ((StackPanel)Content).Children;
     }
 
     /// <summary>
@@ -91,14 +90,12 @@ namespace Fluent
     [ContentProperty(nameof(Items))]
     public class RibbonGroupBox : GroupBox
     {
-        private readonly ItemsControl _buttons = new ItemsControl { ItemsPanel = RibbonPanels.Horizontal };
-
         public RibbonGroupBox()
         {
-            Content = _buttons;
+            Content = new StackPanel { Orientation = Orientation.Horizontal };
         }
 
-        public ItemCollection Items => _buttons.Items;
+        public UIElementCollection Items => ((StackPanel)Content).Children;
     }
 
     /// <summary>
@@ -110,18 +107,6 @@ namespace Fluent
         {
             get { return Content; }
             set { Content = value; }
-        }
-    }
-
-    internal static class RibbonPanels
-    {
-        public static readonly ItemsPanelTemplate Horizontal =
-            new ItemsPanelTemplate(new FrameworkElementFactory(typeof(StackPanel)));
-
-        static RibbonPanels()
-        {
-            Horizontal.VisualTree.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
-            Horizontal.Seal();
         }
     }
 }

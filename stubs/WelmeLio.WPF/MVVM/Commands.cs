@@ -115,7 +115,6 @@ namespace WelmeLio.ApplicationCore.WPF.Commands
         public static readonly RoutedUICommand CheckNetwork = new RoutedUICommand("Check Network", nameof(CheckNetwork), typeof(CoreCommands));
         public static readonly RoutedUICommand CheckVersion = new RoutedUICommand("Check Version", nameof(CheckVersion), typeof(CoreCommands));
         public static readonly RoutedUICommand ManageLicenses = new RoutedUICommand("Manage Licenses", nameof(ManageLicenses), typeof(CoreCommands));
-        public static readonly RoutedUICommand Exit = new RoutedUICommand("Exit", nameof(Exit), typeof(CoreCommands),
-                                                                          new InputGestureCollection { new KeyGesture(Key.F4, ModifierKeys.Alt) });
+        public static readonly RoutedUICommand Exit = new RoutedUICommand("Exit", nameof(Exit), typeof(CoreCommands));
     }
 }

@@ -42,11 +42,9 @@ namespace WelmeLio.Core.WPFGUI.Common
 
     public static class MRUConstants
     {
-        public const int MAX_RECENT_ENTRIES = 50;
-
         public static int CleanMaxRecentEntries(int maxEntries)
         {
-            return Math.Clamp(maxEntries, 1, MAX_RECENT_ENTRIES);
+            return Math.Clamp(maxEntries, 1, 50);
         }
     }
 }

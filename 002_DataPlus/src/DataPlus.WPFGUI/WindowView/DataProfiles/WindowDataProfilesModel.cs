@@ -55,11 +55,6 @@ namespace DataPlus.WPFGUI.WindowView.DataProfiles
 
         private void ActionSave(object objParam)
         {
-            Save();
-        }
-
-        public void Save()
-        {
             _profiles.Load(_profilesEdited.Where(profile => !string.IsNullOrWhiteSpace(profile.Extension)).Select(Copy).ToList());
         }
 

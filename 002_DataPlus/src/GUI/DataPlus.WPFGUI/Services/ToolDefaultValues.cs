@@ -5,13 +5,13 @@ namespace DataPlus.WPFGUI.Model;
 
 public class ToolDefaultValues
 {
-    public EncodingSupported Encoding { get; set; } = EncodingSupported.Unicode;
+    public EncodingSupported Encoding { get; set; }
 
-    public LineBreak.Format CellSeparator { get; set; } = LineBreak.Format.CRLF;
+    public LineBreak.Format CellSeparator { get; set; }
 
-    public LineBreak.Format LineSeparator { get; set; } = LineBreak.Format.CRLF;
+    public LineBreak.Format LineSeparator { get; set; }
 
     public bool AppendExtraLine { get; set; }
 
-    public int MaxCellSize { get; set; } = 128;
+    public int MaxCellSize { get; set; }
 }

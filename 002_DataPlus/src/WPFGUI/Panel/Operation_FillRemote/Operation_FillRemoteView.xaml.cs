@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using System.Windows.Input;
 
 namespace DataPlus.WPFGUI.WindowView.Main.Panel
 {
@@ -11,14 +10,6 @@ namespace DataPlus.WPFGUI.WindowView.Main.Panel
         public Operation_FillRemoteView()
         {
             InitializeComponent();
-        }
-
-        private void SelectableItem_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
-        {
-            // A row is selected when the focus moves into one of its boxes
-            var item = (ListBoxItem)sender;
-            if (e.OriginalSource != item && !item.IsSelected)
-                ((ListBox)ItemsControl.ItemsControlFromItemContainer(item)).SelectedItem = item.DataContext;
         }
     }
 }

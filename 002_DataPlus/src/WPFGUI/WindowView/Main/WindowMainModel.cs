@@ -75,12 +75,9 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
     private MergeColumnCollection _mergeColumnsSource = new();
     private MergeColumnCollection _mergeColumnsMerged = new();
     private MergeColumnCollection _mergeColumnsPresent = new();
-    private int _loadCount;
-    private string? _loadedSource;
     private bool _outputChosen;
     private readonly HashSet<string> _outputAdded = new(StringComparer.OrdinalIgnoreCase);
     private bool _refreshingPresentation;
-    private bool _processorStarted;
 
     private MessageItem? _messageBar;
     private bool _messageHistoryOpen;
@@ -113,7 +110,10 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         _zone.Services.Register<IDocumentContainer>(this);
 
         _operationHost = new OperationHostModel(_zone);
-        ApplyDefaultValues(_operationHost.Operation.Exchange);
+
+        // The document starts with the program's defaults
+        Exchange.DelimitersSourceSource.MaxCellSize = ResourceService.DefaultValues.MaxCellSize;
+        Exchange.DelimetersOutput.Encoding = ResourceService.DefaultValues.Encoding;
 
         ResourceService.OperationProcessor.TaskStarting += OperationProcessor_TaskStarting;
         ResourceService.OperationProcessor.TaskComplete += OperationProcessor_TaskComplete;
@@ -219,18 +219,22 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         ResourceService.MRUFilesDocument.Add(documentPath);
         AppFacilities.UpdateLastLocation(LAST_DOCUMENT_SETTING, documentPath);
 
-        // A new file name reloads through the definition's change event; the same one is read again here
-        var loadCount = _loadCount;
-        Exchange.FileNameSource = documentPath;
-        if (loadCount == _loadCount)
+        // The same file is read again here; a new one reloads through the definition's change event
+        if (documentPath == Exchange.FileNameSource)
+        {
             LoadSource();
+            return;
+        }
+
+        // A new document: its output columns are not chosen yet
+        _outputChosen = false;
+        _outputAdded.Clear();
+        Exchange.FileNameSource = documentPath;
     }
 
     // Reads the first rows of the source file into the preview
     public void LoadSource()
     {
-        _loadCount++;
-
         var exchange = Exchange;
         var previewData = new StageTable();
         var status = string.Empty;
@@ -262,13 +266,6 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
 
         _previewData = previewData;
         _mergeColumnsSource = new MergeColumnCollection(previewData.Columns);
-        if (!string.Equals(_loadedSource, exchange.FileNameSource, StringComparison.OrdinalIgnoreCase))
-        {
-            // A new document: its output columns are not chosen yet
-            _loadedSource = exchange.FileNameSource;
-            _outputChosen = false;
-            _outputAdded.Clear();
-        }
 
         _previewSource.PreviewData = previewData;
         _previewSource.StatusMessageSource = status;
@@ -277,7 +274,6 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         _operationHost.SourceDataChanged();
 
         RefreshPresentation();
-        RaisePropertyChanged(nameof(PreviewData));
         RaisePropertyChanged(nameof(DocumentTitle));
     }
 
@@ -369,13 +365,6 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
         return ResourceService.DataProfiles.FirstOrDefault(profile => string.Equals(profile.Extension, extension, StringComparison.OrdinalIgnoreCase));
     }
 
-    private void ApplyDefaultValues(DefinitionExchange exchange)
-    {
-        var defaults = ResourceService.DefaultValues;
-        exchange.DelimitersSourceSource.MaxCellSize = defaults.MaxCellSize;
-        exchange.DelimetersOutput.Encoding = defaults.Encoding;
-    }
-
     #endregion
 
     #region Processing
@@ -388,12 +377,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
     {
         var processor = ResourceService.OperationProcessor;
         var tracker = processor.QueueCleanTask(operationExecutor);
-
-        if (!_processorStarted)
-        {
-            _processorStarted = true;
-            processor.StartProcessing();
-        }
+        processor.StartProcessing();
 
         return tracker;
     }
@@ -673,8 +657,7 @@ public class WindowMainModel : BaseWindowViewModel, IDocumentContainer, IMessage
 
     private void ActionOperationStart(object objParam)
     {
-        var resources = ResourceService;
-        resources.CheckProxyManager();
+        ResourceService.CheckProxyManager();
 
         var executor = _operationHost.Operation_CreateExecuter(new OperationContext
         {

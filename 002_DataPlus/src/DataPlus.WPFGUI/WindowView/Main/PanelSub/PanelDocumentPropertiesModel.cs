@@ -109,7 +109,6 @@ public class PanelDocumentPropertiesModel : BaseViewModel
         _updatingColumns = true;
         try
         {
-            _columnsModel.SourceColumns = merged;
             selected.HoldEvents();
             available.HoldEvents();
             selected.Clear();

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.WPFGUI.AttachedProperties.Interfaces;
@@ -28,14 +27,6 @@ namespace DataPlus.WPFGUI.ViewControl.ColumnMapExternal
 		public ColumnMapExternalControl()
 		{
 			InitializeComponent();
-		}
-
-		private void SelectableItem_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
-		{
-			// A row is selected when the focus moves into one of its boxes
-			ListBoxItem item = (ListBoxItem)sender;
-			if (e.OriginalSource != item && !item.IsSelected)
-				((ListBox)ItemsControl.ItemsControlFromItemContainer(item)).SelectedItem = item.DataContext;
 		}
 
 		private void ListColumnsSource_OnSelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -49,9 +49,7 @@ public class OperationHostModel : BaseComponentViewModel, IPanelHost
         base.DisposeObject();
     }
 
-    public IDocumentContainer DocumentContainer => Zone.Locate<IDocumentContainer>();
-
-    public DataPreviewDualModel PreviewSource => DocumentContainer.PreviewSource;
+    public DataPreviewDualModel PreviewSource => Zone.Locate<IDocumentContainer>().PreviewSource;
 
     /// <summary>
     /// the operations offered; the one shown is <see cref="Panel"/>
