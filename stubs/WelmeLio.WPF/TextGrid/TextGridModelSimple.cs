@@ -129,7 +129,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised
         }
 
         /// <summary>
-        /// the grid sizes the columns to their cells again (new ones, all it is asked for otherwise, it sizes anyway)
+        /// with allColumns, the grid sizes every column to its cells again at the next refresh
         /// </summary>
         public void AutoSizeColumns(bool allColumns)
         {
