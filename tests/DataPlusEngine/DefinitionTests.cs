@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DataPlus.Engine.Operation.Definition;
+using DataPlus.Engine.Operation.Definition.Exchange;
 using DataPlus.Engine.Operation.Definition.Shared;
+using DataPlus.Engine.Operation.Interface;
 using DataPlus.Engine.Operation.Events;
 using DataPlus.Tests.DataPlusEngine.Support;
 using DataPlus.Tests.Support;
@@ -30,6 +32,11 @@ namespace DataPlus.Tests.DataPlusEngine
                 definition.RequestVerb = "";
                 Assert.False(definition.IsExecutable);
                 definition.RequestVerb = "GET";
+                ColumnRef id = definition.Exchange.ColumnsOutput[0];
+                definition.Exchange.ColumnsOutput.RemoveAt(0);
+                Assert.False(definition.IsExecutable);
+                definition.Exchange.ColumnsOutput.Add(id);
+                Assert.True(definition.IsExecutable);
                 definition.RequestHeaders.Add(new RequestHeader());
                 definition.RequestHeaders[0].HeaderName = "Accept";
                 definition.ResultMap.Add("a");
@@ -43,6 +50,7 @@ namespace DataPlus.Tests.DataPlusEngine
                 Assert.Equal(new[]
                 {
                     "Changing FileNameOutput", "Changed FileNameOutput", "Changing RequestVerb", "Changed RequestVerb", "Changing RequestVerb", "Changed RequestVerb",
+                    "Added ColumnRef in ColumnRefCollection",
                     "Added RequestHeader in RequestHeaderCollection", "Changing HeaderName in RequestHeaderCollection",
                     "Changing ExternalPath in ColumnMapCollection", "Added ColumnMap in ColumnMapCollection",
                     "Changing ExternalPath in ColumnMapCollection", "Added ColumnMap in ColumnMapCollection",
@@ -51,7 +59,7 @@ namespace DataPlus.Tests.DataPlusEngine
                 }, changes);
                 Assert.Equal(100, definition.Exchange.DelimitersSourceSource.LinesToSkip);
                 Assert.Equal("b", definition.ResultMap[0].ExternalPath);
-                Assert.Same(definition.ResultMap, ((DataPlus.Engine.Operation.Interface.IOperationDefinitionElement)definition.ResultMap[0]).Parent);
+                Assert.Same(definition.ResultMap, ((IOperationDefinitionElement)definition.ResultMap[0]).Parent);
                 Assert.Empty(definition.Exchange.ColumnsOutput);
                 Assert.False(definition.IsExecutable);
             }
@@ -71,12 +79,52 @@ namespace DataPlus.Tests.DataPlusEngine
             Assert.Equal(new[] { "X-Key" }, headers.Keys);
             Assert.Equal("2", headers["X-KEY"]);
 
+            Assert.False(definition.ResultMap.HaveValidMappings);
             definition.ResultMap.Add("data.name");
             definition.ResultMap.Add("data.name");
+            Assert.False(definition.ResultMap.HaveValidMappings);
             definition.ResultMap[0].ColumnName = "Name";
             Assert.Single(definition.ResultMap);
             Assert.Equal("Name", definition.ResultMap.Compile()["DATA.NAME"]);
             Assert.True(definition.ResultMap.HaveValidMappings);
+            definition.ResultMap.Remove("data.name");
+            Assert.False(definition.ResultMap.HaveValidMappings);
+        }
+
+        [Fact]
+        public void E6_Definitions_CloneKeepsTheExchange()
+        {
+            using (TempFolder temp = new TempFolder())
+            {
+                string source = Path.Combine(temp.Path, "in.csv");
+                File.WriteAllText(source, "Id,Name\nr1,\n");
+                OperationDefinition_FillRemote definition = EngineHost.Define(source, Path.Combine(temp.Path, "out.csv"), new[] { "Id", "Name" });
+                definition.Exchange.DelimitersSourceSource.LinesToSkip = 2;
+                definition.Exchange.DelimetersOutput.FieldSeparate = "Tab";
+                definition.Exchange.DelimetersOutput.AlwaysSurroundField = true;
+
+                OperationDefinition_FillRemote clone = (OperationDefinition_FillRemote)definition.Clone();
+                Assert.Equal(definition.Exchange.FileNameOutput, clone.Exchange.FileNameOutput);
+                Assert.Equal(new[] { "Id", "Name" }, clone.Exchange.ColumnsOutput.Select(column => column.Name));
+                Assert.Equal(2, clone.Exchange.DelimitersSourceSource.LinesToSkip);
+                Assert.True(clone.Exchange.DelimetersOutput.AlwaysSurroundField);
+                Assert.True(clone.IsExecutable);
+                List<string> changes = new List<string>();
+                definition.OperationChange += (sender, args) => changes.Add("original " + args.PropertyName);
+                clone.OperationChange += (sender, args) => changes.Add("clone " + args.PropertyName);
+                clone.Exchange.FileNameOutput = Path.Combine(temp.Path, "other.csv");
+                DefinitionExchange exchange = (DefinitionExchange)definition.Exchange.Clone();
+                DelimitersRuleSource sourceRule = (DelimitersRuleSource)definition.Exchange.DelimitersSourceSource.Clone();
+                DelimitersRuleOutput outputRule = (DelimitersRuleOutput)definition.Exchange.DelimetersOutput.Clone();
+                Assert.Same(definition, ((IOperationDefinitionElement)exchange).Parent);
+                Assert.Equal(2, exchange.ColumnsOutput.Count);
+                Assert.Same(definition.Exchange, ((IOperationDefinitionElement)sourceRule).Parent);
+                Assert.Equal(2, sourceRule.LinesToSkip);
+                Assert.Same(definition.Exchange, ((IOperationDefinitionElement)outputRule).Parent);
+                Assert.Equal("Tab", outputRule.FieldSeparate);
+                Assert.True(outputRule.AlwaysSurroundField);
+                Assert.Equal(new[] { "clone FileNameOutput", "clone FileNameOutput" }, changes);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using DataApp.Shared.Engine.Constant;
 using DataPlus.Engine.Helper;
 using DataPlus.Engine.Operation.Definition;
 using DataPlus.Engine.ProxyEngine;
@@ -81,6 +82,17 @@ namespace DataPlus.Tests.DataPlusEngine
                 Assert.Equal(5, loaded.Count);
                 Assert.NotSame(edited[0], loaded[0]);
                 Assert.Equal(4, loaded["office 3 2"].Ordinal);
+
+                environment.SaveProxies(loaded);
+                ProxyRecordCollection update = new ProxyRecordCollection();
+                update.Add("Office 2").Location = "proxy.update.test";
+                update.Add("Branch").Location = "proxy.branch.test";
+                string updateFile = Path.Combine(temp.Path, "update.json");
+                ProxyRecordCollection.ToFile(update, updateFile, false);
+                ProxyRecordCollection merged = environment.LoadProxiesMerge(updateFile, ImportMergeMode.MergeUpdate);
+                Assert.Equal(new[] { "Office", "office 3", "Office 2", "Office 2 2", "office 3 2", "Branch" }, merged.Select(proxy => proxy.Name));
+                Assert.Equal("proxy.update.test", merged["Office 2"].Location);
+                Assert.Equal(merged.Select(proxy => proxy.DisplayName), environment.LoadProxies().Select(proxy => proxy.DisplayName));
             }
         }
 

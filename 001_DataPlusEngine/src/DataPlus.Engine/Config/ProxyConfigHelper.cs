@@ -60,6 +60,23 @@ namespace DataPlus.Engine.Helper
                         break;
                 }
 
+                if (dataMerge != null)
+                {
+                    dataLoad ??= new ProxyRecordCollection();
+
+                    foreach (ProxyRecord proxyMerge in dataMerge)
+                    {
+                        int index = dataLoad.IndexOf(dataLoad[proxyMerge.Name]);
+
+                        if (index != -1)
+                        {
+                            dataLoad.RemoveAt(index);
+                        }
+
+                        dataLoad.Insert(index != -1 ? index : dataLoad.Count, new ProxyRecord(proxyMerge));
+                    }
+                }
+
                 if (dataLoad != null)
                 {
                     ProxyRecordCollection.ToFile(dataLoad, destFileName, false);

@@ -127,7 +127,10 @@ namespace DataPlus.Engine.ProxyEngine
             {
                 value = ProxyRecordHelper.CleanPort(value);
 
-                SetAndNotify(ref _proxyPort, value, "Port");
+                if (SetAndNotify(ref _proxyPort, value, "Port"))
+                {
+                    RaisePropertyChanged("DisplayName");
+                }
             }
         }
 

@@ -18,6 +18,12 @@ namespace DataPlus.Engine.Operation.Definition.Shared
 
         internal ColumnRefCollection(IOperationDefinitionElement ruleElement, ColumnRefCollection rowsCopy)
         {
+            // Copy the items before the parent is set, so the copy raises no change on the original's root.
+
+            foreach (var item in rowsCopy)
+                Add(new ColumnRef(item));
+
+            ChangeCountReset();
             _ruleElement = ruleElement;
         }
 

@@ -37,7 +37,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         }
         public int GetHashCode(ColumnRef obj)
         {
-            return WelmeLio.Core.Extensions.HashCode.HashObject(WelmeLio.Core.Extensions.HashCode.HashObject(17, obj.Index), obj.Name);
+            return WelmeLio.Core.Extensions.HashCode.HashObject(WelmeLio.Core.Extensions.HashCode.HashObject(17, obj.Index), obj.Name == null ? 0 : StringComparer.CurrentCulture.GetHashCode(obj.Name));
         }
 
     }

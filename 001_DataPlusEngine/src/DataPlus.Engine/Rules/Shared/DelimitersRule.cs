@@ -126,7 +126,8 @@ namespace DataPlus.Engine.Operation.Definition.Shared
             {
                 return (char)0;
             }
-            switch (strValue.Trim().ToLower())
+            string strTrimmed = strValue.Trim();
+            switch (strTrimmed.ToLower())
             {
                 case "none": return (char)0;
                 case "cr": return '\r';
@@ -134,7 +135,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
                 case "tab": return '\t';
                 case "space": return ' ';
             }
-            return strValue[0];
+            return strTrimmed.Length > 0 ? strTrimmed[0] : strValue[0];
         }
 
         public static string EncodeChar(char cValue)

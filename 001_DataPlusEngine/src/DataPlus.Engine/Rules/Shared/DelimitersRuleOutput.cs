@@ -62,7 +62,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
 
         public override object Clone()
         {
-            return new DelimitersRuleOutput(this);
+            return new DelimitersRuleOutput(((IOperationDefinitionElement)this).Parent, this);
         }
     }
 }

@@ -124,7 +124,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
 
         public override object Clone()
         {
-            return new DelimitersRuleSource(this);
+            return new DelimitersRuleSource(((IOperationDefinitionElement)this).Parent, this);
         }
     }
 }

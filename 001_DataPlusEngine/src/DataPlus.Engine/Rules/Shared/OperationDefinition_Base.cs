@@ -33,6 +33,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         {
             _strName = ruleCopy._strName;
             _exchange = new DefinitionExchange(ruleCopy._exchange);
+            _exchange.SetOwner(this);
         }
 
         [XmlIgnore] public abstract string TypeName
@@ -98,6 +99,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
                     OnOperationChange(OperationChangeAction.Removed, sender, null);
                     break;
             }
+            RefreshExecutable();
         }
 
         void IOperationDefinitionRoot.OnContainerChange(IOperationDefinitionContainer sender, CollectionChangeAction changeAction, int intPosition, int intOtherIndex)

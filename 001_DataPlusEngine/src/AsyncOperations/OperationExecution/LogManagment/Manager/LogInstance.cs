@@ -12,13 +12,14 @@ namespace DataPlus.Engine.AsyncOperations.OperationExecution.LogManagment.Manage
         private readonly string _logName;
         private ILogTarget _logTarget;
 
-        private readonly object _objLock = new object();
+        private readonly object _objLock;
 
         private int _intScopeDepth;
 
         internal LogInstance(LogManager logManager, string logName, ILogTarget logTarget )
         {
             _logManager= logManager;
+            _objLock = logManager._objLock;
 
             _logName= logName;
             _logTarget = logTarget;

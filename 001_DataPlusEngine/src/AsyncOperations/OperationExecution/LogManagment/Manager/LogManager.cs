@@ -8,7 +8,7 @@ namespace DataPlus.Engine.AsyncOperations.OperationExecution.LogManagment.Manage
 {
     public class LogManager
     {
-        private readonly object _objLock = new object();
+        internal readonly object _objLock = new object();
         private readonly Dictionary<string, LogInstance> _dictSources = new Dictionary<string, LogInstance>();
 
         public LogManager()
@@ -43,9 +43,9 @@ namespace DataPlus.Engine.AsyncOperations.OperationExecution.LogManagment.Manage
                     target = new LogInstance(this, logName, logTarget );
                     _dictSources.Add( logName, target );
                 }
-            }
 
-            return target.EnterUpdate();
+                return target.EnterUpdate();
+            }
         }
 
         internal void RemoveLog(LogInstance logInstance)

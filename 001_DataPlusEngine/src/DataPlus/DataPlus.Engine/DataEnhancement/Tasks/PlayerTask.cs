@@ -33,6 +33,7 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
             int consecutiveErrors = 0;
             string errorSource;
             ProxyConfig? proxyConfig;
+            IEndPoint? endPoint;
             string[] recData;
             QueryData queryData = new();
             lock (_objLock)
@@ -46,7 +47,8 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
             {
                 lock (_objLock)
                 {
-                    if (_endPoint == null)
+                    endPoint = _endPoint;
+                    if (endPoint == null)
                         break;
                 }
                 if (!queryData.SkipRow)
@@ -64,7 +66,7 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
                             _iLogMessage.Write("'");
                             lt?.Write(_iLogMessage);
                         }
-                        recData = _endPoint.Fetch(proxyConfig, queryData, out errorSource);
+                        recData = endPoint.Fetch(proxyConfig, queryData, out errorSource);
                         iOrchestrator.Update(queryData.RowID, recData);
 
                         consecutiveErrors = 0;
@@ -106,7 +108,11 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
 
         void ITask.Abandon()
         {
-            Close();
+            lock (_objLock)
+            {
+                _endPoint?.Close();
+                _endPoint = null;
+            }
         }
 
         private void Close()

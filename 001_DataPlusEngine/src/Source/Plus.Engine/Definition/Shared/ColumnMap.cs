@@ -91,6 +91,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         private void NotifyChange(string propertyName, Object oldValue)
         {
             _ruleElement.GetRootElement()?.OnValueChanging(this, propertyName, oldValue);
+            _ruleElement?.RefreshExecutable();
         }
 
         #endregion
@@ -269,7 +270,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
             }
 
             _ruleElement.GetRootElement()?.OnContainerChange(this, changeAction, intIndex);
-            _ruleElement.RefreshExecutable();
+            ((IOperationDefinitionElement)this).RefreshExecutable();
 
             base.OnCollectionChanged(changeAction, intIndex);
         }
@@ -283,7 +284,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
         protected override void OnCollectionChanged(CollectionChangeAction changeAction, int intIndex, int intOtherIndex)
         {
             _ruleElement.GetRootElement()?.OnContainerChange(this, changeAction, intIndex, intOtherIndex);
-            _ruleElement.RefreshExecutable();
+            ((IOperationDefinitionElement)this).RefreshExecutable();
 
             base.OnCollectionChanged(changeAction, intIndex, intOtherIndex);
         }

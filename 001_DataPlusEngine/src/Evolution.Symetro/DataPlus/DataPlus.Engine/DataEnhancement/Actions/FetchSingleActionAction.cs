@@ -101,7 +101,10 @@ namespace DataPlus.Engine.DataEnhancement.Actions
             {
                 responsePayload = anExp.InnerException?.ToString();
             }
-            player.Finalise();
+            finally
+            {
+                player.Finalise();
+            }
             monitor.Result = new FetchSingleActionResult
             {
                 RequestVerb = monitor.Parameter.RequestVerb,

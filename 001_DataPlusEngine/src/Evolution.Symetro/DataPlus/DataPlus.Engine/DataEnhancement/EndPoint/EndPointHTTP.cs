@@ -58,11 +58,11 @@ namespace DataPlus.Engine.DataEnhancement.EndPoint
 
             if (this.HasPayload())
             {
-                _tokenProcessor.PostProcessor = _apiCallPlayer.Player.ContentEncoder;
+                _tokenProcessor.PostProcessor = _apiCallPlayer?.Player.ContentEncoder;
                 requestPayload = _tokenProcessor.ResolveStringTokens(_requestPayloadTemplate, string.Empty);
             }
 
-            _apiCallPlayer.ProxyLocation = proxyConfig;
+            _apiCallPlayer?.ProxyLocation = proxyConfig;
             return FetchRetry(requestUrl,
                               requestPayload,
                               5);
@@ -98,16 +98,17 @@ namespace DataPlus.Engine.DataEnhancement.EndPoint
         {
             int breakoutCounter = 0;
             var rng = new Random();
+            APICallPlayer apiCallPlayer;
 
-            while (_apiCallPlayer is not null)
+            while ((apiCallPlayer = _apiCallPlayer) is not null)
             {
                 try
                 {
                     if (string.IsNullOrEmpty(requestPayload))
                     {
-                        return _apiCallPlayer.ExecuteAPI(_requestVerb, requestUrl);
+                        return apiCallPlayer.ExecuteAPI(_requestVerb, requestUrl);
                     }
-                    return _apiCallPlayer.ExecuteAPI(_requestVerb, requestUrl, requestPayload);
+                    return apiCallPlayer.ExecuteAPI(_requestVerb, requestUrl, requestPayload);
                 }
                 catch (APIBaseException)
                 {

@@ -38,7 +38,7 @@ namespace DataPlus.Engine.Operation.Definition.Exchange
 
         #region Copy
 
-        private DefinitionExchange(DefinitionExchange ruleCopy)
+        internal DefinitionExchange(DefinitionExchange ruleCopy)
             : base(ruleCopy)
         {
             _fileNameSource = ruleCopy._fileNameSource;

@@ -29,7 +29,7 @@ namespace DataPlus.Engine.Operation.Definition.Shared
             _ruleElement = ruleElement;
         }
 
-        OperationElement_Base(OperationElement_Base ruleCopy)
+        protected OperationElement_Base(OperationElement_Base ruleCopy)
         {
             _ruleElement = ruleCopy._ruleElement;
         }
