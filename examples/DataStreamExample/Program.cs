@@ -56,6 +56,11 @@ namespace DataStreamExample
             string folder = Path.GetFullPath(args[0]).TrimEnd(Path.DirectorySeparatorChar);
             string parent = Path.GetDirectoryName(folder);
             string name = Path.GetFileName(folder);
+            if (parent == null)
+            {
+                Console.Error.WriteLine("the folder must not be a root: the job and its output are written beside it");
+                return 1;
+            }
 
             // quick job over the folder, its output in a folder beside it, written with the caller's defaults
             JobRules job = JobCreation.FromDirectory(folder, true);

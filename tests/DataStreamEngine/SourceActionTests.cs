@@ -75,6 +75,13 @@ namespace DataPlus.Tests.DataStreamEngine
                 AddProfile(job, webHtml, web, "WEBHTML");
                 AddProfile(job, tables, sql, "SQL");
                 tables.Tables.Add(new TableMarker { TableName = "Cust", TableType = TableMarker.NameCompareType.Start_With });
+                RuleProfile_SQLTable unnamed = new RuleProfile_SQLTable();
+                AddProfile(job, unnamed, sql, "SQLUNNAMED");
+                unnamed.Tables.Add(new TableMarker { TableType = TableMarker.NameCompareType.Start_With });
+                RuleProfile_SQLTable uncontained = new RuleProfile_SQLTable();
+                job.SourceProfiles.Add(uncontained);
+                uncontained.Tables.Add(new TableMarker { TableName = "Orders" });
+                Assert.False(uncontained.IsExecutable);
 
                 Dictionary<string, List<ISourceDescriptor>> items = JobActions.FindSources(job.CreateExecutor(new TestEnvironment()));
 
@@ -87,6 +94,7 @@ namespace DataPlus.Tests.DataStreamEngine
                 Assert.Equal("one.json,two.json", Names("BLOBJSON"));
                 Assert.Equal("http://localhost/site/list.htm", Assert.Single(items["WEBHTML"]).Name);
                 Assert.Equal("Table/public/Customers,View/public/CustomerNames", string.Join(",", items["SQL"].Select(item => item.Location + "/" + item.Name).OrderBy(name => name)));
+                Assert.False(items.ContainsKey("SQLUNNAMED"));
 
                 CSVSourceDescriptor csvItem = Assert.IsType<CSVSourceDescriptor>(items["CSV"][0]);
                 Assert.Equal(';', csvItem.Instance.Tokens.FieldSeparate);

@@ -39,7 +39,7 @@ namespace DataStream.Engine.Job.Processors.SourceContainer.Containers
 
             BlobContainerClient serviceClient = new BlobContainerClient(_connectionString, _containerName);
 
-            foreach (var metaData in serviceClient.GetBlobs(prefix: _directoryPath))
+            foreach (var metaData in serviceClient.GetBlobs(prefix: string.IsNullOrEmpty(_directoryPath) ? _directoryPath : _directoryPath.TrimEnd(_pathTrim) + "/"))
             {
                 string strPath = MakeLocalPath(metaData.Name);
                 SourceType fileType = GetFileType(metaData.Name);

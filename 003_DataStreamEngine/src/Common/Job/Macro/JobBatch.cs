@@ -10,7 +10,7 @@ namespace DataStream.Engine.Job.Macro
         {
             string batchFilePath = MakeBatchFileName(jobRules.FileName, includeVariables);
 
-            Encoding encoding = new UTF8Encoding(true);
+            Encoding encoding = new UTF8Encoding(false);
 
             using (TextWriter textWriter = new StreamWriter(batchFilePath, append: false, encoding: encoding))
             {
@@ -56,7 +56,7 @@ namespace DataStream.Engine.Job.Macro
         private static string MakeBatchFileName(string jobFileName, bool includeVariables)
         {
             string directory = Path.GetDirectoryName(jobFileName);
-            string fileName = directory + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(jobFileName);
+            string fileName = Path.Combine(directory, Path.GetFileNameWithoutExtension(jobFileName));
 
             if (includeVariables)
             {

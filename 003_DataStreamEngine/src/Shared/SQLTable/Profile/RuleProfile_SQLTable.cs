@@ -55,7 +55,7 @@ namespace DataStream.Engine.Job.Rules.SourceProfile.Profiles
     {
       // Determine if we have any missing table names.
 
-      return _tableMarkers.Count > 0 && _tableMarkers.Count(mark => string.IsNullOrEmpty(mark.TableName)) <= 1;
+      return base.CanExecute() && _tableMarkers.Count > 0 && _tableMarkers.Count(mark => string.IsNullOrEmpty(mark.TableName)) == 0;
     }
     public override object Clone()
     {

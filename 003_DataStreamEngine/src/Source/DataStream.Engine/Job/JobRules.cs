@@ -524,9 +524,8 @@ namespace DataStream.Engine.Job
 
         public static string CheckFileName(string strFileName)
         {
-            return Path.GetDirectoryName(strFileName)
-                + Path.DirectorySeparatorChar
-                + Path.GetFileNameWithoutExtension(strFileName) + ".datajob";
+            return Path.Combine(Path.GetDirectoryName(strFileName),
+                Path.GetFileNameWithoutExtension(strFileName) + ".datajob");
         }
 
         #endregion

@@ -79,13 +79,21 @@ namespace DataStream.Engine.Job.Rules.OutputFormat.Formatters
         public string TableName
         {
             get => _tableName;
-            set => SetAndNotifyChanging( ref _tableName, value, NotifyBeforeChange );
+            set
+            {
+                if ( SetAndNotifyChanging( ref _tableName, value, NotifyBeforeChange ) )
+                    RefreshExecutable();
+            }
         }
 
         public string RecordName
         {
             get => _recordName;
-            set => SetAndNotifyChanging( ref _recordName, value, NotifyBeforeChange );
+            set
+            {
+                if ( SetAndNotifyChanging( ref _recordName, value, NotifyBeforeChange ) )
+                    RefreshExecutable();
+            }
         }
 
         public bool FieldsAsAttributes
