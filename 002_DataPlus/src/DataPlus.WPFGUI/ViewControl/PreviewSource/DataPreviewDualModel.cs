@@ -111,7 +111,7 @@ public class DataPreviewDualModel : BaseViewModel,IPresenter
 	public StageTable SourceTable => _sourceGridModel.PreviewData;
 
 
-	public int? ColumnCount => _sourceGridModel.PreviewData?.Columns.Count;
+	public int? ColumnCount => _sourceGridModel.PresentationColumns?.Count;
 	public int? RowCount => _sourceGridModel.PreviewData?.Rows.Count;
 
 	public void PresentDataChanged()

@@ -396,8 +396,9 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    System.Windows.MessageBox.Show(ex.Message, messageOpenFile.Title);
                 }
             }
         }
@@ -419,8 +420,9 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
                 {
                     ProxyRecordCollection.ToFile(_recordCollection, messageSaveFile.FileName, true);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    System.Windows.MessageBox.Show(ex.Message, messageSaveFile.Title);
                 }
             }
         }

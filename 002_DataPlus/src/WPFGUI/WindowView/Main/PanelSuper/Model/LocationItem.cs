@@ -123,7 +123,7 @@ namespace DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model
 		private void _treeRoot_EndEdit(StoreTreeRoot sender, FileChangeEventArgs args)
 		{
 			if (_itemEditing != null)
-				_itemEditing = null;
+				ItemEditing = null;
 		}
 
 		private void _treeRoot_FileStoreChange(object sender, FileStoreChangeEventArgs fcaInfo)

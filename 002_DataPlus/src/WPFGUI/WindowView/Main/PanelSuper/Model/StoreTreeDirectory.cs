@@ -65,10 +65,10 @@ namespace DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model
 			StoreTreeFile objRet = null;
 			StoreTreeDirectory objDir = this;
 			string[] arPath = strPath.Split(PathSeparators);
-			for (int i = 0; objDir != null && i < arPath.Length; ++i)
+			for (int i = 0; i < arPath.Length; ++i)
 				if (arPath[i].Length > 0)
 				{
-					objRet = objDir.Files.Find(arPath[i]);
+					objRet = objDir?.Files.Find(arPath[i]);
 					objDir = objRet as StoreTreeDirectory;
 				}
 

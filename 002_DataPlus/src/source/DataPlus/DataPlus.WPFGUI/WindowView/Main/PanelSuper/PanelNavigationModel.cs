@@ -112,7 +112,8 @@ public class PanelNavigationModel : BaseComponentViewModel
             }
             catch (Exception)
             {
-                records = new List<FileRecord>();
+                // A folder that cannot be listed now keeps the entries it shows
+                return;
             }
 
             dispatcher.BeginInvoke(() => FillFolder(item, path, records));
