@@ -53,7 +53,7 @@ namespace DataStream.Engine.Job.Rules.SourceProfile.Profiles
 
     public override bool CanExecute()
     {
-      // Determine if we have any missing table names.
+      // Determine if we have a container and no missing table names.
 
       return base.CanExecute() && _tableMarkers.Count > 0 && _tableMarkers.Count(mark => string.IsNullOrEmpty(mark.TableName)) == 0;
     }
