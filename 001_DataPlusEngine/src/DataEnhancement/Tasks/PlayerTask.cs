@@ -60,11 +60,11 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
                         proxyConfig = iOrchestrator.ProxyManager?.FetchProxy(out proxyConfigChanged);
                         if (proxyConfigChanged)
                         {
-                            var _iLogMessage = new LogMessageBuilder("Fill API Task", MessageType.Inform);
-                            _iLogMessage.Write("Proxy set to: '");
-                            _iLogMessage.Write(proxyConfig.DisplayName);
-                            _iLogMessage.Write("'");
-                            lt?.Write(_iLogMessage);
+                            var logMessage = new LogMessageBuilder("Fill API Task", MessageType.Inform);
+                            logMessage.Write("Proxy set to: '");
+                            logMessage.Write(proxyConfig.DisplayName);
+                            logMessage.Write("'");
+                            lt?.Write(logMessage);
                         }
                         recData = endPoint.Fetch(proxyConfig, queryData, out errorSource);
                         iOrchestrator.Update(queryData.RowID, recData);
@@ -74,15 +74,15 @@ namespace DataPlus.Engine.DataEnhancement.Tasks
                     }
                     catch (Exception ex)
                     {
-                        var _iLogMessage = new LogMessageBuilder("Fill API Task", MessageType.Error);
-                        _iLogMessage.Write("Row: ");
-                        _iLogMessage.Write(queryData.RowIndex);
-                        _iLogMessage.Write(" [");
-                        _iLogMessage.Write(errorSource);
-                        _iLogMessage.Write("]");
-                        _iLogMessage.WriteSeparatorLine();
-                        _iLogMessage.WriteException(ex);
-                        lt?.Write(_iLogMessage);
+                        var logMessage = new LogMessageBuilder("Fill API Task", MessageType.Error);
+                        logMessage.Write("Row: ");
+                        logMessage.Write(queryData.RowIndex);
+                        logMessage.Write(" [");
+                        logMessage.Write(errorSource);
+                        logMessage.Write("]");
+                        logMessage.WriteSeparatorLine();
+                        logMessage.WriteException(ex);
+                        lt?.Write(logMessage);
 
                         iOrchestrator.Error(queryData.RowID, ex);
                         consecutiveErrors += 1;
