@@ -39,7 +39,7 @@ namespace DataPlus.Engine.DataEnhancement.Player
 
             foreach (XMLElement xmlElement in _xmlIterator.ProcessSource(streamSource))
             {
-                if (((MarkUpElement)xmlElement)?.Structure == StructureType.Element)
+                if (xmlElement?.Structure == StructureType.Element)
                 {
                     string strTagStackPath = _xmlIterator.TagStack.Path;
 
@@ -68,7 +68,7 @@ namespace DataPlus.Engine.DataEnhancement.Player
 
             foreach (XMLElement xmlElement in _xmlIterator.ProcessSource(streamSource))
             {
-                if (((MarkUpElement)xmlElement)?.Structure
+                if (xmlElement?.Structure
                     == StructureType.Element)
                 {
                     string strTagPath = _xmlIterator.TagStack.Path;
@@ -77,7 +77,7 @@ namespace DataPlus.Engine.DataEnhancement.Player
                     {
                         if (strTagPath.IsWildcardMatch(outputPaths[ndx], true))
                         {
-                            AppendValue(ndx, HTMLText.HtmlDecode(((MarkUpElement)xmlElement).Content));
+                            AppendValue(ndx, HTMLText.HtmlDecode(xmlElement.Content));
                         }
                     }
                 }
