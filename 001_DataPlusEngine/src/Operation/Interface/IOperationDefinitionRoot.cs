@@ -4,29 +4,6 @@ namespace DataPlus.Engine.Operation.Interface
     using DataPlus.Engine.Operation.Definition.Exchange;
     using WelmeLio.Core.Collections.Events;
 
-    public interface IOperationDefinitionContainer : IOperationDefinitionElement
-    {
-        // Property Interfaces
-
-        int Count { get; }
-        IOperationDefinitionElement this[int index] { get; }
-
-        // Method Interfaces
-
-        void RemoveAt(int index);
-        void Insert( int index, IOperationDefinitionElement ruleElement );
-        int IndexOf( IOperationDefinitionElement ruleElement );
-
-        void MoveItem( int index, int offset );
-    }
-
-    public interface IOperationDefinitionElement
-    {
-        IOperationDefinitionElement Parent { get; }
-
-        void RefreshExecutable();
-    }
-
     public interface IOperationDefinitionRoot : IOperationDefinitionElement
     {
         string Name { get; }

@@ -1,0 +1,9 @@
+namespace DataPlus.Engine.Operation.Interface
+{
+    public interface IOperationDefinitionElement
+    {
+        IOperationDefinitionElement Parent { get; }
+
+        void RefreshExecutable();
+    }
+}
