@@ -56,7 +56,7 @@ namespace DataPlus.Tests.DataPlusEngine
                 proxies.MoveItem(0, 2);
                 Assert.Equal(new[] { "Office", "Office 2", "office 3" }, proxies.Select(proxy => proxy.Name));
                 Assert.Equal(new[] { 0, 1, 2 }, proxies.Select(proxy => proxy.Ordinal));
-                Assert.Equal(new[] { "Office", "office 3" }, proxies.ValidSeparatorFormats().Select(proxy => proxy.Name));
+                Assert.Equal(new[] { "Office", "office 3" }, proxies.ValidProxies().Select(proxy => proxy.Name));
                 Assert.True(proxies.HasChanged());
                 Assert.True(proxies.ResetChanged());
                 Assert.False(proxies.HasChanged());

@@ -14,7 +14,7 @@ namespace DataPlus.Engine.ProxyEngine
     {
         #region Properties
 
-        private ProxyRecordCollection _formatCollection;
+        private ProxyRecordCollection _owner;
 
         private string _strName;
 
@@ -75,7 +75,7 @@ namespace DataPlus.Engine.ProxyEngine
 
         internal ProxyRecordCollection Owner
         {
-            get => _formatCollection;
+            get => _owner;
         }
 
         /// <summary>
@@ -243,9 +243,9 @@ namespace DataPlus.Engine.ProxyEngine
         /// <param name="value">The value.</param>
         internal void SetOwner(ProxyRecordCollection value)
         {
-            if (!Equals(_formatCollection, value))
+            if (!Equals(_owner, value))
             {
-                _formatCollection = value;
+                _owner = value;
                 _nOrdinal = -1;
             }
         }

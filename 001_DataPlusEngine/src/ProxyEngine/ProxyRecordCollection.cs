@@ -90,9 +90,9 @@ namespace DataPlus.Engine.ProxyEngine
             return prfNew;
         }
 
-        public ProxyRecord AddNextName(string strName, ProxyRecord formatCopy)
+        public ProxyRecord AddNextName(string strName, ProxyRecord proxyCopy)
         {
-            ProxyRecord prfNew = new ProxyRecord(_FindNextName(strName, true), formatCopy);
+            ProxyRecord prfNew = new ProxyRecord(_FindNextName(strName, true), proxyCopy);
 
             Add(prfNew);
 
@@ -108,9 +108,9 @@ namespace DataPlus.Engine.ProxyEngine
             return prfNew;
         }
 
-        public ProxyRecord InsertNextName(int index, string strName, ProxyRecord formatCopy)
+        public ProxyRecord InsertNextName(int index, string strName, ProxyRecord proxyCopy)
         {
-            ProxyRecord prfNew = new ProxyRecord(_FindNextName(strName, true), formatCopy);
+            ProxyRecord prfNew = new ProxyRecord(_FindNextName(strName, true), proxyCopy);
 
             Insert(index, prfNew);
 
@@ -142,7 +142,7 @@ namespace DataPlus.Engine.ProxyEngine
             return new ProxyRecordCollection(this);
         }
 
-        public IEnumerable<ProxyRecord> ValidSeparatorFormats()
+        public IEnumerable<ProxyRecord> ValidProxies()
         {
             return this.Where(item => item.IsValid);
         }
@@ -168,7 +168,7 @@ namespace DataPlus.Engine.ProxyEngine
             }
         }
 
-        public static void ToFile(ProxyRecordCollection dataProfileCollection, string fileName, bool formatted)
+        public static void ToFile(ProxyRecordCollection proxyCollection, string fileName, bool formatted)
         {
             using (Stream extFile = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None, BUFFER_SIZE, FileOptions.SequentialScan))
             {
@@ -178,11 +178,11 @@ namespace DataPlus.Engine.ProxyEngine
 
                     if (formatted)
                     {
-                        JSON.EncodeToFormated(dataProfileCollection.ToList(), txtFile, opsDefault);
+                        JSON.EncodeToFormated(proxyCollection.ToList(), txtFile, opsDefault);
                     }
                     else
                     {
-                        JSON.EncodeTo(dataProfileCollection.ToList(), txtFile, opsDefault);
+                        JSON.EncodeTo(proxyCollection.ToList(), txtFile, opsDefault);
                     }
                 }
             }
