@@ -214,7 +214,7 @@ namespace DataPlus.Engine.DataEnhancement
             IPlayerTask pt;
             int threadCount = _endRow - _startRow + 1;
             threadCount = Math.Min(threadCount, Executor.RequiredThreads);
-            for (int row = 0; row < threadCount; row++)
+            for (int i = 0; i < threadCount; i++)
             {
                 pt = ObjectFactory.CreatePlayerTask(_enhancementDescriptor);
                 Task_List.Push(pt);

@@ -48,7 +48,7 @@ namespace DataPlus.Engine.DataEnhancement.Actions
         public void Execute(
            Monitor<FetchSingleActionParams, FetchSingleActionResult> monitor)
         {
-            var intEnv = ZoneApplication.Current.Services.TryLocate<IInternetEnvironmentService>();
+            var internetEnvironment = ZoneApplication.Current.Services.TryLocate<IInternetEnvironmentService>();
             var tokenProcessor = ObjectFactory.CreateProcessor();
             var player = ObjectFactory.CreatePlayer(monitor.Parameter.ExchangeDialect);
             string requestUrl;
@@ -59,7 +59,7 @@ namespace DataPlus.Engine.DataEnhancement.Actions
 
             // Setup player
             player.Initialise();
-            var caller = CreateCaller(intEnv?.ProxyConfig,
+            var caller = CreateCaller(internetEnvironment?.ProxyConfig,
                                       monitor.Parameter.RequestHeaders,
                                       player);
 

@@ -72,9 +72,9 @@ namespace DataPlus.Engine.DataEnhancement.EndPoint
         {
             if (_apiCallPlayer is not null)
             {
-                var mapDelete = _apiCallPlayer;
+                var apiCallPlayer = _apiCallPlayer;
                 _apiCallPlayer = null;
-                mapDelete.Abort();
+                apiCallPlayer.Abort();
             }
         }
 

@@ -114,11 +114,11 @@ namespace DataPlus.Engine.Operation.Definition.Shared
             _ruleElement = ruleElement;
         }
 
-        internal ColumnMapCollection(IOperationDefinitionElement ruleElement, ColumnMapCollection tablesCopy)
+        internal ColumnMapCollection(IOperationDefinitionElement ruleElement, ColumnMapCollection mapsCopy)
         {
             _ruleElement = ruleElement;
 
-            foreach (var item in tablesCopy)
+            foreach (var item in mapsCopy)
                 Add(new ColumnMap(this, item));
 
             ChangeCountReset();

@@ -16,11 +16,11 @@ namespace DataPlus.Engine.Operation.Definition.Shared
             _ruleElement = ruleElement;
         }
 
-        internal ColumnRefCollection(IOperationDefinitionElement ruleElement, ColumnRefCollection rowsCopy)
+        internal ColumnRefCollection(IOperationDefinitionElement ruleElement, ColumnRefCollection columnsCopy)
         {
             // Copy the items before the parent is set, so the copy raises no change on the original's root.
 
-            foreach (var item in rowsCopy)
+            foreach (var item in columnsCopy)
                 Add(new ColumnRef(item));
 
             ChangeCountReset();

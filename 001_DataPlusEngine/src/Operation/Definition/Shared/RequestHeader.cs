@@ -112,11 +112,11 @@ namespace DataPlus.Engine.Operation.Definition.Shared
             _ruleElement = ruleElement;
         }
 
-        internal RequestHeaderCollection(IOperationDefinitionElement ruleElement, RequestHeaderCollection tablesCopy)
+        internal RequestHeaderCollection(IOperationDefinitionElement ruleElement, RequestHeaderCollection headersCopy)
         {
             _ruleElement = ruleElement;
 
-            foreach (var item in tablesCopy)
+            foreach (var item in headersCopy)
                 Add(new RequestHeader(this, item));
 
             ChangeCountReset();
