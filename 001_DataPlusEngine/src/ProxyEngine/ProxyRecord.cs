@@ -50,23 +50,23 @@ namespace DataPlus.Engine.ProxyEngine
             Reset();
         }
 
-        internal ProxyRecord(string strName, ProxyRecord colCopy) : this(colCopy)
+        internal ProxyRecord(string strName, ProxyRecord proxyCopy) : this(proxyCopy)
         {
             _strName = ProxyRecordHelper.CleanName(strName, true);
         }
 
-        internal ProxyRecord(ProxyRecord colCopy)
+        internal ProxyRecord(ProxyRecord proxyCopy)
         {
-            _strName = ProxyRecordHelper.CleanName(colCopy._strName, true);
-            _proxyLocation = colCopy._proxyLocation;
-            _proxyPort = ProxyRecordHelper.CleanPort(colCopy._proxyPort);
-            _bypassLocal = colCopy._bypassLocal;
-            _userName = colCopy._userName;
-            _userPassword = colCopy._userPassword;
-            _rotationType = colCopy._rotationType;
-            _rotationValue = colCopy._rotationValue;
-            _retryCount = colCopy._retryCount;
-            _nOrdinal = colCopy._nOrdinal;
+            _strName = ProxyRecordHelper.CleanName(proxyCopy._strName, true);
+            _proxyLocation = proxyCopy._proxyLocation;
+            _proxyPort = ProxyRecordHelper.CleanPort(proxyCopy._proxyPort);
+            _bypassLocal = proxyCopy._bypassLocal;
+            _userName = proxyCopy._userName;
+            _userPassword = proxyCopy._userPassword;
+            _rotationType = proxyCopy._rotationType;
+            _rotationValue = proxyCopy._rotationValue;
+            _retryCount = proxyCopy._retryCount;
+            _nOrdinal = proxyCopy._nOrdinal;
         }
 
         #endregion Construction
@@ -219,17 +219,17 @@ namespace DataPlus.Engine.ProxyEngine
             _retryCount = 0;
         }
 
-        public void UpdateFrom(ProxyRecord colCopy)
+        public void UpdateFrom(ProxyRecord proxyCopy)
         {
-            _strName = ProxyRecordHelper.CleanName(colCopy._strName, true);
-            _proxyLocation = colCopy._proxyLocation;
-            _proxyPort = ProxyRecordHelper.CleanPort(colCopy._proxyPort);
-            _bypassLocal = colCopy._bypassLocal;
-            _userName = colCopy._userName;
-            _userPassword = colCopy._userPassword;
-            _rotationType = colCopy._rotationType;
-            _rotationValue = colCopy._rotationValue;
-            _retryCount = colCopy._retryCount;
+            _strName = ProxyRecordHelper.CleanName(proxyCopy._strName, true);
+            _proxyLocation = proxyCopy._proxyLocation;
+            _proxyPort = ProxyRecordHelper.CleanPort(proxyCopy._proxyPort);
+            _bypassLocal = proxyCopy._bypassLocal;
+            _userName = proxyCopy._userName;
+            _userPassword = proxyCopy._userPassword;
+            _rotationType = proxyCopy._rotationType;
+            _rotationValue = proxyCopy._rotationValue;
+            _retryCount = proxyCopy._retryCount;
         }
 
         public override string ToString()
