@@ -52,32 +52,32 @@ namespace DataStream.Engine.Job
                 // Build a dictionary so resolving the container from a profile is not expensive.
                 _dictSourceContainers = jobRules.SourceContainers
                     .Where(rule => rule.IsExecutable)
-                    .Select(columnRule => columnRule.CreateProcessor(jobEnvironment)).Cast<ProcessorSource_Base>()
+                    .Select(rule => rule.CreateProcessor(jobEnvironment)).Cast<ProcessorSource_Base>()
                     .ToDictionary(cont => cont.ID);
 
                 _listSourceProfiles = jobRules.SourceProfiles
                     .Where(rule => rule.IsExecutable && rule.Enabled == true)
-                    .Select(rowRule => rowRule.CreateProcessor(jobEnvironment)).Cast<ProcessorProfile_Base>()
+                    .Select(rule => rule.CreateProcessor(jobEnvironment)).Cast<ProcessorProfile_Base>()
                     .ToList();
 
                 _dictOutputContainers = jobRules.OutputContainers
                     .Where(rule => rule.IsExecutable)
-                    .Select(cellRule => cellRule.CreateProcessor(jobEnvironment)).Cast<ProcessorOutput_Base>()
+                    .Select(rule => rule.CreateProcessor(jobEnvironment)).Cast<ProcessorOutput_Base>()
                     .ToDictionary(cont => cont.ID);
 
                 _dictOutputShapers = jobRules.OutputShapers
                     .Where(rule => rule.IsExecutable)
-                    .Select(cellRule => cellRule.CreateProcessor(jobEnvironment)).Cast<ProcessorShaper_Base>()
+                    .Select(rule => rule.CreateProcessor(jobEnvironment)).Cast<ProcessorShaper_Base>()
                     .ToDictionary(cont => cont.ID);
 
                 _dictOutputLoggers = jobRules.OutputLoggers
                     .Where(rule => rule.IsExecutable)
-                    .Select(cellRule => cellRule.CreateProcessor(jobEnvironment)).Cast<ProcessorLogger_Base>()
+                    .Select(rule => rule.CreateProcessor(jobEnvironment)).Cast<ProcessorLogger_Base>()
                     .ToDictionary(cont => cont.ID);
 
                 _listOutputFormatters = jobRules.OutputFormats
                     .Where(rule => rule.IsExecutable && rule.Enabled == true)
-                    .Select(cellRule => cellRule.CreateProcessor(jobEnvironment)).Cast<ProcessorFormat_Base>()
+                    .Select(rule => rule.CreateProcessor(jobEnvironment)).Cast<ProcessorFormat_Base>()
                     .ToList();
             }
         }
@@ -96,11 +96,11 @@ namespace DataStream.Engine.Job
         public IEnumerable<ISourceDescriptor> ResolveSources(ProcessorContext processorContext, bool includeErrors)
         {
             // Execute any source containers defined for the job.
-            foreach (var containerColumns in ResolveSourceContainers(processorContext))
+            foreach (var sourceContainer in ResolveSourceContainers(processorContext))
             {
-                foreach (var containerRow in ResolveSourceDescriptors(processorContext, containerColumns, includeErrors))
+                foreach (var sourceDescriptor in ResolveSourceDescriptors(processorContext, sourceContainer, includeErrors))
                 {
-                    yield return containerRow;
+                    yield return sourceDescriptor;
                 }
             }
         }
@@ -123,9 +123,9 @@ namespace DataStream.Engine.Job
         public IEnumerable<ISourceProfile> ResolveSourceProfiles(ProcessorContext processorContext, ISourceContainer sourceContainer)
         {
             // Execute any row containers that match the source.
-            foreach (var containerRows in processorContext.ResolveSourceProfiles<ISourceProfile>(sourceContainer.ID))
+            foreach (var sourceProfile in processorContext.ResolveSourceProfiles<ISourceProfile>(sourceContainer.ID))
             {
-                yield return containerRows;
+                yield return sourceProfile;
             }
         }
 
@@ -234,9 +234,9 @@ namespace DataStream.Engine.Job
         public IEnumerable<IOutputFormat> ResolveOutputFormats(ProcessorContext processorContext, IOutputContainer targetContainer)
         {
             // Execute any row containers that match the source.
-            foreach (var containerFormats in processorContext.ResolveOutputFormatters<IOutputFormat>(targetContainer.ID))
+            foreach (var outputFormat in processorContext.ResolveOutputFormatters<IOutputFormat>(targetContainer.ID))
             {
-                yield return containerFormats;
+                yield return outputFormat;
             }
         }
 
@@ -255,9 +255,9 @@ namespace DataStream.Engine.Job
             TokenMacro.UpdateTarget(tokenProcessor, targetContainer, processorFormat);
 
             // All encountered exceptions should be returned as a "cell" result.
-            foreach (var cellResult in targetContainer.ResolveTargets(processorContext, processorFormat, sourceDescriptor))
+            foreach (var targetDescriptor in targetContainer.ResolveTargets(processorContext, processorFormat, sourceDescriptor))
             {
-                yield return cellResult;
+                yield return targetDescriptor;
             }
         }
 
@@ -274,15 +274,15 @@ namespace DataStream.Engine.Job
             // Use container-row-cell to execute container.
             foreach (var outputContainer in _dictOutputContainers)
             {
-                var cellRules = processorContext.ResolveOutputFormatters<IOutputFormat>(outputContainer.Value.ID).ToList();
-                foreach (var processorFormat in cellRules)
+                var outputFormats = processorContext.ResolveOutputFormatters<IOutputFormat>(outputContainer.Value.ID).ToList();
+                foreach (var processorFormat in outputFormats)
                 {
                     TokenMacro.UpdateTarget(tokenProcessor, outputContainer.Value, processorFormat);
 
                     // All encountered exceptions should be returned as a "cell" result.
-                    foreach (var cellResult in outputContainer.Value.ResolveTargets(processorContext, processorFormat, sourceDescriptor))
+                    foreach (var targetDescriptor in outputContainer.Value.ResolveTargets(processorContext, processorFormat, sourceDescriptor))
                     {
-                        yield return cellResult;
+                        yield return targetDescriptor;
                     }
                 }                    
             }
@@ -299,38 +299,38 @@ namespace DataStream.Engine.Job
 
         internal ISourceContainer ResolveContainerSource(Guid selectorID)
         {
-            if (_dictSourceContainers.TryGetValue(selectorID, out var containerLog))
+            if (_dictSourceContainers.TryGetValue(selectorID, out var sourceContainer))
             {
-                return containerLog;
+                return sourceContainer;
             }
             return null;
         }
 
         internal IEnumerable<TProc> ResolveSourceProfiles<TProc>(Guid containerID) where TProc : class, ISourceProfile
         {
-            foreach (var ISourceProfile in _listSourceProfiles)
+            foreach (var processorProfile in _listSourceProfiles)
             {
-                if (ISourceProfile is TProc && ISourceProfile.ContainerID == containerID)
+                if (processorProfile is TProc && processorProfile.ContainerID == containerID)
                 {
-                    yield return ISourceProfile as TProc;
+                    yield return processorProfile as TProc;
                 }
             }
         }
 
         internal IOutputContainer ResolveContainerTarget(Guid selectorID)
         {
-            if (_dictOutputContainers.TryGetValue(selectorID, out var containerLog))
+            if (_dictOutputContainers.TryGetValue(selectorID, out var outputContainer))
             {
-                return containerLog;
+                return outputContainer;
             }
             return null;
         }
 
         internal ProcessorShaper_Base ResolveContainerShaper(Guid shaperID)
         {
-            if (_dictOutputShapers.TryGetValue(shaperID, out var containerLog))
+            if (_dictOutputShapers.TryGetValue(shaperID, out var outputShaper))
             {
-                return containerLog;
+                return outputShaper;
             }
             return null;
         }
