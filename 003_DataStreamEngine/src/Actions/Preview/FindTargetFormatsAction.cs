@@ -44,17 +44,17 @@ namespace DataStream.Engine.Actions.Preview
         /// <param name="monitor"></param>
         public void Execute(Monitor<FindTargetFormatsParams, FindTargetFormatsResult> monitor)
         {
-            List<IOutputFormat> targetFileNames = new List<IOutputFormat>();
+            List<IOutputFormat> outputFormats = new List<IOutputFormat>();
             ProcessorContext processorContext = new ProcessorContext(monitor.Parameter.ProcessorExecutor);
 
-            int intValidTargetFileName = 0;
+            int intValidOutputFormats = 0;
             monitor.SetMessageTemplate("Processing");
             foreach (IOutputFormat outputFormat in monitor.Parameter.ProcessorExecutor.ResolveOutputFormats(processorContext, monitor.Parameter.TargetContainer))
             {
-                targetFileNames.Add(outputFormat);
-                intValidTargetFileName++;
+                outputFormats.Add(outputFormat);
+                intValidOutputFormats++;
             }
-            monitor.Result = new FindTargetFormatsResult() { Result = targetFileNames };
+            monitor.Result = new FindTargetFormatsResult() { Result = outputFormats };
             monitor.SetMessageTemplate("Processed");
         }
 

@@ -24,8 +24,8 @@ namespace DataStream.Engine.Job.Processors.OutputFormat.Formatters
 
         public override ITargetDescriptor ResolveTarget(ProcessorContext processorContext, ITargetContainerDescriptor containerDescriptor, ISourceDescriptor sourceDescriptor)
         {
-            var dirTarget = containerDescriptor as SQLServerTargetContainer;
-            if (dirTarget == null)
+            var sqlTarget = containerDescriptor as SQLServerTargetContainer;
+            if (sqlTarget == null)
                 return null;
 
             var instanceDescriptor = processorContext.Store.GetValue(this, ID.ToString(), () => new SQLTableTargetInstanceDescriptor
@@ -34,7 +34,7 @@ namespace DataStream.Engine.Job.Processors.OutputFormat.Formatters
                 MissingTableAction = _missingTableAction.ToMissingTableAction(),
                 ExistingTableAction = _existingTableAction.ToTableExistsAction()
             });
-            var descriptor = new SQLTableTargetDescriptor(dirTarget, instanceDescriptor, processorContext.ResolveTargetTable(containerDescriptor, _tableNameTemplate))
+            var descriptor = new SQLTableTargetDescriptor(sqlTarget, instanceDescriptor, processorContext.ResolveTargetTable(containerDescriptor, _tableNameTemplate))
             {
                 Shaper = processorContext.ResolveContainerShaper(ShaperID)?.CreateNamer(processorContext),
                 Logger = processorContext.ResolveContainerLogger(LoggerID)?.ResolveTarget(processorContext, containerDescriptor, sourceDescriptor)

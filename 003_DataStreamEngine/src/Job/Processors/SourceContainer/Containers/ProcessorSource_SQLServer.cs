@@ -60,7 +60,6 @@ namespace DataStream.Engine.Job.Processors.SourceContainer.Containers
                     SourceType fileType = tableModel.Type == TableReference.StorageType.Table
                                         ? SourceType.Table : SourceType.View;
                     string strLocation = string.Format("{0}/{1}", tableModel.Type, tableModel.Schema);
-                    string fullName = strLocation + "/" + tableModel.Name;
 
                     if (processorProfile.IsMatch(tableModel.Name, fileType))
                     {

@@ -42,7 +42,7 @@ namespace DataStream.Engine.Job.Processors.SourceProfile.Profiles
             ISourceContainerDescriptor containerDescriptor,
             string strLocation, string strName)
         {
-            var sourceReferenceFilter = containerDescriptor as BaseSourceContainerDescriptor;
+            var sourceContainer = containerDescriptor as BaseSourceContainerDescriptor;
             var instanceProfile = processorContext.Store.GetValue(this, $"{nameof(XMLSourceInstance)}", () => new XMLSourceInstance()
             {
                 ProfileID = ID,
@@ -51,7 +51,7 @@ namespace DataStream.Engine.Job.Processors.SourceProfile.Profiles
                 ElementName = _elementName
             });
 
-            return new DataApp.Shared.Engine.Exchange.Source.Descriptor.XMLSourceDescriptor(sourceReferenceFilter, instanceProfile, strLocation, strName);
+            return new DataApp.Shared.Engine.Exchange.Source.Descriptor.XMLSourceDescriptor(sourceContainer, instanceProfile, strLocation, strName);
         }
     }
 }

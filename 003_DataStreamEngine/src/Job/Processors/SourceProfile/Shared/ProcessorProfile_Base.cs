@@ -165,7 +165,7 @@ namespace DataStream.Engine.Job.Processors.SourceProfile.Shared
             if (tableName == null) return false;
 
             // INITIALIZE RESPONSE
-            bool bSkip = false;
+            bool bMatch = false;
 
             var srcCheck = tableName;
 
@@ -179,36 +179,36 @@ namespace DataStream.Engine.Job.Processors.SourceProfile.Shared
             switch (this._tableType)
             {
                 case TableMarker.NameCompareType.Start_With:
-                    bSkip = srcCheck.StartsWith(_tableName, _bMatchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+                    bMatch = srcCheck.StartsWith(_tableName, _bMatchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
                     break;
 
                 case TableMarker.NameCompareType.End_With:
-                    bSkip = srcCheck.EndsWith(_tableName, _bMatchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+                    bMatch = srcCheck.EndsWith(_tableName, _bMatchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
                     break;
 
                 case TableMarker.NameCompareType.Equal:
-                    bSkip = srcCheck.Equals(_tableName, _bMatchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+                    bMatch = srcCheck.Equals(_tableName, _bMatchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
                     break;
 
                 case TableMarker.NameCompareType.Contain:
                 case TableMarker.NameCompareType.Match_WildCard:
-                    bSkip = srcCheck.IsWildcardMatch(_tableName, !_bMatchCase);
+                    bMatch = srcCheck.IsWildcardMatch(_tableName, !_bMatchCase);
                     break;
 
                 case TableMarker.NameCompareType.Match_Regular_Expression:
                     // EXECUTE THE RE EXPAND
                     if (_reExpand != null)
                     {
-                        bSkip = _reExpand.IsMatch(srcCheck);
+                        bMatch = _reExpand.IsMatch(srcCheck);
                     }
                     break;
             }
 
             // CHECK IF VALUE SHOULD BE REMOVED
-            if (!_bInvert) return bSkip;
+            if (!_bInvert) return bMatch;
 
             // REVERSE THE FLAG
-            return !bSkip;
+            return !bMatch;
         }
 
 
