@@ -8,30 +8,30 @@ namespace DataStream.Engine.Job.Macro
 {
     public static class JobCleanup
     {
-        public static void CleanUp(this JobRules dataCleaner)
+        public static void CleanUp(this JobRules jobRules)
         {
-            RemoveNotExecutable(dataCleaner);
-            RemoveOrphaned(dataCleaner);
+            RemoveNotExecutable(jobRules);
+            RemoveOrphaned(jobRules);
         }
 
-        private static void RemoveNotExecutable(this JobRules dataCleaner)
+        private static void RemoveNotExecutable(this JobRules jobRules)
         {
-            dataCleaner.SourceContainers.Remove(rule => !rule.IsExecutable);
-            dataCleaner.OutputContainers.Remove(rule => !rule.IsExecutable);
-            dataCleaner.SourceProfiles.Remove(rule => !rule.IsExecutable);
-            dataCleaner.OutputFormats.Remove(rule => !rule.IsExecutable);
-            dataCleaner.OutputShapers.Remove(rule => !rule.IsExecutable);
-            dataCleaner.OutputLoggers.Remove(rule => !rule.IsExecutable);
+            jobRules.SourceContainers.Remove(rule => !rule.IsExecutable);
+            jobRules.OutputContainers.Remove(rule => !rule.IsExecutable);
+            jobRules.SourceProfiles.Remove(rule => !rule.IsExecutable);
+            jobRules.OutputFormats.Remove(rule => !rule.IsExecutable);
+            jobRules.OutputShapers.Remove(rule => !rule.IsExecutable);
+            jobRules.OutputLoggers.Remove(rule => !rule.IsExecutable);
         }
 
-        private static void RemoveOrphaned(this JobRules dataCleaner)
+        private static void RemoveOrphaned(this JobRules jobRules)
         {
-            HashSet<Guid> sourceContainers = new HashSet<Guid>(dataCleaner.SourceContainers.Select(sel => sel.ID));
-            HashSet<Guid> outputContainers = new HashSet<Guid>(dataCleaner.OutputContainers.Select(sel => sel.ID));
+            HashSet<Guid> sourceContainers = new HashSet<Guid>(jobRules.SourceContainers.Select(sel => sel.ID));
+            HashSet<Guid> outputContainers = new HashSet<Guid>(jobRules.OutputContainers.Select(sel => sel.ID));
 
-            dataCleaner.SourceProfiles.Remove(rule => !sourceContainers.Contains(rule.ContainerID));
-            dataCleaner.OutputFormats.Remove(rule => !outputContainers.Contains(rule.ContainerID));
-            dataCleaner.OutputLoggers.Remove(rule => !outputContainers.Contains(rule.ContainerID));
+            jobRules.SourceProfiles.Remove(rule => !sourceContainers.Contains(rule.ContainerID));
+            jobRules.OutputFormats.Remove(rule => !outputContainers.Contains(rule.ContainerID));
+            jobRules.OutputLoggers.Remove(rule => !outputContainers.Contains(rule.ContainerID));
         }
     }
 }

@@ -27,7 +27,7 @@ namespace DataStream.Engine.Job.Macro
                 srcDir = new RuleSource_Directory();
                 jobRules.SourceContainers.Add(srcDir);
             }
-            RuleOutput_Directory outDir = jobRules.OutputContainers.FindItem<RuleOutput_Directory>(srcdir => true);
+            RuleOutput_Directory outDir = jobRules.OutputContainers.FindItem<RuleOutput_Directory>(outdir => true);
             if (outDir == null)
             {
                 outDir = new RuleOutput_Directory();
@@ -229,7 +229,7 @@ namespace DataStream.Engine.Job.Macro
         public static JobRules AddOutputFormat(this JobRules jobRules, RuleOutput_Directory outputContainer)
         {
             // Output format - default
-            RuleFormat_CSV outputFormat = jobRules.OutputFormats.FindItem<RuleFormat_CSV>(srcdir => true);
+            RuleFormat_CSV outputFormat = jobRules.OutputFormats.FindItem<RuleFormat_CSV>(format => true);
             if (outputFormat == null)
             {
                 outputFormat = new RuleFormat_CSV();

@@ -96,8 +96,8 @@ namespace DataStream.Engine.Job.Rules.OutputFormat.Formatters
         protected override Guid CleanContainer(IJobRuleRoot rootElement, Guid containerID)
         {
             var container = rootElement.ResolveOutputContainer(containerID);
-            var tmpFile = container.AsOutputFileStore();
-            return tmpFile?.ID ?? Guid.Empty;
+            var fileStore = container.AsOutputFileStore();
+            return fileStore?.ID ?? Guid.Empty;
         }
 
         #endregion

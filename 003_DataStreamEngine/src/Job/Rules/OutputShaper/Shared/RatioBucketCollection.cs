@@ -55,13 +55,13 @@ namespace DataStream.Engine.Job.Rules.OutputShaper.Shared
         /// Initializes a new instance of the <see cref="RatioBucketCollection"/> class.
         /// </summary>
         /// <param name="ruleElement">The rule element.</param>
-        /// <param name="columnsCopy">The columns copy.</param>
-        internal RatioBucketCollection(IJobRuleElement ruleElement, RatioBucketCollection columnsCopy)
+        /// <param name="bucketsCopy">The buckets copy.</param>
+        internal RatioBucketCollection(IJobRuleElement ruleElement, RatioBucketCollection bucketsCopy)
         {
             _ruleElement = ruleElement;
 
             // DEEP CLONE
-            foreach (RatioBucket bucketCopy in columnsCopy)
+            foreach (RatioBucket bucketCopy in bucketsCopy)
             {
                 Add(new RatioBucket(this, bucketCopy));
             }
