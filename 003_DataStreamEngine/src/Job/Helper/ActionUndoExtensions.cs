@@ -20,10 +20,10 @@ namespace DataStream.Engine.Job.Helper
             UndoElementProperty iUndoElementProperty = undoAction as UndoElementProperty;
             if (iUndoElementProperty!=null)
             {
-                IJobRuleElement jobRule1 = iUndoElementProperty.JobRuleElement.GetLastElement();
-                if (jobRule1!=null)
+                IJobRuleElement jobRule = iUndoElementProperty.JobRuleElement.GetLastElement();
+                if (jobRule!=null)
                 {
-                    return jobRule1;
+                    return jobRule;
                 }
             }
 
@@ -31,10 +31,10 @@ namespace DataStream.Engine.Job.Helper
             UndoContainerAdd iUndoContainerAdd = undoAction as UndoContainerAdd;
             if (iUndoContainerAdd != null)
             {
-                IJobRuleElement jobRule1 = iUndoContainerAdd.Container.GetLastElement();
-                if (jobRule1 != null)
+                IJobRuleElement jobRule = iUndoContainerAdd.Container.GetLastElement();
+                if (jobRule != null)
                 {
-                    return jobRule1;
+                    return jobRule;
                 }
 
                 // fall back
@@ -43,10 +43,10 @@ namespace DataStream.Engine.Job.Helper
                 iIndex = Math.Min(iIndex, iUndoContainerAdd.Container.Count - 1);
                 if (iIndex>=0)
                 {
-                    jobRule1 = iUndoContainerAdd.Container[iIndex];
-                    if (jobRule1 != null)
+                    jobRule = iUndoContainerAdd.Container[iIndex];
+                    if (jobRule != null)
                     {
-                        return jobRule1;
+                        return jobRule;
                     }
                 }
             }

@@ -29,9 +29,7 @@ namespace DataStream.Engine.Job.Helper
         {
             TokenProcessor tokenProcessor = processorContext.Store.GetValue<ProcessorContext, TokenProcessor>(processorContext, "TokenProcessor", () => TokenMacro.CreateExecution(TokenArea.Container));
 
-            string resolvedTable = tokenProcessor.ResolveStringTokens(tableNameTemplate, string.Empty);
-
-            return resolvedTable;
+            return tokenProcessor.ResolveStringTokens(tableNameTemplate, string.Empty);
         }
     }
 }

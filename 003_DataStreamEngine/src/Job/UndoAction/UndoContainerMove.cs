@@ -20,9 +20,9 @@ namespace DataStream.Engine.Job.UndoAction
 
         #region Constructors
 
-        public UndoContainerMove(IJobRuleContainer vwTarget, int intIndexFrom, int intIndexTo)
+        public UndoContainerMove(IJobRuleContainer ruleContainer, int intIndexFrom, int intIndexTo)
         {
-            this._ruleContainer = vwTarget;
+            this._ruleContainer = ruleContainer;
             this._intIndexFrom = intIndexFrom;
             this._intOffset = intIndexTo - intIndexFrom;
         }

@@ -18,10 +18,10 @@ namespace DataStream.Engine.Job.UndoAction
 
         #region Constructors
 
-        public UndoElementProperty(IJobRuleElement ruleContainer, string propertyName, object oldValue) 
-            : base(ruleContainer, propertyName, oldValue)
+        public UndoElementProperty(IJobRuleElement ruleElement, string propertyName, object oldValue) 
+            : base(ruleElement, propertyName, oldValue)
         {
-            this._ruleElement = ruleContainer.GetElement();
+            this._ruleElement = ruleElement.GetElement();
         }
 
         #endregion

@@ -42,12 +42,12 @@ namespace DataStream.Engine.Scripting.Script
 
             foreach (KeyValuePair<string, string> keyValue in enumVariables)
             {
-                var regEx = regExSplitter.Match(keyValue.Key);
+                var match = regExSplitter.Match(keyValue.Key);
 
-                if (regEx.Success == true)
+                if (match.Success == true)
                 {
-                    string strExternalID = regEx.Groups["id"].Value;
-                    string strVariableName = regEx.Groups["var"].Value;
+                    string strExternalID = match.Groups["id"].Value;
+                    string strVariableName = match.Groups["var"].Value;
 
                     if (ApplyVariable(jobRules.AllRules().FirstOrDefault((rule) => rule.ExternalID == strExternalID), strVariableName, keyValue.Value) == true)
                         iChanged++;

@@ -39,10 +39,10 @@ namespace DataStream.Engine.Scripting.Token
                             sourceModel.ProfileID = "Source_Profile_ID";
                         }
                     );
-                tokenProcessor.UpdateTokenSource<TargetPresenter>("Target", (SourceModel) =>
+                tokenProcessor.UpdateTokenSource<TargetPresenter>("Target", (targetModel) =>
                         {
-                            SourceModel.ContainerID = "Target_Container_ID";
-                            SourceModel.FormatID = "Target_Format_ID";
+                            targetModel.ContainerID = "Target_Container_ID";
+                            targetModel.FormatID = "Target_Format_ID";
                         }
                     );
             }
@@ -118,11 +118,11 @@ namespace DataStream.Engine.Scripting.Token
 
         public static T UpdateTokenSource<T>(this TokenProcessor tokenProcessor, string strName, Action<T> actUpdate)
         {
-            T Source = tokenProcessor.GetTokenSource<T>(strName);
-            if (object.Equals(Source, default(T)) == false)
-                actUpdate(Source);
+            T tokenSource = tokenProcessor.GetTokenSource<T>(strName);
+            if (object.Equals(tokenSource, default(T)) == false)
+                actUpdate(tokenSource);
 
-            return Source;
+            return tokenSource;
         }
         public static T GetTokenSource<T>(this TokenProcessor tokenProcessor, string strName)
         {
