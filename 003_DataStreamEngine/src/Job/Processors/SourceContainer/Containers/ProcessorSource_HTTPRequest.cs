@@ -25,7 +25,7 @@ namespace DataStream.Engine.Job.Processors.SourceContainer.Containers
         public ProcessorSource_HTTPRequest(RuleSource_HTTPRequest ruleCopy) : base(ruleCopy)
         {
             _sourcePath = ruleCopy.SourcePath;
-            _webResourceList = ruleCopy.WebResources.Select(col => new DataStream.Engine.Job.Processors.SourceContainer.Shared.WebResourceProc(col)).ToArray();
+            _webResourceList = ruleCopy.WebResources.Select(resource => new DataStream.Engine.Job.Processors.SourceContainer.Shared.WebResourceProc(resource)).ToArray();
         }
 
         public override IEnumerable<ISourceDescriptor> ResolveSources(ProcessorContext processorContext, ISourceProfile processorProfile)

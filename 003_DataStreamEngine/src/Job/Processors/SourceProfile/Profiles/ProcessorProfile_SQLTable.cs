@@ -54,7 +54,7 @@ namespace DataStream.Engine.Job.Processors.SourceProfile.Profiles
             base(ruleCopy)
         {
             // CONVERT THE TABLE MARKERS
-            _tableMarkers = ruleCopy.Tables.Select(col => new TableMarkerProc(col)).ToArray();
+            _tableMarkers = ruleCopy.Tables.Select(marker => new TableMarkerProc(marker)).ToArray();
         }
         #endregion
 

@@ -61,7 +61,7 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
     {
       // Check that we do not have an empty collection.
 
-      return _resourceCollection.Count(col=> !string.IsNullOrEmpty(col.ResourceURL)) > 0;
+      return _resourceCollection.Count(resource=> !string.IsNullOrEmpty(resource.ResourceURL)) > 0;
     }
     public override object Clone()
     {

@@ -26,14 +26,14 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
     // Private constructor used strictly to copy the
     // list without copying the rule container.
 
-    internal WebResourceCollection(IJobRuleElement ruleElement, WebResourceCollection rowsCopy)
+    internal WebResourceCollection(IJobRuleElement ruleElement, WebResourceCollection resourcesCopy)
       : base()
     {
       // Copy the rule list and do not notify the change counter.
 
       _ruleElement = ruleElement;
-      foreach (WebResource row in rowsCopy)
-        Add(new WebResource(this, row));
+      foreach (WebResource resource in resourcesCopy)
+        Add(new WebResource(this, resource));
 
       // Reset the change counter.
 

@@ -11,8 +11,8 @@ namespace DataStream.Engine.Job.Rules.SourceProfile.Shared {
 
         internal RuleSourceProfileCollection(JobRules rsOwner, RuleSourceProfileCollection rulesCopy)
         : base(rsOwner) {
-            foreach (RuleProfile_Base ruleTable in rulesCopy) {
-                Add((RuleProfile_Base)ruleTable.Clone());
+            foreach (RuleProfile_Base ruleProfile in rulesCopy) {
+                Add((RuleProfile_Base)ruleProfile.Clone());
             }
             ChangeCountReset();
         }
