@@ -91,8 +91,8 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
                                        (sender, args) => CommandMap.CanExceute(sender, args, ViewModel?.CommandExport)),
 
                     new CommandBinding(ProxyEditCommands.ShowGuide,
-                                       (sender, args) => CommandMap.Exceute(sender, args, ViewModel?.CommandShowOption),
-                                       (sender, args) => CommandMap.CanExceute(sender, args, ViewModel?.CommandShowOption)),
+                                       (sender, args) => CommandMap.Exceute(sender, args, ViewModel?.CommandShowGuide),
+                                       (sender, args) => CommandMap.CanExceute(sender, args, ViewModel?.CommandShowGuide)),
 
                     new CommandBinding(ProxyEditCommands.SaveProxies,
                                        (sender, args) => CommandMap.Exceute(sender, args, ViewModel?.CommandSave),

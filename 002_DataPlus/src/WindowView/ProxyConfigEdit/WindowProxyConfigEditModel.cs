@@ -37,7 +37,7 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
         private RelayCommand _relayCmdReset;
         private RelayCommand _relayCmdSave;
 
-        private RelayCommand _relayCmdShowOption;
+        private RelayCommand _relayCmdShowGuide;
 
         private RelayCommand _relayCmdImport;
         private RelayCommand _relayCmdExport;
@@ -47,7 +47,7 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
         {
             // Collections to hold data
             _recordCollection = new ProxyRecordCollection();
-            _recordCollection.CollectionChanged += _formatCollection_CollectionChanged;
+            _recordCollection.CollectionChanged += _recordCollection_CollectionChanged;
 
             // Adaptors
             _viewProxies = new BoundItemCollectionSelect<ProxyRecord, ItemEdit<ProxyRecord>>(record => new ItemEdit<ProxyRecord>(record));
@@ -69,7 +69,7 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
 
             if (_recordCollection != null)
             {
-                _recordCollection.CollectionChanged -= _formatCollection_CollectionChanged;
+                _recordCollection.CollectionChanged -= _recordCollection_CollectionChanged;
                 _recordCollection = null;
             }
 
@@ -241,9 +241,9 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
             get { return _relayCmdSave ?? (_relayCmdSave = new RelayCommand(ActionSave, ActionCanSave)); }
         }
 
-        public ICommand CommandShowOption
+        public ICommand CommandShowGuide
         {
-            get { return _relayCmdShowOption ?? (_relayCmdShowOption = new RelayCommand(ActionShowOption)); }
+            get { return _relayCmdShowGuide ?? (_relayCmdShowGuide = new RelayCommand(ActionShowGuide)); }
         }
 
         public ICommand CommandImport
@@ -365,7 +365,7 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
             return _recordCollection.HasChanged();
         }
 
-        private void ActionShowOption(object objParam)
+        private void ActionShowGuide(object objParam)
         {
             ProxySelected = null;
             PanelItem = new ProxyEntry_HomeModel();
@@ -388,11 +388,11 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
 
                     if (System.IO.File.Exists(messageOpenFile.FileName))
                     {
-                        var objDataSteps = ProxyRecordCollection.FromFile(messageOpenFile.FileName);
+                        var objProxyRecords = ProxyRecordCollection.FromFile(messageOpenFile.FileName);
 
-                        foreach (var objStep in objDataSteps)
+                        foreach (var objRecord in objProxyRecords)
                         {
-                            _recordCollection.AddNextName(objStep.Name, objStep);
+                            _recordCollection.AddNextName(objRecord.Name, objRecord);
                         }
                     }
                 }
@@ -430,7 +430,7 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit
 
         #region Support
 
-        private void _formatCollection_CollectionChanged(IObservableCollectionIndexed<ProxyRecord> sender, CollectionChangeEventIndexedEventArgs<ProxyRecord> args)
+        private void _recordCollection_CollectionChanged(IObservableCollectionIndexed<ProxyRecord> sender, CollectionChangeEventIndexedEventArgs<ProxyRecord> args)
         {
             ProxyRecord_UpdateTitle();
         }

@@ -34,14 +34,14 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit.View
                 {
                     if (_proxyRecord != null)
                     {
-                        _proxyRecord.PropertyChanged -= _formatEdit_PropertyChanged;
+                        _proxyRecord.PropertyChanged -= _proxyRecord_PropertyChanged;
                     }
 
                     _proxyRecord = value;
 
                     if (_proxyRecord != null)
                     {
-                        _proxyRecord.PropertyChanged += _formatEdit_PropertyChanged;
+                        _proxyRecord.PropertyChanged += _proxyRecord_PropertyChanged;
                     }
 
                     RaisePropertyChanged(nameof(Record));
@@ -118,7 +118,7 @@ namespace DataPlus.WPFGUI.WindowView.ProxyConfigEdit.View
             get { return _listRotationTypes; }
         }
         
-        private void _formatEdit_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void _proxyRecord_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
             {
