@@ -54,7 +54,7 @@ public class DataPlusWindowManagerService : IDataPlusWindowManagerService
         if (_viewManager == null)
             return;
 
-        foreach (var richEdit in _viewManager!.IterateViewModels<IDocumentContainer>())
+        foreach (var document in _viewManager!.IterateViewModels<IDocumentContainer>())
         {
         }
     }
@@ -71,9 +71,9 @@ public class DataPlusWindowManagerService : IDataPlusWindowManagerService
         if (_viewManager == null)
             return;
 
-        foreach (var richEdit in OpenWindows.ToList())
+        foreach (var document in OpenWindows.ToList())
         {
-            _viewManager!.CloseView<IDocumentContainer>(null, richEdit);
+            _viewManager!.CloseView<IDocumentContainer>(null, document);
         }
     }
 
