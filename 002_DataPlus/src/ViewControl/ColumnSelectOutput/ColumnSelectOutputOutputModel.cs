@@ -143,8 +143,8 @@ public class ColumnSelectOutputOutputModel : NotificationObject
 
         try
         {
-            var eVC = new HashSet<uint>(_viewColumnSource.Select(item => item.Column.ID));
-            var eCol = _viewColumnSelected.Select((col, index) => new
+            var sourceColumnIDs = new HashSet<uint>(_viewColumnSource.Select(item => item.Column.ID));
+            var selectedColumnIndexes = _viewColumnSelected.Select((col, index) => new
             {
                 col,
                 index
@@ -156,10 +156,10 @@ public class ColumnSelectOutputOutputModel : NotificationObject
             //Add in the Selected
             foreach (var col in _columnsSource.OfType<MergeColumn>())
             {
-                if (eCol.ContainsKey(col.ID))
+                if (selectedColumnIndexes.ContainsKey(col.ID))
                 {
                     //Try to reposition or add
-                    if (!eCol.TryGetValue(col.ID, out var i))
+                    if (!selectedColumnIndexes.TryGetValue(col.ID, out var i))
                     {
                         i = _viewColumnSelected.Count;
                     }
@@ -167,7 +167,7 @@ public class ColumnSelectOutputOutputModel : NotificationObject
                     i = Math.Min(i, _viewColumnSelected.Count);
                     _viewColumnSelected.Insert(i, col);
                 }
-                else if (!eVC.Contains(col.ID))
+                else if (!sourceColumnIDs.Contains(col.ID))
                 {
                     _viewColumnSelected.Add(col);
                 }

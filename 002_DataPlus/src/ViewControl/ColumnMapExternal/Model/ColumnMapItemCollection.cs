@@ -36,11 +36,11 @@ public class ColumnMapItemCollection() : BoundItemCollectionSelect<ColumnMapItem
         return this.ChangeCount > 0;
     }
 
-    public new ItemSelect<ColumnMapItem> this[ExternalItem index]
+    public new ItemSelect<ColumnMapItem> this[ExternalItem externalItem]
     {
         get
         {
-            return FindEntry(item => string.Equals(item.ExternalPath, index.ExternalPath))!;
+            return FindEntry(item => string.Equals(item.ExternalPath, externalItem.ExternalPath))!;
         }
     }
 
