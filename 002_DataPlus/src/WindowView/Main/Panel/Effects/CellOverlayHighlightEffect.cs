@@ -29,8 +29,8 @@ public class CellOverlayHighlightEffect : ICellPresentEffect
 
     public CellOverlayHighlightEffect()
     {
-        var settingsService = ZoneApplication.Current.Services.Locate<IAppVisualService>() as DataPlusAppVisualService;
-        _gridSchemeHighlight = settingsService?.SchemeHighlight ?? GridSchemeHighlight.CreateSchema();
+        var visualService = ZoneApplication.Current.Services.Locate<IAppVisualService>() as DataPlusAppVisualService;
+        _gridSchemeHighlight = visualService?.SchemeHighlight ?? GridSchemeHighlight.CreateSchema();
     }
 
     public StageTable? DataSource

@@ -18,9 +18,9 @@ namespace DataPlus.WPFGUI.WindowView.Main.PanelSuper.Model
 		}
 
 		// Methods
-		public LocationItemCollection(PanelNavigationModel viewSource, Func<ILocation, LocationItem> funcCreateDest) : base(funcCreateDest)
+		public LocationItemCollection(PanelNavigationModel panelOwner, Func<ILocation, LocationItem> funcCreateDest) : base(funcCreateDest)
 		{
-			_panelOwner = viewSource;
+			_panelOwner = panelOwner;
 		}
 
 		protected override void OnItemAdded(LocationItem tModelView)
