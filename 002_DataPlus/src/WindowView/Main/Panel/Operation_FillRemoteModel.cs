@@ -186,9 +186,6 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
                 // Store
                 _taskFetchSingleAction = value;
 
-                // Event
-                _ = _taskFetchSingleAction;
-
                 RaisePropertyChanged(nameof(FetchRunning));
                 RaisePropertyChanged(nameof(TaskFetchSingleAction));
             }
@@ -211,9 +208,6 @@ public class Operation_FillRemoteModel : Shared.Operation_BaseModel<OperationDef
                 // Store
                 _taskFetchPreviewAction = value;
                 
-                // Event
-                _ = _taskFetchPreviewAction;
-
                 RaisePropertyChanged(nameof(FetchRunning));
                 RaisePropertyChanged(nameof(TaskFetchPreviewAction));
             }
